@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class AG_MusicManager : MonoBehaviour {
+	public AG_MusicManager () {
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class AG_MusicManagerTypeRider : MonoBehaviour {
+
+	public AG_MusicManagerTypeRider () {
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class AnimSpeed
+{
+	public string animStateName;
+	public float speedFactor;
+}

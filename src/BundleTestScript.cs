@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class BundleTestScript : MonoBehaviour
+{
+    void Start ()
+    {
+        Debug.Log ("TEST BUNDLE LOADED");
+    }
+}

@@ -1,0 +1,298 @@
+using System;
+
+using UnityEngine;
+
+public class GUI_MultiplayerIndex : MonoBehaviour {
+
+    #region SINGLETON PATTERN		
+
+    static GUI_MultiplayerIndex m_instance;
+
+    public static GUI_MultiplayerIndex Instance { 
+        get { 
+            if(m_instance == null) {
+                m_instance = GameObject.FindObjectOfType<GUI_MultiplayerIndex>();
+
+                if(m_instance == null)
+                    Debug.LogWarning("No instance of GUI_MultiplayerIndex found.");
+            } 
+
+            return m_instance;
+        } 
+    }
+
+    #endregion
+
+    #region REFERENCES
+
+    [SerializeField]
+    private UILabel selectedRegionLabel;
+    [SerializeField]
+    private UISprite matchmakingButtonSprite;
+    [SerializeField]
+    private MainController _Controller;
+    [SerializeField]
+    private GameObject regionSelectionPanel;
+
+    #endregion
+
+    #region PROPERTIES
+
+    private Localization _Loc;
+    private GameData _Data;
+	
+	private bool menuShown;
+
+    private enum Button { None, Matchmaking, Deathmatch, Private, KingOfTheHill, TeamDeathmatch };
+    private Button buttonPressed;
+    
+    #endregion
+
+
+    #region INHERITED
+
+    void Awake() {
+        m_instance = this;
+    }
+
+    void Start() {
+        _Loc = Localization.instance;
+        _Data = GameData.GetInstance();
+    }
+
+    #endregion
+
+    #region MENU
+    
+    /// <summary>
+    /// Called when the menu finish it's fading in
+    /// </summary>
+    public void OnMenuShown() {
+        DB_Debug.AddLog("GUI_MultiplayerIndex - OnMenuShown");
+
+		menuShown = true;
+        buttonPressed = Button.None;
+
+        _Data.datas.player.OnAirActualModified += UpdateMatchmakingButtonState;
+
+        UpdateSelectedRegion();
+        UpdateMatchmakingButtonState(_Data.datas.player.AirActual);        
+    }
+
+    /// <summary>
+    /// Called when the menu finish it's fading out
+    /// </summary>
+    public void OnMenuHidden() {
+        DB_Debug.AddLog("GUI_MultiplayerIndex - OnMenuHidden");
+
+        menuShown = false;
+
+        _Data.datas.player.OnAirActualModified -= UpdateMatchmakingButtonState;
+    }
+
+    #endregion
+
+    #region MATCHMAKING
+
+    private void UpdateSelectedRegion() {
+        if (PlayerPrefs.HasKey("PreferedRegion"))
+            selectedRegionLabel.text = string.Format(
+                _Loc.Get("PlayZone"), 
+                (CloudServerRegion)PlayerPrefs.GetInt("PreferedRegion")
+            );
+        else {
+            selectedRegionLabel.text = "[FF0000]" + _Loc.Get("NoRegion") + "[-]";
+
+            ShowRegionSelectionPanel();
+        }        
+    }
+
+    private void UpdateMatchmakingButtonState(int airValue) {
+    }
+
+    private void OnMatchmakingButtonPressed() {
+        if (_Data.IsGuest)
+            _Data.ShowNoMoreGuestPopup();
+        else {
+            buttonPressed = Button.Matchmaking;
+
+            SendCouldJoinGameVerification();
+        }
+    }
+
+    #endregion
+
+    #region BUTTONS
+
+    private void OnDeathmatchButtonPressed() {
+        buttonPressed = Button.Deathmatch;
+
+        SendCouldJoinGameVerification();
+    }
+
+    private void OnPrivateButtonPressed() {
+        buttonPressed = Button.Private;
+
+        SendCouldJoinGameVerification();
+    }
+
+    private void OnKingOfTheHillButtonPressed() {
+        buttonPressed = Button.KingOfTheHill;
+
+        SendCouldJoinGameVerification();
+    }
+    
+    private void OnTeamDeathmatchButtonPressed() {
+        buttonPressed = Button.TeamDeathmatch;
+
+        SendCouldJoinGameVerification();
+    }
+
+    #endregion
+
+    #region COULD JOIN GAME MANAGEMENT
+
+    private void SendCouldJoinGameVerification() {
+        DB_Debug.AddLog("InternetReachability: " + Application.internetReachability);        
+
+        if (Application.internetReachability != NetworkReachability.NotReachable) {
+            if (PhotonNetwork.connectionState != ConnectionState.Disconnected && PhotonNetwork.connectionState != ConnectionState.Disconnecting)
+                DB_Debug.AddLogError("Player should be disconnected.");
+            else {
+                if (!PlayerPrefs.HasKey("PreferedRegion")) {
+                    PopupBuilder.GetInstance().CreateValidationPopup().Init(
+                            _Loc.Get("Matchmaking"),
+                            _Loc.Get("SelectRegion")
+                        );
+                } else {
+                    PopupBuilder.GetInstance().ShowWaitingMessage(_Loc.Get("ReachingServer"));
+
+                    _Data.OnCouldJoinGameFail += OnCouldJoinGameFail;
+                    _Data.OnCouldJoinGameSuccess += OnCouldJoinGameSuccess;
+
+                    _Data.SendCouldJoinGame();
+                }
+            }
+        } else {
+            PopupBuilder.GetInstance().CreateValidationPopup().Init(
+                            _Loc.Get("Matchmaking"),
+                            _Loc.Get("SelectRegion")
+                        );
+        }
+    }
+
+    private void OnCouldJoinGameFail(string error) {
+        DB_Debug.AddLogError("OnCouldJoinGameFail - " + error);
+
+        _Data.OnCouldJoinGameFail -= OnCouldJoinGameFail;
+        _Data.OnCouldJoinGameSuccess -= OnCouldJoinGameSuccess;
+
+        PopupBuilder.GetInstance().DestroyWaitingMessage();
+        GA.API.Design.NewEvent("InGame:Game:OnCouldJoinGameFail:" + error);
+
+        if (error == "not enought air") {
+            DateTime futureDate = _Data.datas.lastDataUpdateDeviceTime.AddSeconds(_Data.datas.player.delayBeforeAirUpdate);
+            double timeBeforeTaxi = futureDate.Subtract(DateTime.Now).TotalSeconds;
+            int minutesLeft = (int)(timeBeforeTaxi / 60);
+            int secondsLeft = (int)(timeBeforeTaxi - (minutesLeft * 60));
+
+            PopupBuilder.GetInstance().CreateAirWarningPopup().Init(
+                    _Loc.Get("Matchmaking"),
+                    string.Format(_Loc.Get("CouldNotJoin"), minutesLeft, secondsLeft)
+                );
+        } else if (error == "maintenance") {
+            PopupBuilder.GetInstance().CreateValidationPopup().Init(
+                _Loc.Get("Matchmaking"),
+                _Loc.Get("MaintenanceText"),
+                QuitGame,
+                null
+            );
+        } else if (error == "update") {
+            PopupBuilder.GetInstance().CreateValidationPopup().Init(
+                _Loc.Get("Matchmaking"),
+                _Loc.Get("LatestVersion"),
+                QuitGameToDownload,
+                null
+            );
+        }
+    }
+
+    private void QuitGameToDownload(object _o) {
+        Application.OpenURL(GlobalStaticParameters.GameStoreURL);
+        Application.Quit();
+    }
+
+    private void QuitGame(object o) {
+        Application.Quit();
+    }
+
+    private void OnCouldJoinGameSuccess() {
+        DB_Debug.AddLog("Could join game success: " + _Data.datas.player.AirActual);
+
+        _Data.OnCouldJoinGameFail -= OnCouldJoinGameFail;
+        _Data.OnCouldJoinGameSuccess -= OnCouldJoinGameSuccess;
+
+        GA.API.Design.NewEvent("InGame:Game:CouldJoinGameSuccess");
+
+        switch (buttonPressed) {
+            case Button.Deathmatch:
+                PBD_DeathmatchManager.Instance.Initialize(2);
+                break;
+            case Button.Matchmaking:
+                SAB_MatchmakingManager.Instance.InitializeMatchmaking();
+                break;
+            case Button.Private:
+                PopupBuilder.GetInstance().DestroyWaitingMessage();                
+                GUI_PrivateGames.Instance.ConnectToPhoton((CloudServerRegion)PlayerPrefs.GetInt("PreferedRegion"));               
+                break;
+            case Button.KingOfTheHill:
+                PBD_DeathmatchManager.Instance.Initialize(4);
+                break;
+            case Button.TeamDeathmatch:
+                PBD_DeathmatchManager.Instance.Initialize(3);
+                break;
+        }
+    }
+
+    #endregion
+
+    #region PHOTON CALLBACKS
+
+    private void OnJoinedRoom() {		
+        if (menuShown) {  
+		
+		DB_Debug.AddLog("GUI_MultiplayerIndex - OnJoinedRoom");
+
+            if (buttonPressed == Button.Matchmaking)
+                _Controller.ScreenQuickchallengeFromMulti();
+        }
+    }
+
+    void OnConnectedToPhoton() {
+        if (menuShown && buttonPressed == Button.Private) {
+            OnMenuHidden();
+            GUI_PrivateGames.Instance.Show();
+        }
+    }
+    
+    void OnFailedToConnectToPhoton(DisconnectCause cause) {
+        if (menuShown && buttonPressed == Button.Private)
+            PopupBuilder.GetInstance().CreateValidationPopup().Init(Localization.instance.Get("Error"), cause.ToString());
+    }
+
+    #endregion	
+
+    #region REGION SELECTION PANEL
+
+    private void ShowRegionSelectionPanel() {
+        regionSelectionPanel.SetActive(true);
+    }
+
+    public void HideRegionSelectionPanel() {
+        regionSelectionPanel.SetActive(false);
+
+        UpdateSelectedRegion(); // in case the player did chose his region
+    }
+
+    #endregion
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class GenerateFlag : MonoBehaviour {
+
+    GameObject flag;
+    public  Transform      startPosition;
+
+	void Awake ()
+    {
+        flag = Resources.Load("Flag") as GameObject;
+        flag.transform.position = startPosition.position;
+	}  
+}

@@ -1,0 +1,36 @@
+using UnityEngine;
+
+public class IG_SoloExploration_GUI : IG_Base
+{
+	public UILabel		timer;
+	public UILabel		hitTargets;
+	public UILabel		totalTargets;
+	
+	public override	void	Show()
+	{
+		base.Show();
+	}
+
+	public override	void	Hide(bool _keepVisible = false)
+	{
+		base.Hide(_keepVisible);
+	}
+
+	public	void	SetElapsedTime(float _value)
+	{
+		int min = (int)(_value / 60f);
+		float sec = _value - (min * 60f);
+
+		timer.text = min.ToString("00") + ":" + sec.ToString("00");
+	}
+	
+	public	void	SetHitTargets(int _value)
+	{
+		hitTargets.text = _value.ToString();
+	}
+	
+	public	void	SetTotalTargets(int _value)
+	{
+		totalTargets.text = _value.ToString();
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Input_Axis : MonoBehaviour
+{
+	public							Vector3				axis;
+}

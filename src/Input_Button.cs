@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Input_Button : MonoBehaviour
+{
+	public bool											pressed = false;
+}

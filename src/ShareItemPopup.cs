@@ -1,0 +1,44 @@
+using UnityEngine;
+using Facebook;
+
+public class ShareItemPopup : ValidationPopup {
+
+	//----------------------------------Cancel--------
+	protected Popup.ObjectDelegate onCancel;
+	protected object cancelParameter;
+	//------------------------------------------------
+
+	[SerializeField] UILabel yesButtonLabel;
+	[SerializeField] UILabel noButtonLabel;
+
+	public void Init(string _title, string _text, ObjectDelegate _onValid, object _validParameter, ObjectDelegate _onCancel, object _cancelParameter
+	                 , ObjectDelegate _onDestroy, object _destroyParameter) {
+
+		onCancel = _onCancel;
+		cancelParameter = _cancelParameter;
+
+		Init(_title, _text, _onValid, _validParameter, _onDestroy, _destroyParameter);
+	}
+
+	public void RegisterOnCancel(ObjectDelegate _onCancel) {
+		
+		onCancel += _onCancel;
+	}
+
+	public void Cancel() {
+
+		DestroyPopup();
+
+		if(onCancel != null)
+			onCancel(cancelParameter);
+	}
+
+	public void SetButtonsLabel(string _cancelLabel, string _validLabel) {
+		if(yesButtonLabel != null) {
+			yesButtonLabel.text = _validLabel;
+		}
+		if(noButtonLabel != null) {
+			noButtonLabel.text = _cancelLabel;
+		}
+	}
+}
