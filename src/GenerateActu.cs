@@ -110,6 +110,6 @@ public class GenerateActu : MonoBehaviour
     void OnDestroy ()
     {
         _DataCommunication.GetActuCallback      -= GetActuSuccess;
-        _DataCommunication.GetSkuCallbackError  -= GetActuFail;
+        _DataCommunication.GetActuCallbackError  -= GetActuFail;
     }
 }

@@ -22,13 +22,13 @@ public class HC_MainMenu  : MonoBehaviour
 	}
 
     private void SinglePlayer() {
-        HC_MenuManager.Instance.SwitchToMenu(HC_MenuManager.Menus.SinglePlayer);
+        MenuManager.GetInstance().ShowMenu(MenuManager.Menus.SinglePlayer);
     }
 
     private void Shop()
     {
         // Only the shop switch records an analytics event first.
         API.Design.NewEvent("Menu:Shop");
-        HC_MenuManager.Instance.SwitchToMenu(HC_MenuManager.Menus.ShopBase);
+        MenuManager.GetInstance().ShowMenu(MenuManager.Menus.Shop);
     }
 }

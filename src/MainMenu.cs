@@ -99,7 +99,7 @@ public class MainMenu : MonoBehaviour {
 		if (_DataCommunication == null)
 			_DataCommunication = DataCom.GetOnlineDataComInstance();
 		_DataCommunication.GetActuCallback += actus.GetActuSuccess;
-		_DataCommunication.GetSkuCallbackError += actus.GetActuFail;
+		_DataCommunication.GetActuCallbackError += actus.GetActuFail;
 	}
 	
 	private void OnDisable()
@@ -107,7 +107,7 @@ public class MainMenu : MonoBehaviour {
         GameData.OnEndLoadDatas -= GameReady;
 		GameData.OnEndLoadDatas -= CallActus;
 		_DataCommunication.GetActuCallback -= actus.GetActuSuccess;
-		_DataCommunication.GetSkuCallbackError -= actus.GetActuFail;
+		_DataCommunication.GetActuCallbackError -= actus.GetActuFail;
 	}
 	
 	public void CallActus()

@@ -126,7 +126,7 @@ public class OnlineDataCom : DataCom
             case WebserviceFunctions.LeaveQueueWhenGameFound: if (LeaveQueueWhenGameFoundCallbackError != null)LeaveQueueWhenGameFoundCallbackError(newError); else DB_Debug.AddLogError("Pas de callback d'erreur pour LeaveQueueWhenGameFound"); break;
             case WebserviceFunctions.JoinGame: if (JoinGameCallbackError != null)JoinGameCallbackError(newError); else DB_Debug.AddLogError("Pas de callback d'erreur pour JoinGame"); break;
             case WebserviceFunctions.EndGame: if (EndGameCallbackError != null)EndGameCallbackError(newError); else DB_Debug.AddLogError("Pas de callback d'erreur pour EndGame"); break;
-            case WebserviceFunctions.BuyTankUpgrade: if (CreateAccountCallbackError != null)CreateAccountCallbackError(newError); else DB_Debug.AddLogError("Pas de callback d'erreur pour CreateAccount"); break;
+            case WebserviceFunctions.BuyTankUpgrade: if (BuyTankUpgradeCallbackError != null)BuyTankUpgradeCallbackError(newError); else DB_Debug.AddLogError("Pas de callback d'erreur pour BuyTankUpgrade"); break;
             case WebserviceFunctions.BuyFillInAir: if (BuyFillInAirCallbackError != null)BuyFillInAirCallbackError(newError); else DB_Debug.AddLogError("Pas de callback d'erreur pour BuyFillInAir"); break;
             case WebserviceFunctions.BuyQuickReloadBalls: if (BuyQuickReloadBallsCallbackError != null)BuyQuickReloadBallsCallbackError(newError); else DB_Debug.AddLogError("Pas de callback d'erreur pour BuyQuickReloadBalls"); break;
             case WebserviceFunctions.BuyBalls: if (BuyBallsCallbackError != null)BuyBallsCallbackError(newError); else DB_Debug.AddLogError("Pas de callback d'erreur pour BuyBalls"); break;
@@ -145,7 +145,7 @@ public class OnlineDataCom : DataCom
             case WebserviceFunctions.SendAchat: if (SendAchatCallbackError != null)SendAchatCallbackError(newError); else DB_Debug.AddLogError("Pas de callback d'erreur pour SendAchat"); break;
             case WebserviceFunctions.UpdateAchatState: if (UpdateAchatStateCallbackError != null)UpdateAchatStateCallbackError(newError); else DB_Debug.AddLogError("Pas de callback d'erreur pour SendAchatComplete"); break;
             case WebserviceFunctions.GetSku: if (GetSkuCallbackError != null)GetSkuCallbackError(newError); else DB_Debug.AddLogError("Pas de callback d'erreur pour GetSku"); break;
-            case WebserviceFunctions.BuyQuickDelivery: if (BuyBallsCallbackError != null)BuyBallsCallbackError(newError); else DB_Debug.AddLogError("Pas de callback d'erreur pour BuyQuickDelivery"); break;
+            case WebserviceFunctions.BuyQuickDelivery: if (BuyQuickDeliveryCallbackError != null)BuyQuickDeliveryCallbackError(newError); else DB_Debug.AddLogError("Pas de callback d'erreur pour BuyQuickDelivery"); break;
             case WebserviceFunctions.GetActu: if (GetActuCallbackError != null)GetActuCallbackError(newError); else DB_Debug.AddLogError("Pas de callback d'erreur pour GetActu"); break;
             case WebserviceFunctions.GetPendingPurchase: if (GetPendingPurchaseCallbackError != null)GetPendingPurchaseCallbackError(newError); else DB_Debug.AddLogError("Pas de callback d'erreur pour GetPendingPurchase"); break;
             case WebserviceFunctions.SetSoloProgression: if (SetSoloProgressionCallbackError != null)SetSoloProgressionCallbackError(newError); else DB_Debug.AddLogError("Pas de callback d'erreur pour SetSoloProgression"); break;
@@ -445,8 +445,8 @@ public class OnlineDataCom : DataCom
     }
     private void SaveEloParser(string _answer)
     {
-        if (AddDeviceToAccountCallback != null)
-            AddDeviceToAccountCallback();
+        if (SaveEloCallBack != null)
+            SaveEloCallBack();
         else
             DB_Debug.AddLogError("Pas de callback pour la fonction SaveEloAccountParser");
     }

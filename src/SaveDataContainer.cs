@@ -279,16 +279,16 @@ public class SaveDataContainer
 
     public List<EquipmentData> GetMarqueurs()
     {
-        return listEquipments.Where(e => e.type == (EquipmentData.EquipmentType.MarkerMecanic) || e.type == (EquipmentData.EquipmentType.MarkerStatic)).ToList();
+        return listEquipments.Where(e => e.type == (EquipmentData.EquipmentType.MarkerMecanic) || e.type == (EquipmentData.EquipmentType.MarkerElectronic)).ToList();
     }
 
     public EquipmentData GetEquipedItemWithType(EquipmentData.EquipmentType _type)
     {
         EquipmentData equipedItem;
 
-        if (_type == (EquipmentData.EquipmentType.MarkerMecanic) || _type == (EquipmentData.EquipmentType.MarkerStatic))
+        if (_type == (EquipmentData.EquipmentType.MarkerMecanic) || _type == (EquipmentData.EquipmentType.MarkerElectronic))
         {
-            equipedItem = GetEquipedItems().Where(e => e.type == (EquipmentData.EquipmentType.MarkerMecanic) || e.type == (EquipmentData.EquipmentType.MarkerStatic)).FirstOrDefault();
+            equipedItem = GetEquipedItems().Where(e => e.type == (EquipmentData.EquipmentType.MarkerMecanic) || e.type == (EquipmentData.EquipmentType.MarkerElectronic)).FirstOrDefault();
         }
         else
         {

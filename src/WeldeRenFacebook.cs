@@ -159,7 +159,7 @@ public class WeldeRenFacebook : MonoBehaviour {
         if(isWriteLogged())
         {
             // completionHandler receives the plugin's error or result once the post finishes.
-            Facebook.instance.postImage(bytes,msg,completionHandler);
+            Prime31.Facebook.instance.postImage(bytes,msg,completionHandler);
         }
         else 
             _OnStatus("WRITEDENY",554);
@@ -174,7 +174,7 @@ public class WeldeRenFacebook : MonoBehaviour {
 
     public void Post_Text(string text){
         if(isWriteLogged()){
-            Facebook.instance.postMessage(text,completionHandler);
+            Prime31.Facebook.instance.postMessage(text,completionHandler);
         }else
             _OnStatus("WRITEDENY",554);
     }
@@ -183,7 +183,7 @@ public class WeldeRenFacebook : MonoBehaviour {
     {
         if(isWriteLogged())
         {
-            Facebook.instance.postMessageWithLinkAndLinkToImage(text,link,title,image_url,image_title,completionHandler);
+            Prime31.Facebook.instance.postMessageWithLinkAndLinkToImage(text,link,title,image_url,image_title,completionHandler);
         }
         else
             _OnStatus("WRITEDENY",555);

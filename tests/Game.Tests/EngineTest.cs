@@ -1,0 +1,28 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Base of the tests: the engine stand-in pointed at the project's Resources/, emptied before each test.
+public abstract class EngineTest
+{
+	public static readonly string Root = FindRoot();
+
+	protected EngineTest()
+	{
+		UnityHost.Reset();
+		UnityHost.rethrowExceptions = true;
+		UnityHost.Init(Path.Combine(Root, "Resources"), Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Environment.ProcessId + ".txt"));
+		PlayerPrefs.DeleteAll();
+	}
+
+	static string FindRoot()
+	{
+		string dir = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(dir, "Game.sln")))
+			dir = Path.GetDirectoryName(dir);
+		return dir;
+	}
+}

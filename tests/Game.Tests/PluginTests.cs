@@ -1,0 +1,94 @@
+using System.Collections;
+using UnityEngine;
+using Xunit;
+
+public class PluginTests : EngineTest
+{
+	[Fact]
+	public void ClickingALanguageCheckboxChecksItShowsItsButtonAndSwitchesTheLanguage()
+	{
+		GameObject background = new GameObject("Background");
+		GameObject button = new GameObject("Button");
+		GameObject flag = new GameObject("French");
+		flag.SetActive(false);
+		UICheckbox checkbox = flag.AddComponent<UICheckbox>();
+		checkbox.startsChecked = false;
+		ClickButtonLang lang = flag.AddComponent<ClickButtonLang>();
+		SetField(lang, "toActivateBackground", background);
+		SetField(lang, "toActivateButton", button);
+		SetField(lang, "lngName", "French");
+		flag.SetActive(true);
+		UnityHost.RunFrames(2);
+
+		Assert.True(UICamera.Click(flag));
+		Assert.True(checkbox.isChecked);
+		Assert.True(background.activeSelf && button.activeSelf);
+		Assert.Equal("English", Localization.instance.currentLanguage); // no French text asset: English stays
+
+		UICamera.Click(flag);
+		Assert.False(background.activeSelf || button.activeSelf);
+	}
+
+	[Fact]
+	public void TipsAreCountedFromTheLanguageFileAndAnAbsentKeyComesBackAsItself()
+	{
+		Assert.Equal(2, TipsManager.GetNumberOfTips());
+		Assert.Contains(TipsManager.GetRandomTips(), new[] { "Crouch behind cover to reload.", "Swipe down to crawl." });
+		Assert.Equal("NoSuchKey", Localization.instance.Get("NoSuchKey"));
+	}
+
+	[Fact]
+	public void TheMenuCameraTurnsHalfWayThenBackByItsOwnCallbacks()
+	{
+		GameObject camera = new GameObject("MenuCamera");
+		camera.AddComponent<MainMenuCameraRotate>();
+		camera.SendMessage("startRotate");
+
+		UnityHost.RunFrames(600); // 10 s of 20
+		Assert.Equal(90f, camera.transform.eulerAngles.y, 1);
+		UnityHost.RunFrames(660); // endRotate took over at 20 s
+		Assert.InRange(camera.transform.eulerAngles.y, 185f, 195f);
+		Assert.InRange(camera.transform.localScale.z, 0.62f, 0.7f);
+	}
+
+	[Fact]
+	public void AProjectRoomIsCreatedAndItsChatRpcReachesEveryone()
+	{
+		PhotonManager photon = PhotonManager.GetInstance();
+		bool created = false;
+		photon.OnCreatedRoomCallback += () => created = true;
+		photon.OnJoinedLobbyCallback += () => photon.CreateRoom("Arena", true, true, 8, new Hashtable { { "MapName", "Warehouse" } }, new[] { "MapName" });
+		photon.ConnectToPhoton();
+
+		Assert.True(UnityHost.RunUntil(() => created, 120));
+		Assert.True(PhotonNetwork.isMasterClient);
+		PhotonChat.GetInstance().SendChatMessage("hello");
+
+		Assert.Equal("[FF9900]" + PhotonNetwork.player.name + ": hello[-]", Assert.Single(PhotonChat.Instance.GetChatEntries()));
+	}
+
+	[Fact]
+	public void ARoomHostedElsewhereIsFoundByItsMapAndJoined()
+	{
+		PhotonManager photon = PhotonManager.GetInstance();
+		RoomInfo[] found = null;
+		bool joined = false;
+		photon.OnJoinedLobbyCallback += () => photon.GetFilteredRoomList(new Hashtable { { "MapName", "ware" }, { "DisplayFullRooms", false } });
+		photon.OnFilteringRoomListCompleted += rooms => { found = rooms; if (rooms.Length > 0) photon.JoinRoomByName(rooms[0].name); };
+		photon.OnJoinedRoomCallback += () => joined = true;
+		PhotonCloud.HostRoom("Other", true, true, 8, new ExitGames.Client.Photon.Hashtable { { "MapName", "Beach" }, { "Password", "" } }, new[] { "MapName", "Password" });
+		PhotonCloud.HostRoom("Arena", true, true, 8, new ExitGames.Client.Photon.Hashtable { { "MapName", "Warehouse" }, { "Password", "" } }, new[] { "MapName", "Password" });
+		photon.ConnectToPhoton();
+
+		Assert.True(UnityHost.RunUntil(() => joined, 120));
+		Assert.Equal("Arena", Assert.Single(found).name);
+		Assert.Equal("Arena", PhotonNetwork.room.name);
+		Assert.False(PhotonNetwork.isMasterClient);
+		Assert.Equal(2, PhotonNetwork.room.playerCount);
+	}
+
+	static void SetField(object target, string name, object value)
+	{
+		target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
+	}
+}
