@@ -4,7 +4,6 @@
 // to the active object of that name, as a button's UIButtonMessage would.
 using System;
 using System.Collections.Concurrent;
-using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using UnityEngine;
@@ -19,21 +18,14 @@ public static class Program
 			root = Path.GetDirectoryName(root);
 		UnityHost.Init(Path.Combine(root, "Resources"), Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS"));
 
-		// The menu scene: the popups' builder with its background, and the menu whose Start connects GameData.
-		GameObject popups = new GameObject("PopupBuilder");
-		popups.SetActive(false);
-		GameObject background = new GameObject("PopupBackground");
-		background.transform.parent = popups.transform;
-		popups.AddComponent<PopupBuilder>().popupBackground = background;
-		popups.SetActive(true);
-		new GameObject("MainMenu").AddComponent<HC_MainMenu>();
+		CreateMenuScene();
 
 		ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
 		Thread reader = new Thread(() => { string line; while ((line = Console.ReadLine()) != null) lines.Enqueue(line); });
 		reader.IsBackground = true;
 		reader.Start();
 
-		Stopwatch clock = Stopwatch.StartNew();
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
 		for (int frame = 0; frames < 0 || frame < frames; frame++)
 		{
 			string command;
@@ -50,7 +42,19 @@ public static class Program
 		return 0;
 	}
 
-	static void Deliver(string command)
+	// The menu scene: the popups' builder with its background, and the menu whose Start connects GameData.
+	public static void CreateMenuScene()
+	{
+		GameObject popups = new GameObject("PopupBuilder");
+		popups.SetActive(false);
+		GameObject background = new GameObject("PopupBackground");
+		background.transform.parent = popups.transform;
+		popups.AddComponent<PopupBuilder>().popupBackground = background;
+		popups.SetActive(true);
+		new GameObject("MainMenu").AddComponent<HC_MainMenu>();
+	}
+
+	public static void Deliver(string command)
 	{
 		string[] words = command.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length < 2)

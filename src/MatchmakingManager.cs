@@ -75,7 +75,7 @@ public class MatchmakingManager : MonoBehaviour
 
         System.Collections.Hashtable roomOptions = new System.Collections.Hashtable();
         roomOptions.Add("FieldType", "Matchmaking");
-        roomOptions.Add("GameType", levelToLoad.defaultGameType.id.ToString());
+        roomOptions.Add("GameType", levelToLoad.gameTypes[0].id.ToString());
         roomOptions.Add("Map", levelToLoad.name);
         string[] lobbyProps = new string[] { "GameType", "FieldType", "Map" };
         PhotonNetwork.CreateRoom(null, true, true, maxPlayerCount, roomOptions, lobbyProps);        

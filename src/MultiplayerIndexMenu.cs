@@ -231,7 +231,7 @@ public class MultiplayerIndexMenu : MonoBehaviour
 		if (PhotonNetwork.insideLobby)
 		{
 			PhotonNetwork.player.name = GameData.GetInstance().datas.player.pseudo;
-			MatchmakingSystem.Instance.InitializeMatchmaking();
+			SAB_MatchmakingManager.Instance.InitializeMatchmaking();
 		}
 	}
 

@@ -278,7 +278,7 @@ public class SoloMenuLand : MonoBehaviour
 	{
 		SoloLevelData data = linkedLand.GetLevelWithID((int)_levelId);
 		GameData.GetInstance().SendJoinGame();
-		Loader.GetInstance().LoadMap(data.sceneName, linkedLand.name + " " + _Loc.Get("level") + " " + data.id, string.Empty, Loader.LoadingTypes.Menu, linkedLand.id, string.Empty);
+		Loader.GetInstance().LoadMap(data.sceneName, linkedLand.name + " " + _Loc.Get("level") + " " + data.id, string.Empty, Loader.LoadingTypes.Menu, linkedLand.id, string.Empty, false);
 	}
 
 	//-------------------------------------------------------------------------/ 

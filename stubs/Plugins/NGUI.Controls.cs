@@ -217,3 +217,25 @@ public class UIPopupList : MonoBehaviour
 		}
 	}
 }
+
+// A text field: the text typed while it is selected reaches it as OnInput (from the host or a test)
+// and goes to its label; the label's first text is a placeholder that the first input replaces.
+public class UIInput : MonoBehaviour
+{
+	public UILabel label;
+
+	bool mTyped;
+
+	void OnInput(string input)
+	{
+		if (label == null) return;
+		string text = mTyped ? label.text : "";
+		foreach (char c in input)
+		{
+			if (c == '\b') { if (text.Length > 0) text = text.Substring(0, text.Length - 1); }
+			else text += c;
+		}
+		label.text = text;
+		mTyped = true;
+	}
+}

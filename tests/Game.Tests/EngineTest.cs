@@ -9,12 +9,13 @@ using Xunit;
 public abstract class EngineTest
 {
 	public static readonly string Root = FindRoot();
+	protected static readonly string PlayerPrefsPath = Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Environment.ProcessId + ".txt");
 
 	protected EngineTest()
 	{
 		UnityHost.Reset();
 		UnityHost.rethrowExceptions = true;
-		UnityHost.Init(Path.Combine(Root, "Resources"), Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Environment.ProcessId + ".txt"));
+		UnityHost.Init(Path.Combine(Root, "Resources"), PlayerPrefsPath);
 		PlayerPrefs.DeleteAll();
 	}
 

@@ -1,0 +1,195 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Log in, load the data, buy and equip, through GameData against the web-service stand-in.
+public abstract class ServerTest : EngineTest, IDisposable
+{
+	readonly Webservice server;
+	protected int loads;
+
+	protected ServerTest(bool maintenance)
+	{
+		server = new Webservice(maintenance);
+		GameData.OnEndLoadDatas = () => loads++;
+	}
+
+	public void Dispose()
+	{
+		GameData.OnEndLoadDatas = null;
+		server.Dispose();
+	}
+
+	// The popup of exactly that type (ChoicePopup and LoginPopup are ValidationPopups too).
+	protected static T WaitFor<T>() where T : Popup
+	{
+		T found = null;
+		Assert.True(UnityHost.RunUntil(() => (found = Find<T>()) != null, 600), typeof(T).Name + " never came");
+		return found;
+	}
+
+	protected static T Find<T>() where T : Popup
+	{
+		return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(p => p.GetType() == typeof(T));
+	}
+
+	protected void WaitForLoad(int count)
+	{
+		Assert.True(UnityHost.RunUntil(() => loads == count, 600), "the data never loaded");
+	}
+
+	protected static void Type(string field, string text)
+	{
+		Program.Deliver(field + " OnInput " + text);
+	}
+
+	protected GameData CreateAccount(string mail, string pseudo)
+	{
+		Program.CreateMenuScene();
+		WaitFor<ChoicePopup>().SendMessage("Cancel");
+		WaitFor<AccountPopup>();
+		Type("Email", mail);
+		Type("Login", pseudo);
+		Type("Password", "secret1");
+		Type("PasswordCheck", "secret1");
+		Program.Deliver("AccountPopup(Clone) Validate");
+		WaitForLoad(1);
+		return GameData.GetInstance();
+	}
+}
+
+public class GameDataTests : ServerTest
+{
+	public GameDataTests() : base(false) { }
+
+	[Fact]
+	public void ANewDeviceAsGuestLoadsTheCatalogue()
+	{
+		Program.CreateMenuScene();
+		WaitFor<ChoicePopup>().SendMessage("Guest");
+		WaitForLoad(1);
+
+		GameData data = GameData.GetInstance();
+		Assert.True(data.IsGuest);
+		Assert.StartsWith("Guest", data.datas.player.pseudo);
+		Assert.Equal(3, data.datas.listBalls.Count);
+		Assert.Equal(4, data.datas.listGameTypes.Count);
+		Assert.Equal(500, data.datas.player.XFPD);
+		Assert.Equal("", PlayerPrefs.GetString("email"));
+	}
+
+	[Fact]
+	public void ANewAccountLoadsTheCatalogueAndLogsInAgainOnTheNextStart()
+	{
+		GameData data = CreateAccount("ann@example.com", "Ann");
+		Assert.False(data.IsGuest);
+		Assert.Equal("Ann", data.datas.player.pseudo);
+		Assert.Equal(5, data.datas.GetEquipedItems().Count);
+		Assert.Equal("ann@example.com", PlayerPrefs.GetString("email"));
+
+		UnityHost.Reset(); // the next start, with the same PlayerPrefs file
+		UnityHost.Init(System.IO.Path.Combine(Root, "Resources"), PlayerPrefsPath);
+		Program.CreateMenuScene();
+		WaitForLoad(2);
+		Assert.Null(Find<ChoicePopup>());
+		Assert.Equal("Ann", GameData.GetInstance().datas.player.pseudo);
+	}
+
+	[Fact]
+	public void AWrongPasswordIsRefusedAndLeadsBackToTheChoice()
+	{
+		CreateAccount("bob@example.com", "Bob");
+		PlayerPrefs.DeleteAll();
+		UnityHost.Reset();
+		UnityHost.Init(System.IO.Path.Combine(Root, "Resources"), PlayerPrefsPath);
+		Program.CreateMenuScene();
+		WaitFor<ChoicePopup>().SendMessage("Validate");
+		WaitFor<LoginPopup>();
+		Type("Email", "bob@example.com");
+		Type("Password", "wrong12");
+		Program.Deliver("LoginPopup(Clone) Validate");
+
+		ValidationPopup refusal = WaitFor<ValidationPopup>();
+		Assert.Equal(Localization.instance.Get("WrongPassword"), refusal.message.text);
+		refusal.SendMessage("Validate");
+		WaitFor<ChoicePopup>();
+		Assert.Equal(1, loads);
+	}
+
+	[Fact]
+	public void BuysAndEquipsChangeTheAccountOnTheServerAndInTheGame()
+	{
+		GameData data = CreateAccount("cid@example.com", "Cid");
+		int successes = 0;
+		data.OnBuyBallsSuccess += () => successes++;
+		data.OnBuyEquipmentSuccess += id => successes++;
+		data.OnBuyColorSuccess += (id, color) => successes++;
+		data.OnEquipItemSuccess += (id, color) => successes++;
+		data.OnEquipBallsSuccess += () => successes++;
+
+		data.BuyBalls(2);
+		Assert.True(UnityHost.RunUntil(() => successes == 1, 300));
+		Assert.Equal(350, data.datas.player.XFPD);
+		Assert.Equal(2, data.datas.player.CurrentBall.id);
+
+		data.BuyEquipment(5);
+		Assert.True(UnityHost.RunUntil(() => successes == 2, 300));
+		Assert.True(data.datas.GetEquipmentById(5).owned);
+		data.BuyColor(5, 3);
+		Assert.True(UnityHost.RunUntil(() => successes == 3, 300));
+		data.EquipItem(5, 4, 3);
+		Assert.True(UnityHost.RunUntil(() => successes == 4, 300));
+		data.EquipBalls(1);
+		Assert.True(UnityHost.RunUntil(() => successes == 5, 300));
+		data.SendJoinGame();
+		Assert.True(UnityHost.RunUntil(() => data.datas.player.AirActual == 9, 300));
+		data.SendBuyFillInAir();
+		Assert.True(UnityHost.RunUntil(() => data.datas.player.AirActual == 10, 300));
+		Assert.Equal(8, data.datas.player.Gold);
+		Assert.Equal(10, data.datas.player.XFPD);
+		Assert.Null(Find<ValidationPopup>());
+
+		UnityHost.Reset(); // the server kept it all
+		UnityHost.Init(System.IO.Path.Combine(Root, "Resources"), PlayerPrefsPath);
+		Program.CreateMenuScene();
+		WaitForLoad(2);
+		SaveDataContainer saved = GameData.GetInstance().datas;
+		Assert.Equal(10, saved.player.XFPD);
+		Assert.Equal(8, saved.player.Gold);
+		Assert.Equal(1, saved.player.CurrentBall.id);
+		Assert.Contains(saved.GetEquipedItems(), e => e.id == 5 && e.GetActualCurrentColor().equipmentColor.id == 3);
+		Assert.DoesNotContain(saved.GetEquipedItems(), e => e.id == 4);
+	}
+
+	[Fact]
+	public void ABuyThatCantBePaidReachesTheErrorPathAndChangesNothing()
+	{
+		GameData data = CreateAccount("dee@example.com", "Dee");
+		bool bought = false;
+		data.OnBuyEquipmentSuccess += id => bought = true;
+
+		data.BuyEquipment(2);
+		ValidationPopup refusal = WaitFor<ValidationPopup>();
+		Assert.Equal("not enough money", refusal.message.text);
+		Assert.False(bought);
+		Assert.Equal(500, data.datas.player.XFPD);
+		Assert.False(data.datas.GetEquipmentById(2).owned);
+	}
+}
+
+public class MaintenanceTests : ServerTest
+{
+	public MaintenanceTests() : base(true) { }
+
+	[Fact]
+	public void AMaintenanceAnswerStopsTheLoad()
+	{
+		Program.CreateMenuScene();
+		ValidationPopup notice = WaitFor<ValidationPopup>();
+		UnityHost.RunFrames(60);
+		Assert.Null(Find<ChoicePopup>());
+		Assert.Equal(Localization.instance.Get("Maintenance"), notice.title.text);
+		Assert.Null(Find<LoginPopup>());
+	}
+}
