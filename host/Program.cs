@@ -32,6 +32,7 @@ public static class Program
 			while (lines.TryDequeue(out command))
 				Deliver(command);
 			UnityHost.RunFrame();
+			ShowNewPopups();
 			if (UnityHost.quitRequested)
 				break;
 			int wait = (int)((frame + 1) * 1000L / 60 - clock.ElapsedMilliseconds);
@@ -52,6 +53,16 @@ public static class Program
 		popups.AddComponent<PopupBuilder>().popupBackground = background;
 		popups.SetActive(true);
 		new GameObject("MainMenu").AddComponent<HC_MainMenu>();
+	}
+
+	static readonly System.Collections.Generic.HashSet<Popup> shown = new System.Collections.Generic.HashSet<Popup>();
+
+	// What the screen would show: each popup that opens, by the name its buttons are sent to.
+	static void ShowNewPopups()
+	{
+		foreach (Popup popup in UnityEngine.Object.FindObjectsOfType<Popup>())
+			if (shown.Add(popup))
+				Console.WriteLine("Popup: " + popup.name + " | " + (popup.title != null ? popup.title.text : "") + " | " + (popup.message != null ? popup.message.text : ""));
 	}
 
 	public static void Deliver(string command)

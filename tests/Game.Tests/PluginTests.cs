@@ -30,6 +30,28 @@ public class PluginTests : EngineTest
 	}
 
 	[Fact]
+	public void AButtonClickValidatesAPopupAndRunsItsCallback()
+	{
+		GameObject builder = new GameObject("PopupBuilder");
+		builder.SetActive(false);
+		builder.AddComponent<PopupBuilder>().popupBackground = new GameObject("Background");
+		builder.SetActive(true);
+		object validated = null;
+		ValidationPopup popup = PopupBuilder.GetInstance().CreateValidationPopup();
+		popup.Init("Title", "Text", parameter => validated = parameter, "ok", null, null);
+		GameObject button = NGUITools.AddChild(popup.gameObject);
+		UIButtonMessage message = button.AddComponent<UIButtonMessage>();
+		message.target = popup.gameObject;
+		message.functionName = "Validate";
+
+		UICamera.Click(button);
+		UnityHost.RunFrame();
+
+		Assert.Equal("ok", validated);
+		Assert.True(popup == null);
+	}
+
+	[Fact]
 	public void TipsAreCountedFromTheLanguageFileAndAnAbsentKeyComesBackAsItself()
 	{
 		Assert.Equal(2, TipsManager.GetNumberOfTips());
