@@ -80,6 +80,24 @@ public class GameDataTests : ServerTest
 	}
 
 	[Fact]
+	public void TheMenuCoroutineGivesAirBackEveryTenMinutes()
+	{
+		Program.CreateMenuScene();
+		WaitFor<ChoicePopup>().SendMessage("Guest");
+		WaitForLoad(1);
+		PlayerData player = GameData.GetInstance().datas.player;
+		player.AirActual = 7;
+		player.lastPlayerAirUpdate = DateTime.Now.AddMinutes(-25);
+
+		GameData.GetInstance().StartMenuCoroutines();
+		UnityHost.RunFrames(2);
+		Assert.Equal(9, player.AirActual);
+		UnityHost.RunFrames(120);
+		Assert.Equal(9, player.AirActual);
+		Assert.InRange(player.lastPlayerAirUpdate, DateTime.Now.AddMinutes(-6), DateTime.Now.AddMinutes(-4));
+	}
+
+	[Fact]
 	public void ANewAccountLoadsTheCatalogueAndLogsInAgainOnTheNextStart()
 	{
 		GameData data = CreateAccount("ann@example.com", "Ann");
