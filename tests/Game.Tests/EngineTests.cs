@@ -37,4 +37,40 @@ public class EngineTests : EngineTest
 		Assert.True(label.activeSelf);
 		Assert.False(blink.IsInvoking("TurnOff"));
 	}
+
+	[Fact]
+	public void GameDataOutlivesALevelLoadThatTakesTheMenuSceneAway()
+	{
+		GameData data = GameData.GetInstance();
+		GameObject builder = new GameObject("PopupBuilder");
+		builder.AddComponent<PopupBuilder>();
+
+		Application.LoadLevel("Field_Woods");
+		UnityHost.RunFrame();
+
+		Assert.Equal("Field_Woods", Application.loadedLevelName);
+		Assert.True(builder == null);
+		Assert.True(data != null);
+		Assert.Same(data, GameData.GetInstance());
+	}
+
+	[Fact]
+	public void EachPopupCopyPointsAtItsOwnLabels()
+	{
+		GameObject builder = new GameObject("PopupBuilder");
+		builder.SetActive(false);
+		builder.AddComponent<PopupBuilder>().popupBackground = new GameObject("Background");
+		builder.SetActive(true);
+
+		ValidationPopup first = PopupBuilder.GetInstance().CreateValidationPopup();
+		first.Init("First", "One", null, null, null, null);
+		ValidationPopup second = PopupBuilder.GetInstance().CreateValidationPopup();
+		second.Init("Second", "Two", null, null, null, null);
+
+		Assert.Equal("ValidationPopup(Clone)", first.name);
+		Assert.Same(first.transform, first.title.transform.parent);
+		Assert.Same(builder.transform, first.transform.parent);
+		Assert.Equal("First", first.title.text);
+		Assert.Equal("Two", second.message.text);
+	}
 }

@@ -115,6 +115,28 @@ public class GameDataTests : ServerTest
 	}
 
 	[Fact]
+	public void AMailAlreadyUsedIsRefusedAndTheAccountPopupStaysOpen()
+	{
+		CreateAccount("fay@example.com", "Fay");
+		PlayerPrefs.DeleteAll();
+		UnityHost.Reset();
+		UnityHost.Init(System.IO.Path.Combine(Root, "Resources"), PlayerPrefsPath);
+		Program.CreateMenuScene();
+		WaitFor<ChoicePopup>().SendMessage("Cancel");
+		WaitFor<AccountPopup>();
+		Type("Email", "fay@example.com");
+		Type("Login", "Fay2");
+		Type("Password", "secret1");
+		Type("PasswordCheck", "secret1");
+		Program.Deliver("AccountPopup(Clone) Validate");
+
+		Assert.Equal("mail already used", WaitFor<ValidationPopup>().message.text);
+		Assert.NotNull(Find<AccountPopup>());
+		Assert.Equal("", PlayerPrefs.GetString("email"));
+		Assert.Equal(1, loads);
+	}
+
+	[Fact]
 	public void AWrongPasswordIsRefusedAndLeadsBackToTheChoice()
 	{
 		CreateAccount("bob@example.com", "Bob");
