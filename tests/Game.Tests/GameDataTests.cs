@@ -137,6 +137,19 @@ public class GameDataTests : ServerTest
 	}
 
 	[Fact]
+	public void AFacebookLoginThatIsCancelledLeadsBackToTheChoice()
+	{
+		Program.CreateMenuScene();
+		WaitFor<ChoicePopup>().SendMessage("Facebook");
+
+		ValidationPopup refusal = WaitFor<ValidationPopup>();
+		Assert.Equal(Localization.instance.Get("FacebookError"), refusal.message.text);
+		refusal.SendMessage("Validate");
+		WaitFor<ChoicePopup>();
+		Assert.Equal(0, loads);
+	}
+
+	[Fact]
 	public void AWrongPasswordIsRefusedAndLeadsBackToTheChoice()
 	{
 		CreateAccount("bob@example.com", "Bob");
