@@ -43,8 +43,15 @@ public static class Program
 		return 0;
 	}
 
-	// The menu scene: the popups' builder with its background, and the menu whose Start connects GameData.
+	// The menu scene: the popups' builder, and the menu whose Start connects GameData.
 	public static void CreateMenuScene()
+	{
+		CreatePopupBuilder();
+		new GameObject("MainMenu").AddComponent<HC_MainMenu>();
+	}
+
+	// The scene's PopupBuilder with its background (it is set before the builder's Awake reads it).
+	public static GameObject CreatePopupBuilder()
 	{
 		GameObject popups = new GameObject("PopupBuilder");
 		popups.SetActive(false);
@@ -52,7 +59,7 @@ public static class Program
 		background.transform.parent = popups.transform;
 		popups.AddComponent<PopupBuilder>().popupBackground = background;
 		popups.SetActive(true);
-		new GameObject("MainMenu").AddComponent<HC_MainMenu>();
+		return popups;
 	}
 
 	static readonly System.Collections.Generic.HashSet<Popup> shown = new System.Collections.Generic.HashSet<Popup>();

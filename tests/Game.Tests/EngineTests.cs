@@ -57,10 +57,7 @@ public class EngineTests : EngineTest
 	[Fact]
 	public void EachPopupCopyPointsAtItsOwnLabels()
 	{
-		GameObject builder = new GameObject("PopupBuilder");
-		builder.SetActive(false);
-		builder.AddComponent<PopupBuilder>().popupBackground = new GameObject("Background");
-		builder.SetActive(true);
+		GameObject builder = Program.CreatePopupBuilder();
 
 		ValidationPopup first = PopupBuilder.GetInstance().CreateValidationPopup();
 		first.Init("First", "One", null, null, null, null);

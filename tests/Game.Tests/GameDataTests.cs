@@ -44,6 +44,14 @@ public abstract class ServerTest : EngineTest, IDisposable
 		Program.Deliver(field + " OnInput " + text);
 	}
 
+	// The next start of the game: a new scene, the same PlayerPrefs file, the same server.
+	protected static void NextStart()
+	{
+		UnityHost.Reset();
+		UnityHost.Init(System.IO.Path.Combine(Root, "Resources"), PlayerPrefsPath);
+		Program.CreateMenuScene();
+	}
+
 	protected GameData CreateAccount(string mail, string pseudo)
 	{
 		Program.CreateMenuScene();
@@ -106,9 +114,7 @@ public class GameDataTests : ServerTest
 		Assert.Equal(5, data.datas.GetEquipedItems().Count);
 		Assert.Equal("ann@example.com", PlayerPrefs.GetString("email"));
 
-		UnityHost.Reset(); // the next start, with the same PlayerPrefs file
-		UnityHost.Init(System.IO.Path.Combine(Root, "Resources"), PlayerPrefsPath);
-		Program.CreateMenuScene();
+		NextStart();
 		WaitForLoad(2);
 		Assert.Null(Find<ChoicePopup>());
 		Assert.Equal("Ann", GameData.GetInstance().datas.player.pseudo);
@@ -119,9 +125,7 @@ public class GameDataTests : ServerTest
 	{
 		CreateAccount("fay@example.com", "Fay");
 		PlayerPrefs.DeleteAll();
-		UnityHost.Reset();
-		UnityHost.Init(System.IO.Path.Combine(Root, "Resources"), PlayerPrefsPath);
-		Program.CreateMenuScene();
+		NextStart();
 		WaitFor<ChoicePopup>().SendMessage("Cancel");
 		WaitFor<AccountPopup>();
 		Type("Email", "fay@example.com");
@@ -154,9 +158,7 @@ public class GameDataTests : ServerTest
 	{
 		CreateAccount("bob@example.com", "Bob");
 		PlayerPrefs.DeleteAll();
-		UnityHost.Reset();
-		UnityHost.Init(System.IO.Path.Combine(Root, "Resources"), PlayerPrefsPath);
-		Program.CreateMenuScene();
+		NextStart();
 		WaitFor<ChoicePopup>().SendMessage("Validate");
 		WaitFor<LoginPopup>();
 		Type("Email", "bob@example.com");
@@ -203,9 +205,7 @@ public class GameDataTests : ServerTest
 		Assert.Equal(10, data.datas.player.XFPD);
 		Assert.Null(Find<ValidationPopup>());
 
-		UnityHost.Reset(); // the server kept it all
-		UnityHost.Init(System.IO.Path.Combine(Root, "Resources"), PlayerPrefsPath);
-		Program.CreateMenuScene();
+		NextStart(); // the server kept it all
 		WaitForLoad(2);
 		SaveDataContainer saved = GameData.GetInstance().datas;
 		Assert.Equal(10, saved.player.XFPD);

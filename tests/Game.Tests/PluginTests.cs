@@ -32,10 +32,7 @@ public class PluginTests : EngineTest
 	[Fact]
 	public void AButtonClickValidatesAPopupAndRunsItsCallback()
 	{
-		GameObject builder = new GameObject("PopupBuilder");
-		builder.SetActive(false);
-		builder.AddComponent<PopupBuilder>().popupBackground = new GameObject("Background");
-		builder.SetActive(true);
+		Program.CreatePopupBuilder();
 		object validated = null;
 		ValidationPopup popup = PopupBuilder.GetInstance().CreateValidationPopup();
 		popup.Init("Title", "Text", parameter => validated = parameter, "ok", null, null);
