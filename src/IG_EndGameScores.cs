@@ -42,7 +42,7 @@ public class IG_EndGameScores : IG_Base
         Dictionary<int, ScoreDragPanel> dic = blueScores;
         UITable grid = blueScoreboardGrid;
 
-        if (_team == PlayerParams.Team.RED)
+        if (_team == PlayerParams.Team.Red)
         {
             dic = redScores;
             grid = redScoreboardGrid;
@@ -63,7 +63,7 @@ public class IG_EndGameScores : IG_Base
 
         Dictionary<int, ScoreDragPanel> dic = blueScores;
 
-        if (_team == PlayerParams.Team.RED)
+        if (_team == PlayerParams.Team.Red)
         {
             dic = redScores;
         }

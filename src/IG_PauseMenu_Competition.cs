@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using PlayerParams;
+using static PlayerParams;
 using UnityEngine;
 
 public class IG_PauseMenu_Competition : IG_Base

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using static PlayerParams;
 
 public class IG_PauseMenu_TeamDeathmatch : IG_Base
 {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using PlayerParams;
+using static PlayerParams;
 using UnityEngine;
 
 public class IG_SAB_GUI : IG_Base

@@ -1,0 +1,250 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+// The competition match (game type 1): two teams play rounds. A round is won by putting every player of the other
+// team out, or by pressing the other team's buzzer; when the round's time is over, the team with more players left
+// wins it, and an even count is a draw. The first team to win gameScoreToWin rounds wins the match, or the team
+// ahead when the match's time is over. The master client decides the end of each round and tells every client.
+[RequireComponent(typeof(PhotonView))]
+public class Competition : GameMode
+{
+	public delegate void CompetitionEvent();
+	public CompetitionEvent OnRoundCountdownChange;
+	public CompetitionEvent OnRoundCountdownEnd;
+	public CompetitionEvent OnEndRound;
+	public CompetitionEvent OnWinGame;
+	public CompetitionEvent OnLoseGame;
+
+	public int roundCountdownLength = 3;
+	public float delayBetweenRounds = 5f;
+	private float maxRoundDuration = 180f;
+	private float maxGameDuration = 600f;
+	private int gameScoreToWin = 3;
+
+	private PhotonView m_PhotonView;
+	private Dictionary<int, PlayerParams.Team> teams = new Dictionary<int, PlayerParams.Team>();
+	private Dictionary<int, GameObject> characters = new Dictionary<int, GameObject>();
+	private HashSet<int> outPlayers = new HashSet<int>();
+	private Dictionary<int, int> hits = new Dictionary<int, int>();
+	private Dictionary<int, int> outs = new Dictionary<int, int>();
+	private Dictionary<int, int> actions = new Dictionary<int, int>();
+	private int blueScore, redScore;
+	private int round;
+	private int roundCountdown;
+	private bool roundRunning;
+	private double roundStartTime;
+	private double gameStartTime;
+	public PlayerParams.Team winner = PlayerParams.Team.None;
+
+	protected override void Awake()
+	{
+		base.Awake();
+		m_PhotonView = GetComponent<PhotonView>();
+		m_PhotonView.viewID = PhotonViewManager.ManualIDs.gameMode;
+	}
+
+	private void Start()
+	{
+		GameTypeData data = GameData.GetInstance().datas.GetGameType(UIGameMode.GameMode.Competition);
+		maxRoundDuration = data.maxRoundDuration;
+		maxGameDuration = data.maxGameDuration;
+		gameScoreToWin = data.gameScoreToWin;
+	}
+
+	#region Players
+	public override void StartInitPlayers()
+	{
+		gameStartTime = PhotonNetwork.time;
+		foreach (PhotonPlayer player in PhotonNetwork.playerList)
+		{
+			GameObject character = GetPlayerGameObject(player.ID);
+			if (character == null)
+				continue;
+			PlayerParams playerParams = character.GetComponent<PlayerParams>();
+			playerParams.pseudo = player.name;
+			teams[player.ID] = playerParams.actualTeam;
+		}
+		if (PhotonNetwork.isMasterClient)
+			NextRound();
+	}
+
+	public override GameObject GetPlayerGameObject(int playerID)
+	{
+		GameObject character;
+		if (characters.TryGetValue(playerID, out character) && character != null)
+			return character;
+		foreach (PlayerParams playerParams in FindObjectsOfType<PlayerParams>())
+		{
+			PhotonView view = playerParams.GetComponent<PhotonView>();
+			if (view != null && view.ownerId == playerID)
+				return characters[playerID] = playerParams.gameObject;
+		}
+		return null;
+	}
+
+	public override bool PlayerLeaveGame(int playerID)
+	{
+		teams.Remove(playerID);
+		characters.Remove(playerID);
+		outPlayers.Remove(playerID);
+		if (GameEnded || round == 0)
+			return false;
+		if (AliveCount(PlayerParams.Team.Blue) + OutCount(PlayerParams.Team.Blue) == 0)
+			EndGame(PlayerParams.Team.Red);
+		else if (AliveCount(PlayerParams.Team.Red) + OutCount(PlayerParams.Team.Red) == 0)
+			EndGame(PlayerParams.Team.Blue);
+		return GameEnded;
+	}
+
+	public PlayerParams.Team GetTeamOfPlayer(int playerID)
+	{
+		PlayerParams.Team team;
+		return teams.TryGetValue(playerID, out team) ? team : PlayerParams.Team.None;
+	}
+
+	private int AliveCount(PlayerParams.Team team)
+	{
+		return teams.Count(t => t.Value == team && !outPlayers.Contains(t.Key));
+	}
+
+	private int OutCount(PlayerParams.Team team)
+	{
+		return teams.Count(t => t.Value == team && outPlayers.Contains(t.Key));
+	}
+
+	private static int Get(Dictionary<int, int> counts, int playerID)
+	{
+		int count;
+		return counts.TryGetValue(playerID, out count) ? count : 0;
+	}
+	#endregion
+
+	#region Rounds
+	private void NextRound()
+	{
+		m_PhotonView.RPC("StartRound", PhotonTargets.All, round + 1);
+	}
+
+	[RPC]
+	private void StartRound(int _round)
+	{
+		round = _round;
+		outPlayers.Clear();
+		roundCountdown = roundCountdownLength;
+		InvokeRepeating("RoundCountdown", 0f, 1f);
+	}
+
+	private void RoundCountdown()
+	{
+		if (roundCountdown > 0)
+		{
+			if (OnRoundCountdownChange != null) OnRoundCountdownChange();
+			roundCountdown--;
+			return;
+		}
+		CancelInvoke("RoundCountdown");
+		roundStartTime = PhotonNetwork.time;
+		roundRunning = true;
+		if (OnRoundCountdownEnd != null) OnRoundCountdownEnd();
+	}
+
+	private void Update()
+	{
+		if (roundRunning && PhotonNetwork.isMasterClient && PhotonNetwork.time - roundStartTime >= maxRoundDuration)
+		{
+			int blueAlive = AliveCount(PlayerParams.Team.Blue);
+			int redAlive = AliveCount(PlayerParams.Team.Red);
+			SendEndRound(blueAlive > redAlive ? PlayerParams.Team.Blue : redAlive > blueAlive ? PlayerParams.Team.Red : PlayerParams.Team.None);
+		}
+	}
+
+	private void SendEndRound(PlayerParams.Team team)
+	{
+		roundRunning = false;
+		m_PhotonView.RPC("EndRound", PhotonTargets.All, (int)team);
+	}
+
+	[RPC]
+	private void EndRound(int _team)
+	{
+		PlayerParams.Team team = (PlayerParams.Team)_team;
+		roundRunning = false;
+		CancelInvoke("RoundCountdown");
+		if (team == PlayerParams.Team.Blue)
+			blueScore++;
+		else if (team == PlayerParams.Team.Red)
+			redScore++;
+		if (OnEndRound != null) OnEndRound();
+
+		if (blueScore >= gameScoreToWin || redScore >= gameScoreToWin || PhotonNetwork.time - gameStartTime >= maxGameDuration)
+			EndGame(blueScore > redScore ? PlayerParams.Team.Blue : redScore > blueScore ? PlayerParams.Team.Red : PlayerParams.Team.None);
+		else if (PhotonNetwork.isMasterClient)
+			Invoke("NextRound", delayBetweenRounds);
+	}
+
+	private void EndGame(PlayerParams.Team team)
+	{
+		GameEnded = true;
+		roundRunning = false;
+		CancelInvoke();
+		winner = team;
+		if (team != PlayerParams.Team.None && team == GetTeamOfPlayer(PhotonNetwork.player.ID))
+		{
+			if (OnWinGame != null) OnWinGame();
+		}
+		else if (OnLoseGame != null)
+			OnLoseGame();
+	}
+	#endregion
+
+	#region Hits and buzzers
+	public override bool CanPlayerBeHit(GameObject playerHit, GameObject shooter)
+	{
+		PhotonView hitView = playerHit.GetComponent<PhotonView>();
+		PhotonView shooterView = shooter.GetComponent<PhotonView>();
+		return roundRunning && !outPlayers.Contains(hitView.ownerId)
+			&& GetTeamOfPlayer(hitView.ownerId) != GetTeamOfPlayer(shooterView.ownerId);
+	}
+
+	public override void OnPlayerHit(int playerHitID, int shooterID)
+	{
+		if (!roundRunning || !outPlayers.Add(playerHitID))
+			return;
+		hits[shooterID] = Get(hits, shooterID) + 1;
+		outs[playerHitID] = Get(outs, playerHitID) + 1;
+
+		if (PhotonNetwork.isMasterClient)
+		{
+			PlayerParams.Team team = GetTeamOfPlayer(playerHitID);
+			if (AliveCount(team) == 0)
+				SendEndRound(team == PlayerParams.Team.Blue ? PlayerParams.Team.Red : PlayerParams.Team.Blue);
+		}
+	}
+
+	public override void SendBuzzerActivation(GameObject player, Buzzer buzzer)
+	{
+		int playerID = player.GetComponent<PhotonView>().ownerId;
+		PlayerParams.Team team = GetTeamOfPlayer(playerID);
+		if (roundRunning && !outPlayers.Contains(playerID) && team != PlayerParams.Team.None && buzzer.team != team)
+			m_PhotonView.RPC("BuzzerPressed", PhotonTargets.All, (int)team);
+	}
+
+	[RPC]
+	private void BuzzerPressed(int _team, PhotonMessageInfo _info)
+	{
+		actions[_info.sender.ID] = Get(actions, _info.sender.ID) + 1;
+		if (PhotonNetwork.isMasterClient && roundRunning)
+			SendEndRound((PlayerParams.Team)_team);
+	}
+	#endregion
+
+	#region Getters
+	public int GetRound() { return round; }
+	public int GetBlueScore() { return blueScore; }
+	public int GetRedScore() { return redScore; }
+	public int GetHits(int playerID) { return Get(hits, playerID); }
+	public int GetOuts(int playerID) { return Get(outs, playerID); }
+	public int GetActions(int playerID) { return Get(actions, playerID); }
+	#endregion
+}
