@@ -169,9 +169,9 @@ public class GM_TeamDeathmatch : GM_Deathmatch
         int killCount = PhotonPropertiesManager.GetPlayerProperty<int>("killcount", player);
         UpdatePauseMenuOnKillCountChanged(player, killCount);
 
-        if (PhotonPropertiesManager.GetPlayerProperty<int>("killcount", player) != 0)
+        if (player.isLocal && PhotonPropertiesManager.GetPlayerProperty<int>("killcount", player) != 0)
         {
-            //On augmente le score de l'équipe associée au joueur
+            //On augmente le score de l'équipe associée au joueur, une fois : sur le client du tireur
             if (playerteam == PlayerParams.Team.Blue)
                 PhotonPropertiesManager.UpdateRoomProperty("blue", PhotonPropertiesManager.Operation.ADD, 1);
             else

@@ -97,7 +97,7 @@ public class IG_EndGameScores : IG_Base
     public void SetRemainingTime(float _value)
     {
         int min = (int)(_value / 60f);
-        float sec = _value - (min * 60f);
+        float sec = Mathf.Floor(_value - (min * 60f));
         remainingTime.text = min.ToString("00") + ":" + sec.ToString("00");
     }
 }

@@ -46,7 +46,7 @@ public class IG_EndGameScores_Deathmatch : IG_Base
     {
         float elapsedTime = gmDeathmatch.GetTotalGameTime();
         int min = (int)(elapsedTime / 60f);
-        float sec = elapsedTime - (min * 60f);
+        float sec = Mathf.Floor(elapsedTime - (min * 60f));
         elapsedTimeLabel.text = min.ToString("00") + ":" + sec.ToString("00");
     }
 

@@ -95,7 +95,7 @@ public class IG_EndGameScores_TeamDeathmatch : IG_Base
     {
         float totalGameTime = gmTeamDeathmatch.GetTotalGameTime();
         int minTotal = (int)(totalGameTime / 60);
-        float secs = totalGameTime - (minTotal * 60);
+        float secs = Mathf.Floor(totalGameTime - (minTotal * 60));
         elapsedTimeLabel.text = minTotal.ToString("00") + ":" + secs.ToString("00");
     }
 

@@ -12,6 +12,7 @@ public class IG_MatchmakingReplay : IG_Base {
 
 	public override void Show() {
 		base.Show();
+		OnMenuHidden();
 		SAB_MatchmakingManager.Instance.InitializeMatchmaking();
 		SAB_MatchmakingManager.Instance.OnTimerUpdated += SetCountdownTimer;
 		InvokeRepeating("ChangeTips", 0.01f, 15);

@@ -30,9 +30,8 @@ public class IG_OptionMenu : IG_Base
     void Awake()
     {
         _AG = AG_AudioEngineSingleton.GetInstance();
-        // The stored flag is passed straight to cutAllSound, the same call SetSoundState makes, so
-        // the mixer starts in the saved state.
-        _AG.getMixer().cutAllSound(bool.Parse(PlayerPrefs.GetString("SoundState", false.ToString())));
+        // The stored flag means "sound on", as in SettingsMenu, so the mixer starts in the saved state.
+        _AG.getMixer().cutAllSound(!bool.Parse(PlayerPrefs.GetString("SoundState", true.ToString())));
 
         // Persistent UI Volumes 
         _AG.setBusVolume("ambiance_bus", AGp_Bus.GainType.GlobalUserGain, 1, (float)PlayerPrefs.GetFloat("VolumeFxs", 1));
@@ -502,7 +501,7 @@ public class IG_OptionMenu : IG_Base
     void SetSoundState(bool _state)
     {
         currentSoundState = _state;
-        _AG.getMixer().cutAllSound(_state);
+        _AG.getMixer().cutAllSound(!_state);
     }
 
   #region Audio Setup

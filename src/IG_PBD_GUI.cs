@@ -75,9 +75,8 @@ public class IG_PBD_GUI : IG_Base
 		// 125 / 60 = 2.
 		int secondes = (int)_value / 60;
 		//Remaining seconds:
-		float seconds = _value - (secondes * 60);  // slightly more accurate (fractional) seconds
+		float seconds = Mathf.Floor(_value - (secondes * 60));  // whole seconds, so 119.6 s gives "01:59"
 		
-		// The fractional seconds are rounded by the format; for 125.4 s this gives 5.4 → "02:05".
 		remainingTime.text = secondes.ToString("00")+":"+ seconds.ToString("00");
 	}
 

@@ -101,7 +101,7 @@ public class IG_PauseMenu_Competition : IG_Base
         if (_value > 0)
         {
             int t_min = (int)(_value / 60);
-            float t_sec = _value - t_min * 60;
+            float t_sec = Mathf.Floor(_value - t_min * 60);
 
             remainingTime.text = t_min.ToString("00") + ":" + t_sec.ToString("00");
         }

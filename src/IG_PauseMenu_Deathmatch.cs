@@ -32,7 +32,7 @@ public class IG_PauseMenu_Deathmatch : IG_Base
         UpdateScoreBoard();
     }
 
-    public override void Hide(bool _keepVisible)
+    public override void Hide(bool _keepVisible = false)
     {
         base.Hide(_keepVisible);
         isVisible = false;
@@ -59,7 +59,7 @@ public class IG_PauseMenu_Deathmatch : IG_Base
         if (_value > 0)
         {
             int t_min = (int)(_value / 60);
-            float t_sec = _value - t_min * 60;
+            float t_sec = Mathf.Floor(_value - t_min * 60);
 
             remainingTime.text = t_min.ToString("00") + ":" + t_sec.ToString("00");
         }

@@ -92,7 +92,7 @@ public class IG_PauseMenu_TeamDeathmatch : IG_Base
         }
     }
 
-    public override void Hide(bool _keepVisible)
+    public override void Hide(bool _keepVisible = false)
     {
         base.Hide(_keepVisible);
         isVisible = false;
@@ -103,7 +103,7 @@ public class IG_PauseMenu_TeamDeathmatch : IG_Base
         if (_value > 0)
         {
             int t_min = (int)(_value / 60);
-            float t_sec = _value - t_min * 60;
+            float t_sec = Mathf.Floor(_value - t_min * 60);
 
             remainingTime.text = t_min.ToString("00") + ":" + t_sec.ToString("00");
         }

@@ -98,7 +98,7 @@ public class IG_Spectator_Deathmatch : IG_Base
         alivePlayers = gmDeathmatch.GetAlivePlayers();
     }
 
-    public override void Hide(bool _keepVisible)
+    public override void Hide(bool _keepVisible = false)
     {
         base.Hide(_keepVisible);
         CancelInvoke();
