@@ -281,8 +281,8 @@ public abstract class BaseTarget : MonoBehaviour {
 		this._focusRenderer.gameObject.SetActive(true);
 
 		Hashtable _args = new Hashtable();
-		_args.Add("from", 0);
-		_args.Add("to", 1);
+		_args.Add("from", 0f);
+		_args.Add("to", 1f);
 		_args.Add("time", 1f);
 		_args.Add("onupdate", "UpdateFocus");
 		_args.Add("oncomplete", "unFocus");

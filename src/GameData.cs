@@ -164,6 +164,8 @@ public class GameData : MonoBehaviour
 		_com.SendUsedInstantRespawnCallbackError += OnRequestError;
 		_com.ChangeLevelRewardCallback += OnChangeLevelReward;
 		_com.ChangeLevelRewardCallbackError += OnRequestError;
+		_com.SetSoloProgressionCallback += OnSetSoloProgression;
+		_com.SetSoloProgressionCallbackError += OnRequestError;
 		_com.BuyFillInAirCallback += OnBuyFillInAir;
 		_com.BuyFillInAirCallbackError += OnBuyError;
 		_com.SendAchatCallback += OnSendAchat;
@@ -211,6 +213,8 @@ public class GameData : MonoBehaviour
 		_com.SendUsedInstantRespawnCallbackError -= OnRequestError;
 		_com.ChangeLevelRewardCallback -= OnChangeLevelReward;
 		_com.ChangeLevelRewardCallbackError -= OnRequestError;
+		_com.SetSoloProgressionCallback -= OnSetSoloProgression;
+		_com.SetSoloProgressionCallbackError -= OnRequestError;
 		_com.BuyFillInAirCallback -= OnBuyFillInAir;
 		_com.BuyFillInAirCallbackError -= OnBuyError;
 		_com.SendAchatCallback -= OnSendAchat;
@@ -670,6 +674,30 @@ public class GameData : MonoBehaviour
 	public void SendUsedPromo(int _promoId)
 	{
 		GetDataCom().SendUsedPromo(_promoId);
+	}
+
+	public void SendSoloProgression(int _idWorld, int _idMap, int _stars)
+	{
+		GetDataCom().SetSoloProgression(_idWorld, _idMap, _stars);
+	}
+
+	/// <summary>
+	/// The level keeps its best stars; a land finished for the first time gives its reward items.
+	/// </summary>
+	private void OnSetSoloProgression(Dictionary<string, object> _answer)
+	{
+		SoloLandsData _land = datas.GetSoloLandByID(System.Convert.ToInt32(_answer["idWorld"]));
+		_land.GetLevelWithID(System.Convert.ToInt32(_answer["idMap"])).Load((string)_answer["stars"]);
+		_land.UpdateTotalStars();
+		bool _rewardObtained = bool.Parse((string)_answer["rewardObtained"]);
+		if (_rewardObtained && !_land.rewardObtained)
+		{
+			foreach (EquipmentData _item in _land.rewardItems)
+				SetOwned(_item);
+		}
+		_land.rewardObtained = _rewardObtained;
+		datas.player.XFPD = System.Convert.ToInt32(_answer["xfpd"]);
+		datas.player.XP = System.Convert.ToInt32(_answer["xp"]);
 	}
 
 	private void OnRequestError(string _error)

@@ -121,7 +121,7 @@ public class MainMenu : MonoBehaviour {
 
 	public void PlayTutorial()
 	{
-		
+		Loader.GetInstance().LoadMap("Tutorial", "Tutorial", string.Empty, Loader.LoadingTypes.Menu, 0, "Tuto", false);
 	}
 
 	private void Update()

@@ -25,8 +25,8 @@ public class SoloGameRules : MonoBehaviour {
 			return 100.0f;
 
 		for (i = 0; i < targetManagers.Length; i++) {
-			totalTargets += targetManagers[i].GetTotalTargets();
-			hittenTargets += targetManagers[i].GetHittenTargets();
+			totalTargets += targetManagers[i].GetTotalTargetsNumber();
+			hittenTargets += targetManagers[i].GetHitTargetsNumber();
 		}
 
 		pourcent = (float)hittenTargets / (float)totalTargets * 100.0f;

@@ -150,9 +150,9 @@ public class SoloLandsData
 
     public SoloLevelData GetNextLevel(SoloLevelData _level)
     {
-        int nextLevelID = _level.id - 1; //Accès à la liste
+        int nextLevelID = _level.id; //Accès à la liste
 
-        if(nextLevelID < (listLevels.Count + 1))
+        if(nextLevelID < listLevels.Count)
         {
             return listLevels[nextLevelID];
         }

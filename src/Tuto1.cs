@@ -137,8 +137,8 @@ public class Tuto1 : MonoBehaviour {
     public void FadeIn()
     {
         Hashtable fadeInTween = new Hashtable();
-        fadeInTween.Add("from", 1);
-        fadeInTween.Add("to", 0);
+        fadeInTween.Add("from", 1f);
+        fadeInTween.Add("to", 0f);
         fadeInTween.Add("time", 2);
         fadeInTween.Add("delay", 0);
         fadeInTween.Add("easetype", "easeOutCubic");
@@ -149,8 +149,8 @@ public class Tuto1 : MonoBehaviour {
     public void FadeOut()
     {
         Hashtable fadeInTween = new Hashtable();
-        fadeInTween.Add("from", 0);
-        fadeInTween.Add("to", 1);
+        fadeInTween.Add("from", 0f);
+        fadeInTween.Add("to", 1f);
         fadeInTween.Add("time", 2);
         fadeInTween.Add("delay", 0);
         fadeInTween.Add("easetype", "easeOutCubic");
@@ -198,7 +198,7 @@ public class Tuto1 : MonoBehaviour {
     {
         Hashtable fadeInTween = new Hashtable();
         fadeInTween.Add("from", -0.5f);
-        fadeInTween.Add("to", 0);
+        fadeInTween.Add("to", 0f);
         fadeInTween.Add("time", 2f);
         fadeInTween.Add("easetype", "easeOutCubic");
         fadeInTween.Add("onupdate", "UpdateFeedback");
