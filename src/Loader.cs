@@ -185,6 +185,9 @@ public class Loader : MonoBehaviour
         async = Application.LoadLevelAsync(sceneToLoad);
         
         yield return async;
+        // A field loaded for a room gets the manager of the room's game type: the prefab its prefabName names.
+        if (PhotonNetwork.room != null && PhotonNetwork.room.customProperties["GameType"] != null)
+            Instantiate(Resources.Load(GameData.GetInstance().datas.GetGameTypeById(int.Parse((string)PhotonNetwork.room.customProperties["GameType"])).prefabName));
         PhotonNetwork.isMessageQueueRunning = true;
         
         // The waiting scene's UI objects are gone after the load, so the cached references are

@@ -82,7 +82,7 @@ public class GameDataTests : ServerTest
 		Assert.True(data.IsGuest);
 		Assert.StartsWith("Guest", data.datas.player.pseudo);
 		Assert.Equal(3, data.datas.listBalls.Count);
-		Assert.Equal(4, data.datas.listGameTypes.Count);
+		Assert.Equal(5, data.datas.listGameTypes.Count);
 		Assert.Equal(500, data.datas.player.XFPD);
 		Assert.Equal("", PlayerPrefs.GetString("email"));
 	}
