@@ -75,6 +75,23 @@ namespace UnityEngine
 			return clone;
 		}
 
+		// A scene from its built asset: a copy whose top object's children become the scene's root objects, then wake.
+		internal static void CloneScene(GameObject asset)
+		{
+			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+			GameObject top = CloneTree(asset, null, map);
+			foreach (KeyValuePair<object, object> kv in new List<KeyValuePair<object, object>>(map))
+			{
+				Component src = kv.Key as Component;
+				if (src != null && !(src is Transform)) CopyFields(src, (Component)kv.Value, map);
+			}
+			List<Transform> roots = new List<Transform>(top.transform.m_children);
+			top.transform.m_children.Clear();
+			foreach (Transform t in roots) t.m_parent = null;
+			top.DestroyTree();
+			foreach (Transform t in roots) t.m_gameObject.ActivateTree();
+		}
+
 		static GameObject CloneTree(GameObject src, Transform parent, Dictionary<object, object> map)
 		{
 			GameObject dst = new GameObject(src.name, false);

@@ -47,6 +47,19 @@ namespace UnityEngine
 			PlayerPrefs.Init(playerPrefsPath ?? Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS") ?? Path.Combine(".", "PlayerPrefs.txt"));
 		}
 
+		// Builds a scene from a file in the prefab format of Resources.cs: its top object's children become the scene's roots.
+		public static void BuildScene(string file)
+		{
+			GameObject asset = Prefab.Load(file, Path.GetFileNameWithoutExtension(file), "scene|" + file);
+			if (asset != null) Object.CloneScene(asset);
+		}
+
+		// IMGUI as the host types it: the button of that label answers true once; the next text field drawn gives the text
+		public static void ClickGUI(string label) { GUI.s_click = label; }
+		public static void TypeGUI(string text) { GUI.s_typed = text; }
+		// the labels of the IMGUI buttons drawn in the last OnGUI pass
+		public static string[] guiButtons { get { return GUI.s_drawn.ToArray(); } }
+
 		public static void RunFrames(int count, float deltaTime = 1f / 60f)
 		{
 			for (int i = 0; i < count; i++) RunFrame(deltaTime);
@@ -95,6 +108,8 @@ namespace UnityEngine
 			if (s_beforeLateUpdate != null) s_beforeLateUpdate();
 			s_phase = Phase.LateUpdate;
 			CallAll(all, "LateUpdate");
+			GUI.BeginPass();
+			CallAll(all, "OnGUI");
 			s_phase = Phase.EndOfFrame;
 			ResumeCoroutines(Phase.EndOfFrame);
 			s_phase = Phase.Destroy;
@@ -184,6 +199,8 @@ namespace UnityEngine
 			PlayerPrefs.ResetMemory();
 			Resources.ClearCache();
 			Debug.logLines.Clear();
+			GUI.s_click = GUI.s_typed = null;
+			GUI.s_drawn.Clear();
 		}
 	}
 

@@ -1511,6 +1511,26 @@ namespace UnityEngine
 		public static GUISkin skin { get { if (s_Skin == null) s_Skin = new GUISkin(); return s_Skin; } set { s_Skin = value; } }
 		static GUISkin s_Skin;
 
+		// The host's side (UnityHost.ClickGUI/TypeGUI): the button of the clicked label answers true once, the next text
+		// field drawn gives the typed text once; the labels of the buttons drawn in the last pass are kept.
+		internal static string s_click, s_typed;
+		internal static List<string> s_drawn = new List<string>();
+		internal static void BeginPass() { s_drawn.Clear(); }
+		internal static bool Pressed(string label)
+		{
+			s_drawn.Add(label ?? "");
+			if (s_click == null || s_click != label) return false;
+			s_click = null;
+			return true;
+		}
+		internal static string Typed(string text)
+		{
+			if (s_typed == null) return text;
+			string typed = s_typed;
+			s_typed = null;
+			return typed;
+		}
+
 		public static void Label(Rect position, string text) { }
 		public static void Label(Rect position, string text, GUIStyle style) { }
 		public static void Label(Rect position, Texture image) { }
@@ -1522,30 +1542,30 @@ namespace UnityEngine
 		public static void DrawTexture(Rect position, Texture image) { }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { }
-		public static bool Button(Rect position, string text) { return false; }
-		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
-		public static bool Button(Rect position, Texture image) { return false; }
-		public static bool Button(Rect position, Texture image, GUIStyle style) { return false; }
-		public static bool Button(Rect position, GUIContent content) { return false; }
-		public static bool Button(Rect position, GUIContent content, GUIStyle style) { return false; }
-		public static bool RepeatButton(Rect position, string text) { return false; }
+		public static bool Button(Rect position, string text) { return Pressed(text); }
+		public static bool Button(Rect position, string text, GUIStyle style) { return Pressed(text); }
+		public static bool Button(Rect position, Texture image) { return Pressed(image != null ? image.name : ""); }
+		public static bool Button(Rect position, Texture image, GUIStyle style) { return Pressed(image != null ? image.name : ""); }
+		public static bool Button(Rect position, GUIContent content) { return Pressed(content != null ? content.text : ""); }
+		public static bool Button(Rect position, GUIContent content, GUIStyle style) { return Pressed(content != null ? content.text : ""); }
+		public static bool RepeatButton(Rect position, string text) { return Pressed(text); }
 		public static bool Toggle(Rect position, bool value, string text) { return value; }
 		public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return value; }
 		public static bool Toggle(Rect position, bool value, GUIContent content) { return value; }
 		public static int Toolbar(Rect position, int selected, string[] texts) { return selected; }
 		public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount) { return selected; }
-		public static string TextField(Rect position, string text) { return text; }
-		public static string TextField(Rect position, string text, int maxLength) { return text; }
-		public static string TextField(Rect position, string text, GUIStyle style) { return text; }
-		public static string TextArea(Rect position, string text) { return text; }
-		public static string PasswordField(Rect position, string password, char maskChar) { return password; }
+		public static string TextField(Rect position, string text) { return Typed(text); }
+		public static string TextField(Rect position, string text, int maxLength) { return Typed(text); }
+		public static string TextField(Rect position, string text, GUIStyle style) { return Typed(text); }
+		public static string TextArea(Rect position, string text) { return Typed(text); }
+		public static string PasswordField(Rect position, string password, char maskChar) { return Typed(password); }
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return value; }
 		public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue) { return value; }
 		public static float HorizontalScrollbar(Rect position, float value, float size, float leftValue, float rightValue) { return value; }
-		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) { return clientRect; }
-		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text, GUIStyle style) { return clientRect; }
-		public static Rect Window(int id, Rect clientRect, WindowFunction func, GUIContent content) { return clientRect; }
-		public static Rect ModalWindow(int id, Rect clientRect, WindowFunction func, string text) { return clientRect; }
+		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) { if (func != null) func(id); return clientRect; }
+		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text, GUIStyle style) { if (func != null) func(id); return clientRect; }
+		public static Rect Window(int id, Rect clientRect, WindowFunction func, GUIContent content) { if (func != null) func(id); return clientRect; }
+		public static Rect ModalWindow(int id, Rect clientRect, WindowFunction func, string text) { if (func != null) func(id); return clientRect; }
 		public static void DragWindow() { }
 		public static void DragWindow(Rect position) { }
 		public static void BringWindowToFront(int windowID) { }
@@ -1580,21 +1600,21 @@ namespace UnityEngine
 		public static void Box(string text, params GUILayoutOption[] options) { }
 		public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) { }
 		public static void Box(GUIContent content, params GUILayoutOption[] options) { }
-		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
-		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return false; }
-		public static bool Button(Texture image, params GUILayoutOption[] options) { return false; }
-		public static bool Button(GUIContent content, params GUILayoutOption[] options) { return false; }
-		public static bool RepeatButton(string text, params GUILayoutOption[] options) { return false; }
+		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Pressed(text); }
+		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Pressed(text); }
+		public static bool Button(Texture image, params GUILayoutOption[] options) { return GUI.Pressed(image != null ? image.name : ""); }
+		public static bool Button(GUIContent content, params GUILayoutOption[] options) { return GUI.Pressed(content != null ? content.text : ""); }
+		public static bool RepeatButton(string text, params GUILayoutOption[] options) { return GUI.Pressed(text); }
 		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
 		public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) { return value; }
 		public static int Toolbar(int selected, string[] texts, params GUILayoutOption[] options) { return selected; }
 		public static int Toolbar(int selected, string[] texts, GUIStyle style, params GUILayoutOption[] options) { return selected; }
 		public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options) { return selected; }
-		public static string TextField(string text, params GUILayoutOption[] options) { return text; }
-		public static string TextField(string text, int maxLength, params GUILayoutOption[] options) { return text; }
-		public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) { return text; }
-		public static string TextArea(string text, params GUILayoutOption[] options) { return text; }
-		public static string PasswordField(string password, char maskChar, params GUILayoutOption[] options) { return password; }
+		public static string TextField(string text, params GUILayoutOption[] options) { return GUI.Typed(text); }
+		public static string TextField(string text, int maxLength, params GUILayoutOption[] options) { return GUI.Typed(text); }
+		public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Typed(text); }
+		public static string TextArea(string text, params GUILayoutOption[] options) { return GUI.Typed(text); }
+		public static string PasswordField(string password, char maskChar, params GUILayoutOption[] options) { return GUI.Typed(password); }
 		public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return value; }
 		public static float VerticalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return value; }
 		public static void Space(float pixels) { }
@@ -1613,7 +1633,7 @@ namespace UnityEngine
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style, params GUILayoutOption[] options) { return scrollPosition; }
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, params GUILayoutOption[] options) { return scrollPosition; }
 		public static void EndScrollView() { }
-		public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options) { return screenRect; }
+		public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options) { if (func != null) func(id); return screenRect; }
 	}
 
 	public class GUIUtility

@@ -187,6 +187,7 @@ public class GameDataTests : ServerTest
 		Assert.True(UnityHost.RunUntil(() => successes == 1, 300));
 		Assert.Equal(350, data.datas.player.XFPD);
 		Assert.Equal(2, data.datas.player.CurrentBall.id);
+		WaitFor<ValidationPopup>().SendMessage("Validate"); // the menu's upgrade list tells of it
 
 		data.BuyEquipment(5);
 		Assert.True(UnityHost.RunUntil(() => successes == 2, 300));
