@@ -25,7 +25,7 @@ public class ClickButtonLang : MonoBehaviour {
 	}
 	
 	public void OnClick () {
-		FontSwitcher.lngCode = lngCode;
+		FontSwitcher.SwitchLanguage(lngCode);
 		Localization.instance.currentLanguage = lngName;
 	}
 	

@@ -58,6 +58,16 @@ public class FontSwitcher : MonoBehaviour
     }
 
 
+    /// <summary>
+    /// Hands a language chosen in the settings (ClickButtonLang) on to the scene's fonts.
+    /// </summary>
+    public static void SwitchLanguage(string _lngCode)
+    {
+        lngCode = _lngCode;
+        if (m_instance != null)
+            m_instance.SwitchFont(lngCode == "ru" ? FontType.Cyrilique : lngCode == "ja" || lngCode == "zh" || lngCode == "ko" ? FontType.Oriental : FontType.Latin);
+    }
+
     public void SwitchFont(FontType font)
     {       
         switch (font)

@@ -89,23 +89,23 @@ public class MyProfileMini : MonoBehaviour
 		GameData.GetInstance().datas.player.level = num;
 		LevelLabel.text = "LEVEL [ffa102]" + num;
 		int num5 = 0;
-		if (num >= 1 && num <= 3)
+		if (num >= 1 && num <= 4)
 		{
 			num5 = palier1;
 		}
-		else if (num >= 4 && num <= 10)
+		else if (num >= 5 && num <= 9)
 		{
 			num5 = palier2;
 		}
-		else if (num >= 11 && num <= 20)
+		else if (num >= 10 && num <= 14)
 		{
 			num5 = palier3;
 		}
-		else if (num >= 21 && num <= 30)
+		else if (num >= 15 && num <= 19)
 		{
 			num5 = palier4;
 		}
-		else if (num >= 31 && num <= 40)
+		else if (num >= 20 && num <= 24)
 		{
 			num5 = palier5;
 		}

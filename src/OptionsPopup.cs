@@ -11,7 +11,7 @@ public class OptionsPopup : YesNoPopup
 		if (onValid != null)
 		{		
 			Hashtable ht = new Hashtable();
-			ht.Add("Pseudo", pseudo);
+			ht.Add("Pseudo", pseudo.text);
 			ht.Add("Sensitivity", slider.sliderValue);
 			onValid(ht);
 		}

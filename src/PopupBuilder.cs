@@ -149,13 +149,13 @@ public class PopupBuilder : MonoBehaviour {
 		return popupInstance;
 	}
 	
-	public YesNoPopup CreateShareItemPopup() {
+	public ShareItemPopup CreateShareItemPopup() {
 		GameObject newPopup = NGUITools.AddChild(gameObject, Resources.Load("ShareItemPopup") as GameObject);
 		newPopup.transform.parent = transform;
 		
 		SetDepth(newPopup);				
 
-		YesNoPopup popupInstance = newPopup.GetComponent<YesNoPopup>();
+		ShareItemPopup popupInstance = newPopup.GetComponent<ShareItemPopup>();
 		AddPopup(popupInstance);
 		return popupInstance;
 	}

@@ -10,13 +10,13 @@ public class YesNoPopup : ValidationPopup {
 	[SerializeField] UILabel yesButtonLabel;
 	[SerializeField] UILabel noButtonLabel;
 
-	public void Init(string _title, string _text, ObjectDelegate _onValid, object _validParameter, ObjectDelegate _onCancel, object _cancelParameter
-	                 , ObjectDelegate _onDestroy, object _destroyParameter) {
+	public void Init(string _title, string _text, ObjectDelegate _onValid, object _validParameter = null, ObjectDelegate _onCancel = null, object _cancelParameter = null
+	                 , ObjectDelegate _onDestroy = null, object _destroyParameter = null) {
 		
 		onCancel = _onCancel;
 		cancelParameter = _cancelParameter;
 		
-		Init(_title, _text, _onValid, _validParameter, _onDestroy, _destroyParameter);
+		base.Init(_title, _text, _onValid, _validParameter, _onDestroy, _destroyParameter);
 	}
 	
 	public void RegisterOnCancel(ObjectDelegate _onCancel) {

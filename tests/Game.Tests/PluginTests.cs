@@ -106,7 +106,7 @@ public class PluginTests : EngineTest
 		Assert.Equal(2, PhotonNetwork.room.playerCount);
 	}
 
-	static void SetField(object target, string name, object value)
+	internal static void SetField(object target, string name, object value)
 	{
 		target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
 	}
