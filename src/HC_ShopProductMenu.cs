@@ -229,12 +229,6 @@ public class HC_ShopProductMenu : MonoBehaviour {
 	
 	private GameObject currentWeapon;
 	private GameObject currentWeapon_reflective;
-	/// <summary>
-	/// Start value for the price tween in OnColorSelected. It is a separate field from OldPrice,
-	/// which OnEquipmentSelected uses, so each method tweens from the value it last stored itself.
-	/// </summary>
-	private float oldPrice = 0;
-	
 	private Localization _Loc;
 
 	/// <summary>
@@ -244,8 +238,7 @@ public class HC_ShopProductMenu : MonoBehaviour {
 	double goldQuickDelivery;
 
 	/// <summary>
-	/// Quantity that BuyBallsButton passes on. It starts at 500 and nothing in this class changes
-	/// it.
+	/// Quantity that BuyBallsButton passes on, set by the SelectBallsQuantity buttons (500 at first).
 	/// </summary>
 	private int currentBallsQuantity = 500;
 
@@ -478,7 +471,7 @@ public class HC_ShopProductMenu : MonoBehaviour {
 			currentCamera = markersCamera;
 		} else {
             // Get camera
-            currentCamera = equipmentCamManager.camera;
+            currentCamera = equipmentCamManager.currentCamera;
             
             // Move camera to destination
             equipmentCamManager.MoveCameraToDestination(type);
@@ -513,8 +506,6 @@ public class HC_ShopProductMenu : MonoBehaviour {
 
         if(type == ProductTypes.Balls)
         {
-            // The balls path does not clear or refill productsGrid. It selects the first existing
-            // child after a frame.
             StartCoroutine(GeneratePaintballs());
         }
         else
@@ -830,7 +821,7 @@ public class HC_ShopProductMenu : MonoBehaviour {
 			DestinationPrice = (float)selectedEquipment.xfpdCost + (float)selectedColor.xfpdCost;
 
 			Hashtable oHashPop = new Hashtable();
-			oHashPop.Add("from", oldPrice);
+			oHashPop.Add("from", OldPrice);
 			oHashPop.Add("to", DestinationPrice);
 			oHashPop.Add("time", .7f);
 			oHashPop.Add("easetype", "easeOutCubic");
@@ -839,7 +830,7 @@ public class HC_ShopProductMenu : MonoBehaviour {
 			oHashPop.Add("onupdate", "PriceUpdate");
 			oHashPop.Add("oncompletetarget", gameObject);
 			iTween.ValueTo(gameObject, oHashPop);
-			oldPrice = DestinationPrice;
+			OldPrice = DestinationPrice;
 			
 			UpdateColorButton();
 		}
@@ -1487,10 +1478,19 @@ public class HC_ShopProductMenu : MonoBehaviour {
     }
 
 	/// <summary>
-	/// The one-frame wait lets grid changes settle before the first ball is clicked. The model is
-	/// instantiated again afterwards from the resulting selectedBall.
+	/// Fills the product grid with one cell per ball. The one-frame wait lets the cleared cells leave
+	/// before the first ball is clicked. The model is instantiated again afterwards from the
+	/// resulting selectedBall.
 	/// </summary>
 	IEnumerator GeneratePaintballs() {
+		ClearProductsGrid();
+
+		GameObject paintballPrefab = Resources.Load("Menus/Shop/PaintballPrefab") as GameObject;
+
+		foreach(BallData ball in _Data.datas.listBalls) {
+			NGUITools.AddChild(productsGrid.gameObject, paintballPrefab).GetComponent<HC_ShopPaintball>().InitParameters(ball);
+		}
+
 		yield return new WaitForEndOfFrame();
 		SelectFirstBall();
 		InstanciatePaintballModel();
@@ -1524,8 +1524,24 @@ public class HC_ShopProductMenu : MonoBehaviour {
         SelectBallsQuantity(10000, buttonBallsQuantity10000);
     }
 
+	/// <summary>
+	/// Keeps the quantity and shows the one button group that fits the selected ball: equipped (buy
+	/// more), lower than the equipped one (equip or buy) or higher (buy only), with its price in the
+	/// currency the ball is sold in.
+	/// </summary>
 	void SelectBallsQuantity(int _quantity, GameObject _button)
     {
+        currentBallsQuantity = _quantity;
+        BallData currentBall = _Data.datas.player.CurrentBall;
+        bool equipped = selectedBall.id == currentBall.id;
+        bool lower = !equipped && selectedBall.level < currentBall.level;
+        buyBallsButtonParentEquippedBuy.SetActive(equipped);
+        buyBallsButtonParentEquipBuy.SetActive(lower);
+        buyBallsButtonParentOnlyBuy.SetActive(!equipped && !lower);
+
+        string price = selectedBall.goldCost > 0 ? selectedBall.goldCost + " <gold>" : selectedBall.xfpdCost + " <xfps>";
+        (equipped ? labelPrixEquippedBuy : lower ? labelPrixEquipBuy : labelPrixOnlyBuy).text = price;
+        (equipped ? labelQuantityEquippedBuy : lower ? labelQuantityEquipBuy : labelQuantityOnlyBuy).text = _quantity.ToString();
     }
 	
 	/// <summary>
@@ -1542,7 +1558,27 @@ public class HC_ShopProductMenu : MonoBehaviour {
         }
 	}
 	
+	/// <summary>
+	/// Same guest and balance checks as BuyButton, in the ball's own currency (gold when it has a
+	/// gold price, XFPD otherwise). On yes, the popup calls ValidBuyBalls.
+	/// </summary>
 	private void BuyBalls(int _quantity) {
+		if(_Data.IsGuest)
+		{
+			_Data.ShowNoMoreGuestPopup();
+			return;
+		}
+
+		PlayerData player = _Data.datas.player;
+		bool gold = selectedBall.goldCost > 0;
+		if((gold ? player.Gold : player.XFPD) < (gold ? selectedBall.goldCost : selectedBall.xfpdCost)) {
+			PopupBuilder.GetInstance().CreateValidationPopup().Init(_Loc.Get("Purchase"), _Loc.Get(gold ? "NotEnoughtGold" : "NotEnoughtXFPD"));
+		}else{
+			PopupBuilder.GetInstance().CreateYesNoPopup().Init(_Loc.Get("Purchase"), string.Format(_Loc.Get("DoWantUpgradePaintballs"),
+				player.CurrentBall.rank, player.CurrentBall.brand.name, player.CurrentBall.name,
+				_quantity, selectedBall.brand.name, selectedBall.name,
+				gold ? selectedBall.goldCost : selectedBall.xfpdCost, gold ? "<gold>" : "<xfp$>"), ValidBuyBalls);
+		}
 	}
 
 	/// <summary>
