@@ -107,7 +107,7 @@ public static class Program
 	// "?" or "? Name": what the screen shows. "GUI label" clicks an IMGUI button, "GUI = text" types in its text field.
 	// "Key KeyCode" presses a key for a frame; "Axis name value" and "Button name 1|0" hold what Input answers.
 	// "LoadMap scene [Menu|Competition|Deathmatch] [int] [string] [true|false]" loads a scene through the Loader.
-	// Else "ObjectName Method [argument]" is sent to the active object of that name.
+	// Else "ObjectName Method [argument]" is sent to the active object of that name ("ObjectName#n": the n-th one).
 	public static void Deliver(string command)
 	{
 		string[] words = command.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
@@ -148,13 +148,26 @@ public static class Program
 					args.Length > 3 ? int.Parse(args[3]) : 0, args.Length > 4 ? args[4] : string.Empty, args.Length > 5 && bool.Parse(args[5]));
 				return;
 		}
-		GameObject target = GameObject.Find(words[0]);
+		GameObject target = FindNth(words[0]);
 		if (target == null)
 			Debug.LogWarning("No active object named " + words[0]);
 		else if (words.Length > 2)
 			target.SendMessage(words[1], words[2], SendMessageOptions.DontRequireReceiver);
 		else
 			target.SendMessage(words[1], SendMessageOptions.DontRequireReceiver);
+	}
+
+	// "Name#2": the second active object of that name, as the rows of a grid share their prefab's name.
+	static GameObject FindNth(string name)
+	{
+		int hash = name.LastIndexOf('#');
+		if (hash < 0)
+			return GameObject.Find(name);
+		int n = int.Parse(name.Substring(hash + 1));
+		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
+			if (go.name == name.Substring(0, hash) && --n == 0)
+				return go;
+		return null;
 	}
 
 	// The active objects under the named one (or all roots), each with its label's text and the clip its AudioSource

@@ -168,6 +168,8 @@ public class GameData : MonoBehaviour
 		_com.BuyFillInAirCallbackError += OnBuyError;
 		_com.SendAchatCallback += OnSendAchat;
 		_com.SendAchatCallbackError += OnBuyError;
+		_com.UpdateAchatStateCallback += OnUpdateAchatState;
+		_com.UpdateAchatStateCallbackError += OnRequestError;
 
 		_com.BuyBallsCallback += OnBuyBalls;
 		_com.BuyBallsCallbackError += OnBuyError;
@@ -215,6 +217,8 @@ public class GameData : MonoBehaviour
 		_com.BuyFillInAirCallbackError -= OnBuyError;
 		_com.SendAchatCallback -= OnSendAchat;
 		_com.SendAchatCallbackError -= OnBuyError;
+		_com.UpdateAchatStateCallback -= OnUpdateAchatState;
+		_com.UpdateAchatStateCallbackError -= OnRequestError;
 
 		_com.BuyBallsCallback -= OnBuyBalls;
 		_com.BuyBallsCallbackError -= OnBuyError;
@@ -704,6 +708,14 @@ public class GameData : MonoBehaviour
 		string _product = _answer != null && _answer.Contains("productName") ? _answer["productName"].ToString() : pendingProduct;
 		string _payload = _answer != null && _answer.Contains("payload") ? _answer["payload"].ToString() : string.Empty;
 		InAppFunctions.GetInstance().purchaseAProduct(_product, _payload);
+	}
+
+	/// <summary>
+	/// The server's record of how a store purchase ended; it credits what was paid itself.
+	/// </summary>
+	private void OnUpdateAchatState(IDictionary _answer)
+	{
+		DB_Debug.AddLog("GameData - purchase " + _answer["productName"] + ": " + _answer["state"]);
 	}
 
 	public void BuyBalls(int _ballId)

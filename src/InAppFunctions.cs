@@ -64,6 +64,7 @@ public class InAppFunctions : MonoBehaviour
 		else
 		{
 			DB_Debug.AddLogError("InAppFunctions - " + _error);
+			PopupBuilder.GetInstance().CreateValidationPopup().Init(Localization.instance.Get("Purchase"), _error);
 		}
 		DataCom.GetOnlineDataComInstance().UpdateAchatState(_sku, _payload, _success ? "Purchased" : "Failed", string.Empty);
 	}

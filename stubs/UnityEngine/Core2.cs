@@ -110,6 +110,7 @@ namespace UnityEngine
 			CallAll(all, "LateUpdate");
 			GUI.BeginPass();
 			CallAll(all, "OnGUI");
+			RunDestroys(); // as in Unity, objects destroyed this frame are gone before the end-of-frame coroutines
 			s_phase = Phase.EndOfFrame;
 			ResumeCoroutines(Phase.EndOfFrame);
 			s_phase = Phase.Destroy;

@@ -680,7 +680,7 @@ static class Program
 			case "SendAchat":
 				return Answer("productName", Get("productName"), "productType", Get("productType"), "state", "pending");
 			case "UpdateAchatState":
-				return Answer("orderId", Get("orderId"), "productName", Get("productName"), "state", "pending");
+				return Answer("orderId", Get("orderId"), "productName", Get("productName"), "state", Get("state"));
 			case "GetSku":
 			case "GetPendingPurchase":
 				return Answer("mail", Get("mail"), "state", "pending");
