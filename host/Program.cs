@@ -152,9 +152,18 @@ public static class Program
 		if (target == null)
 			Debug.LogWarning("No active object named " + words[0]);
 		else if (words.Length > 2)
-			target.SendMessage(words[1], words[2], SendMessageOptions.DontRequireReceiver);
+			target.SendMessage(words[1], Argument(words[1], words[2]), SendMessageOptions.DontRequireReceiver);
 		else
 			target.SendMessage(words[1], SendMessageOptions.DontRequireReceiver);
+	}
+
+	// A number is sent as an NGUI slider sends its value, a float; what is typed into a field (OnInput) stays text.
+	static object Argument(string method, string text)
+	{
+		float number;
+		if (method != "OnInput" && float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number))
+			return number;
+		return text;
 	}
 
 	// The active objects under the named one (or all roots), each with its label's text and the clip its AudioSource

@@ -97,8 +97,127 @@ public class MenuTests : ServerTest
 		Assert.NotNull(GameObject.Find("Scores"));
 
 		UnityHost.RunFrames(60);
+		int saved = 0; // as the server gives it, before the menu works it out again from the XP
+		GameData.OnEndLoadDatas = () => { loads++; saved = GameData.GetInstance().datas.player.level; };
 		NextStart();
 		WaitForLoad(2);
-		Assert.Equal(5, GameData.GetInstance().datas.player.level);
+		Assert.Equal(5, saved);
+	}
+
+	[Fact]
+	public void TheMiniProfileShowsTheLevelAndXpBarAndTheCommunityProfileTheSame()
+	{
+		GameData data = CreateAccount("hal@example.com", "Hal");
+		data.datas.player.XP = 450; // level 5 begins at 400 and lasts 170
+		Program.Deliver("MainController ScreenSettingsFromMainMenu");
+		Program.Deliver("MainController Etage_inferieur");
+		Assert.Equal("LEVEL [ffa102]5", Label("MiniProfile/Level"));
+		Assert.Equal(50f / 170, GameObject.Find("MiniProfile/XpBar").GetComponent<UISprite>().fillAmount, 4);
+
+		Program.Deliver("MainMenu OnCommunityButtonPressed");
+		Assert.False(GameObject.Find("Floor0") != null);
+		Assert.Equal("LEVEL [ffb400]5[-]", Label("Community/Panel/Profile/Level"));
+		Assert.Equal("XP 450", Label("Community/Panel/Profile/Experience"));
+		Assert.Equal(50f / 170, GameObject.Find("Community/Panel/Profile/LevelGauge").GetComponent<UISprite>().fillAmount, 4);
+		Program.Deliver("Community OnBackPressed");
+		Assert.NotNull(GameObject.Find("Floor0"));
+		Assert.Null(GameObject.Find("Community/Panel"));
+	}
+
+	[Fact]
+	public void TheNewsListComesWithTheDataAndOnlyANewPostIsAnnounced()
+	{
+		CreateAccount("ivy@example.com", "Ivy");
+		UnityHost.RunFrames(5);
+		Assert.NotNull(GameObject.Find("MiniProfile/NewsLabel"));
+		Program.Deliver("MiniProfile OpenNews");
+		Assert.Null(GameObject.Find("MiniProfile/NewsLabel"));
+		Assert.Equal("The Ruins field is open for Deathmatch and King of the Hill.", Label("News/Table/0_actuElement/Message"));
+		Assert.Equal("Welcome[-]\n2014-05-01 10:00:00", Label("News/Table/1_actuElement/Title"));
+
+		NextStart();
+		WaitForLoad(2);
+		UnityHost.RunFrames(5);
+		Assert.Null(GameObject.Find("MiniProfile/NewsLabel"));
+		Program.Deliver("MiniProfile OpenNews");
+		Assert.NotNull(GameObject.Find("News/Table/1_actuElement"));
+	}
+
+	[Fact]
+	public void AFriendIsAddedThenDeletedOnTheServerThroughTheFriendsWindow()
+	{
+		CreateAccount("ida@example.com", "Ida");
+		PlayerPrefs.DeleteAll();
+		UnityHost.Reset();
+		UnityHost.Init(System.IO.Path.Combine(Root, "Resources"), PlayerPrefsPath);
+		loads = 0;
+		GameData data = CreateAccount("jo@example.com", "Jo");
+		Program.Deliver("FriendManager GenerateFriendList");
+		UnityHost.RunFrame();
+		Program.Deliver("GUI = Nobody");
+		Program.Deliver("GUI Add");
+		Assert.Equal("unknown player", WaitFor<ValidationPopup>().message.text);
+
+		Program.Deliver("GUI = Ida");
+		Program.Deliver("GUI Add");
+		Assert.True(UnityHost.RunUntil(() => data.datas.player.friends.Count == 1, 300));
+		Assert.Equal(new[] { "Inviter à jouer!", "X", "Add" }, UnityHost.guiButtons);
+		Program.Deliver("GUI X");
+		Assert.True(UnityHost.RunUntil(() => data.datas.player.friends.Count == 0, 300));
+
+		NextStart();
+		WaitForLoad(2);
+		Assert.Empty(GameData.GetInstance().datas.player.friends);
+	}
+
+	[Fact]
+	public void TheLikeButtonOpensTheSocialPopupWhoseInvitationFacebookRefuses()
+	{
+		CreateAccount("kit@example.com", "Kit");
+		string log = "";
+		Application.RegisterLogCallback((text, stack, type) => log += text + "\n");
+		Program.Deliver("MiniProfile CallLike");
+		WaitFor<SocialPopup>();
+		Program.Deliver("SocialPopup(Clone) InviteFriends");
+		Assert.True(UnityHost.RunUntil(() => log.Contains("InviteFriendsCallback result : {\"cancelled\":true}"), 60));
+
+		Program.Deliver("MiniProfile CallLike");
+		UnityHost.RunFrame();
+		Program.Deliver("SocialPopup(Clone) LikePage");
+		Assert.Equal("https://m.facebook.com/ExampleGamePage", Application.lastOpenedURL);
+		UnityHost.RunFrame();
+		Assert.Null(Find<SocialPopup>());
+	}
+
+	[Fact]
+	public void AGuestIsAskedForAnAccountInsteadOfTheSocialPopup()
+	{
+		Program.CreateMenuScene();
+		WaitFor<ChoicePopup>().SendMessage("Guest");
+		WaitForLoad(1);
+		Program.Deliver("MiniProfile CallLike");
+		Assert.Equal(Localization.instance.Get("NoMoreGuest"), WaitFor<YesNoPopup>().message.text);
+		Assert.Null(Find<SocialPopup>());
+	}
+
+	[Fact]
+	public void TheDebugToolsStepThroughTheirLayersAndForgetTheAccount()
+	{
+		CreateAccount("lee@example.com", "Lee");
+		Program.Deliver("DebugList next");
+		Assert.Equal("Layer 2", Label("DebugList/Layer2"));
+		Assert.Null(GameObject.Find("DebugList/Layer1"));
+		Program.Deliver("DebugList prev");
+		Assert.NotNull(GameObject.Find("DebugList/Layer1"));
+
+		Program.Deliver("PlayerPrefsManager DeleteAccountSettings");
+		NextStart();
+		WaitFor<ChoicePopup>();
+		Assert.Equal("", PlayerPrefs.GetString("email"));
+	}
+
+	static string Label(string path)
+	{
+		return GameObject.Find(path).GetComponent<UILabel>().text;
 	}
 }
