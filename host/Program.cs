@@ -37,7 +37,10 @@ public static class Program
 			ReleaseKeys();
 			ShowNewPopups();
 			if (UnityHost.quitRequested)
+			{
+				Console.WriteLine("Quit");
 				break;
+			}
 			int wait = (int)((frame + 1) * 1000L / 60 - clock.ElapsedMilliseconds);
 			if (wait > 0)
 				Thread.Sleep(wait);
@@ -106,7 +109,7 @@ public static class Program
 
 	// "?" or "? Name": what the screen shows. "GUI label" clicks an IMGUI button, "GUI = text" types in its text field.
 	// "Key KeyCode" presses a key for a frame; "Axis name value" and "Button name 1|0" hold what Input answers.
-	// "LoadMap scene [Menu|Competition|Deathmatch] [int] [string] [true|false]" loads a scene through the Loader.
+	// "LoadMap scene [Menu|Competition|Deathmatch] [int] [string|-] [true|false]" loads a scene through the Loader.
 	// Else "ObjectName Method [argument]" is sent to the active object of that name.
 	public static void Deliver(string command)
 	{
@@ -145,7 +148,7 @@ public static class Program
 				string[] args = command.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 				Loader.GetInstance().LoadMap(args[1], args[1], string.Empty,
 					args.Length > 2 ? (Loader.LoadingTypes)Enum.Parse(typeof(Loader.LoadingTypes), args[2], true) : Loader.LoadingTypes.Menu,
-					args.Length > 3 ? int.Parse(args[3]) : 0, args.Length > 4 ? args[4] : string.Empty, args.Length > 5 && bool.Parse(args[5]));
+					args.Length > 3 ? int.Parse(args[3]) : 0, args.Length > 4 && args[4] != "-" ? args[4] : string.Empty, args.Length > 5 && bool.Parse(args[5]));
 				return;
 		}
 		GameObject target = GameObject.Find(words[0]);

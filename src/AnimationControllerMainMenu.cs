@@ -35,7 +35,7 @@ public class AnimationControllerMainMenu : MonoBehaviour
     public void outToUp()
     {
         Hashtable _href = new Hashtable();
-        _href.Add("from", 0);
+        _href.Add("from", 0f);
         _href.Add("time", .5f);
         _href.Add("to", -1f);
         // The callbacks go to onupdatetarget and oncompletetarget, which are this object and not
@@ -75,7 +75,7 @@ public class AnimationControllerMainMenu : MonoBehaviour
             _href.Add("time", .5f);
         }
 
-        _href.Add("to", 0);
+        _href.Add("to", 0f);
         _href.Add("onupdate", "AnchorYUpdate");
         _href.Add("oncomplete", "AnchorYComplete");
         _href.Add("oncompletetarget", gameObject);
@@ -92,7 +92,7 @@ public class AnimationControllerMainMenu : MonoBehaviour
     {
         Debug.LogError("inFromDown");
         Hashtable _href = new Hashtable();
-        _href.Add("from", 0);
+        _href.Add("from", 0f);
         _href.Add("time", 2.0f);
 
         _href.Add("to", -1f);

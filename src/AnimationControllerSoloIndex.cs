@@ -21,8 +21,8 @@ public class AnimationControllerSoloIndex : MonoBehaviour {
 	{
             Hashtable argsPLAYTween;
             argsPLAYTween = new Hashtable();
-            argsPLAYTween.Add("from", 1);
-            argsPLAYTween.Add("to", 0);
+            argsPLAYTween.Add("from", 1f);
+            argsPLAYTween.Add("to", 0f);
             argsPLAYTween.Add("time", 2f);
             argsPLAYTween.Add("delay", 0f);
             argsPLAYTween.Add("easetype", "easeOutCirc");
@@ -48,8 +48,8 @@ public class AnimationControllerSoloIndex : MonoBehaviour {
     {
             Hashtable argsPLAYTween;
             argsPLAYTween = new Hashtable();
-            argsPLAYTween.Add("from", 0);
-            argsPLAYTween.Add("to", 1);
+            argsPLAYTween.Add("from", 0f);
+            argsPLAYTween.Add("to", 1f);
             argsPLAYTween.Add("time", 2f);
             argsPLAYTween.Add("delay", 0f);
             argsPLAYTween.Add("easetype", "easeOutCirc");

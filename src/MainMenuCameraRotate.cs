@@ -10,7 +10,7 @@ using System.Collections;
 public class MainMenuCameraRotate : MonoBehaviour {
 
 	void Awake () {
-	
+		startRotate();
 	}
 
     void startRotate()
@@ -44,7 +44,7 @@ public class MainMenuCameraRotate : MonoBehaviour {
         iTween.RotateTo(gameObject,argsPLAYTween);
 
         argsPLAYTween = new Hashtable();
-	    argsPLAYTween.Add("z",1);
+	    argsPLAYTween.Add("z",1f);
         argsPLAYTween.Add("time", 20f);
         argsPLAYTween.Add("easetype","linear");
         iTween.ScaleTo(gameObject,argsPLAYTween);

@@ -4,7 +4,9 @@
  * form url-encoded POST field "function" and answers in the JSON shapes the OnlineDataCom parsers
  * read (values as JSON strings). The catalogue and the starting balances come from catalogue.json
  * beside the program; accounts live in memory while it runs. `--maintenance` puts it in
- * maintenance for the run. Purchases through the store are only acknowledged, never credited.
+ * maintenance for the run, and `key=value` sets a value of the catalogue's "server" entry (such as
+ * gameVersion=1.15). The bundles listed there are served at GET /bundles/<name>, on this port.
+ * Purchases through the store are only acknowledged, never credited.
  * Every success body is free of the word the client takes for an error; failures answer
  * {"error":"..."}. One line per request is printed on the console.
  */
@@ -60,6 +62,7 @@ static class Program
 	static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 	static readonly JsonSerializerOptions JsonOut = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 	static Dictionary<string, string> form;
+	static Dictionary<string, string> overrides = new Dictionary<string, string>();
 
 	static int Main(string[] args)
 	{
@@ -71,12 +74,19 @@ static class Program
 				maintenance = true;
 			else if (int.TryParse(arg, out value))
 				port = value;
+			else if (arg.Contains('='))
+				overrides[arg.Substring(0, arg.IndexOf('='))] = arg.Substring(arg.IndexOf('=') + 1);
 		}
 		string path = Path.Combine(AppContext.BaseDirectory, "catalogue.json");
 		if (!File.Exists(path))
 			path = "catalogue.json";
 		cat = JsonNode.Parse(File.ReadAllText(path)).AsObject();
 		server = cat["server"].AsObject();
+		foreach (KeyValuePair<string, string> setting in overrides)
+			server[setting.Key] = setting.Value;
+		// the bundles are served here, on this port
+		server["bundlesParentURL"] = "http://127.0.0.1:" + port + "/bundles/";
+		cat["infosData"][0]["bundlesParentURL"] = S(server, "bundlesParentURL");
 		maintenance |= server["maintenance"].GetValue<string>() == "True";
 
 		HttpListener listener = new HttpListener();
@@ -95,7 +105,8 @@ static class Program
 			string outcome;
 			try
 			{
-				answer = Handle(fn);
+				answer = ctx.Request.Url.AbsolutePath.StartsWith("/bundles/") ? Bundle(ctx.Request.Url.AbsolutePath.Substring(9), ctx.Response) : Handle(fn);
+				fn = ctx.Request.Url.AbsolutePath.StartsWith("/bundles/") ? "GET " + ctx.Request.Url.AbsolutePath : fn;
 				outcome = answer.Contains("error") ? "WARNING: success body holds the error word" : "ok";
 			}
 			catch (WebserviceError e)
@@ -122,6 +133,16 @@ static class Program
 				Console.WriteLine("  (answer not sent: " + e.Message + ")");
 			}
 		}
+	}
+
+	// A bundle listed in the catalogue: its entry stands for its content (the engine stand-in's bundles hold no assets).
+	static string Bundle(string _name, HttpListenerResponse _response)
+	{
+		foreach (JsonNode bundle in server["bundles"].AsArray())
+			if (S(bundle, "name") == _name)
+				return bundle.ToJsonString(JsonOut);
+		_response.StatusCode = 404;
+		return "no bundle " + _name;
 	}
 
 	static Dictionary<string, string> ParseForm(string _body)
