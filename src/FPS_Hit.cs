@@ -56,11 +56,10 @@ public class FPS_Hit : MonoBehaviour
     [RPC]
     void ReceiveHit(int _shooterID, bool _headShot)
     {
-        // sndPlayerHit is invoked with no null check, so it must be assigned before any hit
-        // arrives; true means the local player was the one hit.
+        // sndPlayerHit (the hit sound) gets true when the local player was the one hit.
         if (m_PhotonView.isMine)
         {
-            sndPlayerHit(true);
+            if (sndPlayerHit != null) sndPlayerHit(true);
             if (_headShot)
             {
                 DB_Debug.AddLog("I take a head shot by " + _shooterID);
@@ -71,7 +70,7 @@ public class FPS_Hit : MonoBehaviour
             }
 
         }
-        else
+        else if (sndPlayerHit != null)
         {
             sndPlayerHit(false);
         }

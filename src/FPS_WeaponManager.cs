@@ -25,7 +25,7 @@ public class FPS_WeaponManager : MonoBehaviour {
 		}
 	}
 
-	public GameObject AddWeaponToInventory(GameObject _weapon, bool _instantiate) {
+	public GameObject AddWeaponToInventory(GameObject _weapon, bool _instantiate = false) {
 		GameObject weapon = _weapon;
 		if (_instantiate) {
 			weapon = Instantiate(_weapon) as GameObject;

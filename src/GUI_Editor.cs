@@ -25,6 +25,8 @@ public class GUI_Editor : MonoBehaviour
 	
 	void Start ()
 	{
+		_GUI = GUI_Manager.GetInstance();
+		InitEditableComponents();
 	}
 	
 	private void InitEditableComponents()

@@ -94,7 +94,7 @@ public class ImpactManager : MonoBehaviour
 		// normal, which varies how repeated splats look.
 		_newObject.transform.Rotate(0, Random.Range(0, 360), 0);
 		
-		int _randMat = 0;
+		int _randMat = Random.Range(0, splatMaterials.Length);
 		_newObject.renderer.material = splatMaterials[_randMat];
 		_newObject.transform.parent = splatsVarieties[_randMat].transform;
 		

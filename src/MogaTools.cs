@@ -38,9 +38,9 @@ public class MogaTools
 	public static void ForceResume()
 	{
 		 // onResume is called only when a controller is connected and sMogaController is set.
-		 if(mogaControllerConnected && MogaControllerManager.sMogaController != null)
+		 if(mogaControllerConnected && Moga_ControllerManager.sMogaController != null)
 		 {
-			MogaControllerManager.sMogaController.onResume();
+			Moga_ControllerManager.sMogaController.onResume();
 		 }
 	}
 }

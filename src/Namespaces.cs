@@ -1,5 +1,6 @@
 /*
- * OnlineDataCom imports the namespaces SBS and MP.Utility but uses nothing from them. An empty
+ * OnlineDataCom imports the namespaces SBS and MP.Utility, the in-game GUI (GUI_Manager, GUI_Editor,
+ * IG_OptionMenu, IG_PBD_GUI) Eclipse.* and GALMEZA.Util, but they use nothing from them. An empty
  * namespace is not emitted, so each holds one empty internal class for its using to compile.
  */
 namespace SBS
@@ -8,6 +9,31 @@ namespace SBS
 }
 
 namespace MP.Utility
+{
+	internal class NamespaceAnchor {}
+}
+
+namespace Eclipse.Math
+{
+	internal class NamespaceAnchor {}
+}
+
+namespace Eclipse.Input
+{
+	internal class NamespaceAnchor {}
+}
+
+namespace Eclipse.Time
+{
+	internal class NamespaceAnchor {}
+}
+
+namespace Eclipse.Utils
+{
+	internal class NamespaceAnchor {}
+}
+
+namespace GALMEZA.Util
 {
 	internal class NamespaceAnchor {}
 }

@@ -266,7 +266,6 @@ public class XFP_Player : MonoBehaviour
         UpdatePosture();
         UpdateMotorMovement();
         UpdateAnimator();
-        UpdateView();
     }
 
     void FixedUpdate()

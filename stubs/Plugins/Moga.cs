@@ -66,7 +66,7 @@ public class Moga_Controller
 
 public class Moga_ControllerManager : MonoBehaviour
 {
-	public Moga_Controller sMogaController;
+	public static Moga_Controller sMogaController;
 
 	public bool isControllerConnected()
 	{

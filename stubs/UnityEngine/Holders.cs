@@ -1043,6 +1043,7 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
+		static Rigidbody() { UnityHost.s_afterFixedStep += Physics.Step; }
 		public Vector3 velocity { get; set; }
 		public Vector3 angularVelocity { get; set; }
 		public float mass { get; set; } = 1f;
@@ -1254,19 +1255,20 @@ namespace UnityEngine
 		public static int solverIterationCount { get; set; } = 6;
 		public static float minPenetrationForPenalty { get; set; } = 0.01f;
 
-		// no collision geometry in the stand-in: casts never hit
-		public static bool Raycast(Vector3 origin, Vector3 direction) { return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Ray ray) { return false; }
-		public static bool Raycast(Ray ray, float distance) { return false; }
-		public static bool Raycast(Ray ray, float distance, int layerMask) { return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = new RaycastHit(); return false; }
+		// Casts test the colliders' bounds (the boxes around them), nearest first; a collider the ray starts in, a disabled or
+		// inactive one and one whose layer the mask leaves out are not hit. A sphere cast is a ray against bounds grown by its radius.
+		public static bool Raycast(Vector3 origin, Vector3 direction) { return Raycast(origin, direction, Mathf.Infinity); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { return Raycast(origin, direction, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { RaycastHit h; return Raycast(origin, direction, out h, distance, layerMask); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(origin, direction, out hitInfo, Mathf.Infinity); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return Raycast(origin, direction, out hitInfo, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { return Cast(new Ray(origin, direction), 0f, distance, layerMask, out hitInfo); }
+		public static bool Raycast(Ray ray) { return Raycast(ray, Mathf.Infinity); }
+		public static bool Raycast(Ray ray, float distance) { return Raycast(ray, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Ray ray, float distance, int layerMask) { RaycastHit h; return Raycast(ray, out h, distance, layerMask); }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity); }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { return Cast(ray, 0f, distance, layerMask, out hitInfo); }
 		public static RaycastHit[] RaycastAll(Ray ray) { return new RaycastHit[0]; }
 		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return new RaycastHit[0]; }
 		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask) { return new RaycastHit[0]; }
@@ -1277,15 +1279,69 @@ namespace UnityEngine
 		public static bool Linecast(Vector3 start, Vector3 end, int layerMask) { return false; }
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask) { hitInfo = new RaycastHit(); return false; }
-		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
-		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance) { hitInfo = new RaycastHit(); return false; }
-		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = new RaycastHit(); return false; }
-		public static bool SphereCast(Ray ray, float radius) { return false; }
-		public static bool SphereCast(Ray ray, float radius, float distance) { return false; }
-		public static bool SphereCast(Ray ray, float radius, float distance, int layerMask) { return false; }
-		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
-		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float distance) { hitInfo = new RaycastHit(); return false; }
-		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = new RaycastHit(); return false; }
+		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo) { return SphereCast(origin, radius, direction, out hitInfo, Mathf.Infinity); }
+		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance) { return SphereCast(origin, radius, direction, out hitInfo, distance, DefaultRaycastLayers); }
+		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { return Cast(new Ray(origin, direction), radius, distance, layerMask, out hitInfo); }
+		public static bool SphereCast(Ray ray, float radius) { return SphereCast(ray, radius, Mathf.Infinity); }
+		public static bool SphereCast(Ray ray, float radius, float distance) { return SphereCast(ray, radius, distance, DefaultRaycastLayers); }
+		public static bool SphereCast(Ray ray, float radius, float distance, int layerMask) { RaycastHit h; return Cast(ray, radius, distance, layerMask, out h); }
+		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo) { return SphereCast(ray, radius, out hitInfo, Mathf.Infinity); }
+		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float distance) { return SphereCast(ray, radius, out hitInfo, distance, DefaultRaycastLayers); }
+		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float distance, int layerMask) { return Cast(ray, radius, distance, layerMask, out hitInfo); }
+
+		static bool Cast(Ray ray, float radius, float distance, int layerMask, out RaycastHit hitInfo)
+		{
+			hitInfo = new RaycastHit();
+			foreach (Collider c in Object.FindObjectsOfType<Collider>())
+			{
+				Bounds b = c.bounds;
+				b.Expand(radius * 2f);
+				float d;
+				if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0 || b.Contains(ray.origin) || !b.IntersectRay(ray, out d) || d > distance) continue;
+				if (hitInfo.collider != null && d >= hitInfo.distance) continue;
+				Vector3 p = ray.GetPoint(d), n = Vector3.zero, local = p - b.center;
+				int axis = 0;
+				for (int i = 1; i < 3; i++) if (Math.Abs(local[i]) / Math.Max(b.extents[i], 1e-6f) > Math.Abs(local[axis]) / Math.Max(b.extents[axis], 1e-6f)) axis = i;
+				n[axis] = local[axis] < 0f ? -1f : 1f;
+				hitInfo = new RaycastHit { collider = c, point = p, normal = n, distance = d };
+			}
+			return hitInfo.collider != null;
+		}
+
+		// Each fixed step: gravity, then the move axis by axis; an axis whose move would make a collider of the body overlap
+		// another (not a trigger, not of the same body) is not moved, and the velocity along it drops to zero.
+		internal static void Step()
+		{
+			float dt = Time.fixedDeltaTime;
+			foreach (Rigidbody r in Object.FindObjectsOfType<Rigidbody>())
+			{
+				if (r.isKinematic) continue;
+				if (r.useGravity) r.velocity += gravity * dt;
+				Vector3 v = r.velocity;
+				for (int axis = 0; axis < 3; axis++)
+				{
+					Vector3 move = Vector3.zero;
+					move[axis] = v[axis] * dt;
+					if (move[axis] == 0f) continue;
+					r.position += move;
+					if (Blocked(r)) { r.position -= move; v[axis] = 0f; }
+				}
+				r.velocity = v;
+			}
+		}
+
+		static bool Blocked(Rigidbody r)
+		{
+			Collider[] all = Object.FindObjectsOfType<Collider>();
+			foreach (Collider own in r.GetComponentsInChildren<Collider>())
+				foreach (Collider c in all)
+				{
+					if (!own.enabled || own.isTrigger || !c.enabled || c.isTrigger || c.attachedRigidbody == r || GetIgnoreLayerCollision(own.gameObject.layer, c.gameObject.layer)) continue;
+					Bounds a = own.bounds, b = c.bounds;
+					if (a.min.x < b.max.x - 1e-4f && a.max.x > b.min.x + 1e-4f && a.min.y < b.max.y - 1e-4f && a.max.y > b.min.y + 1e-4f && a.min.z < b.max.z - 1e-4f && a.max.z > b.min.z + 1e-4f) return true;
+				}
+			return false;
+		}
 		public static RaycastHit[] SphereCastAll(Ray ray, float radius) { return new RaycastHit[0]; }
 		public static RaycastHit[] SphereCastAll(Ray ray, float radius, float distance) { return new RaycastHit[0]; }
 		public static RaycastHit[] SphereCastAll(Ray ray, float radius, float distance, int layerMask) { return new RaycastHit[0]; }

@@ -4,7 +4,7 @@
 // with '#' is a comment, leading whitespace is ignored (indent freely).
 //   GameObject <name>              the first one is the root, named <name>
 //   GameObject <path below root>   a child, by its path below the root ("Body/Head"); its parent must come earlier
-//   tag = Player   layer = 8   active = false   position = x y z   rotation = x y z (euler degrees)   scale = x y z
+//   tag = Player   layer = 8 (or a name)   active = false   position = x y z   rotation = x y z (euler degrees)   scale = x y z
 //                                  the current GameObject's values (local); they come before its first Component line
 //   Component <TypeName>           adds a component (class name or full name) to the current GameObject; when the object
 //                                  already has one of exactly that type (a second line, or one added by [RequireComponent]),
@@ -13,7 +13,7 @@
 //   <field>[] = <value>            appends to an array or List field;  <field>[2] = <value> sets element 2
 //   <field>.<member> = <value>     sets a member of a [Serializable] class or struct field (made when null); <field>[0].<member> too
 // Values: ints, floats, true/false, enum names ("A, B" for flags), strings as they stand up to the line end ("quoted" keeps
-//   outer spaces, with \n \t \" \\), numbers separated by spaces for Vector2 "x y", Vector3 "x y z", Vector4 and Quaternion
+//   outer spaces, with \n \t \" \\), a LayerMask as layer names "Default, Target", numbers separated by spaces for Vector2 "x y", Vector3 "x y z", Vector4 and Quaternion
 //   "x y z w", Color "r g b [a]" (0..1), Color32 "r g b [a]" (0..255), Rect "x y w h"; null;
 //   @ the root, @Body/Head the object at that path below the root (a GameObject field gets the object, a Transform or
 //   component field gets that component of it); res:Path/To/Asset = Resources.Load("Path/To/Asset", field's type).
@@ -261,7 +261,7 @@ namespace UnityEngine
 			switch (member)
 			{
 				case "tag": go.tag = value; break;
-				case "layer": go.layer = int.Parse(value, CultureInfo.InvariantCulture); break;
+				case "layer": int l; go.layer = int.TryParse(value, out l) ? l : LayerMask.NameToLayer(value); break;
 				case "active": go.m_activeSelf = bool.Parse(value); break;
 				case "name": go.name = value; break;
 				case "position": go.transform.m_localPosition = (Vector3)Parse(value, typeof(Vector3), null); break;
@@ -381,6 +381,7 @@ namespace UnityEngine
 				}
 				throw new ArgumentException("a reference is written @path or res:path");
 			}
+			if (t == typeof(LayerMask)) return (LayerMask)LayerMask.GetMask(value.Split(new char[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries));
 			if (t == typeof(bool)) return value == "1" || value.Equals("true", StringComparison.OrdinalIgnoreCase);
 			if (t.IsEnum) return Enum.Parse(t, value.Replace('|', ','), true);
 			if (t.IsPrimitive || t == typeof(decimal)) return Convert.ChangeType(value.TrimEnd('f'), t, CultureInfo.InvariantCulture);
