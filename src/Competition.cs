@@ -189,12 +189,31 @@ public class Competition : GameMode
 		roundRunning = false;
 		CancelInvoke();
 		winner = team;
-		if (team != PlayerParams.Team.None && team == GetTeamOfPlayer(PhotonNetwork.player.ID))
-		{
-			if (OnWinGame != null) OnWinGame();
-		}
-		else if (OnLoseGame != null)
+		bool won = team != PlayerParams.Team.None && team == GetTeamOfPlayer(PhotonNetwork.player.ID);
+		if (won && OnWinGame != null)
+			OnWinGame();
+		else if (!won && OnLoseGame != null)
 			OnLoseGame();
+		SendResult(won);
+	}
+
+	// The result, with each player's hits, outs and decisive actions by pseudo, to the web service
+	private void SendResult(bool won)
+	{
+		Dictionary<int, PlayerParams> players = new Dictionary<int, PlayerParams>();
+		foreach (int playerID in teams.Keys)
+		{
+			GameObject character = GetPlayerGameObject(playerID);
+			if (character != null)
+				players[playerID] = character.GetComponent<PlayerParams>();
+		}
+		System.Collections.Hashtable gameInfos = new System.Collections.Hashtable();
+		gameInfos["PlayerHit"] = players.ToDictionary(p => p.Value.GetPseudo(), p => GetHits(p.Key));
+		gameInfos["PlayerOut"] = players.ToDictionary(p => p.Value.GetPseudo(), p => GetOuts(p.Key));
+		gameInfos["PlayerDecisivesActions"] = players.ToDictionary(p => p.Value.GetPseudo(), p => GetActions(p.Key));
+		gameInfos["GameType"] = (int)UIGameMode.GameMode.Competition;
+		gameInfos["gameId"] = 0;
+		GameData.GetInstance().SendEndGame(won, players, gameInfos);
 	}
 	#endregion
 

@@ -162,6 +162,8 @@ public class GameData : MonoBehaviour
 		_com.SendEndGameDeathmatchCallbackError += OnRequestError;
 		_com.SendUsedInstantRespawnCallback += OnSendUsedInstantRespawn;
 		_com.SendUsedInstantRespawnCallbackError += OnRequestError;
+		_com.EndGameCallback += OnEndGame;
+		_com.EndGameCallbackError += OnRequestError;
 		_com.ChangeLevelRewardCallback += OnChangeLevelReward;
 		_com.ChangeLevelRewardCallbackError += OnRequestError;
 		_com.BuyFillInAirCallback += OnBuyFillInAir;
@@ -209,6 +211,8 @@ public class GameData : MonoBehaviour
 		_com.SendEndGameDeathmatchCallbackError -= OnRequestError;
 		_com.SendUsedInstantRespawnCallback -= OnSendUsedInstantRespawn;
 		_com.SendUsedInstantRespawnCallbackError -= OnRequestError;
+		_com.EndGameCallback -= OnEndGame;
+		_com.EndGameCallbackError -= OnRequestError;
 		_com.ChangeLevelRewardCallback -= OnChangeLevelReward;
 		_com.ChangeLevelRewardCallbackError -= OnRequestError;
 		_com.BuyFillInAirCallback -= OnBuyFillInAir;
@@ -649,6 +653,25 @@ public class GameData : MonoBehaviour
 	private void OnSendUsedInstantRespawn(int _xfpd)
 	{
 		datas.player.XFPD = _xfpd;
+	}
+
+	/// <summary>
+	/// The end of a competition: won or lost, the players, their hits, outs and decisive actions.
+	/// </summary>
+	public void SendEndGame(bool _winner, Dictionary<int, PlayerParams> _players, Hashtable _gameInfos)
+	{
+		endGameWinner = _winner;
+		GetDataCom().EndGame(_winner, _players, _gameInfos, datas.GetEquippedBalls().id, 0);
+	}
+
+	private bool endGameWinner;
+
+	private void OnEndGame()
+	{
+		if (endGameWinner)
+			datas.player.victoryNbr++;
+		else
+			datas.player.defeatNbr++;
 	}
 
 	/// <summary>

@@ -53,5 +53,6 @@ public class MatchTests : ServerTest
 		Assert.Equal(PlayerParams.Team.Blue, competition.winner);
 		Assert.Equal((1, 0), (wins, losses));
 		Assert.Equal(3, competition.GetHits(PhotonNetwork.player.ID));
+		Assert.True(UnityHost.RunUntil(() => GameData.GetInstance().datas.player.victoryNbr == 1, 600), "the win never reached the server");
 	}
 }
