@@ -903,7 +903,7 @@ public class GM_Deathmatch : GM_Base
 
 	public virtual void DetermineIfWinner()
 	{
-		int maxScore = 0;
+		int maxScore = int.MinValue;
 		foreach(PhotonPlayer player in playersCharacters.Keys)
 		{
 			int playerScore = GetScoreOfPlayer(player);

@@ -319,6 +319,12 @@ public class GM_TeamDeathmatch : GM_Deathmatch
 		return GetPlayerList().Where(p => GetTeamOfPlayer(p) == team).ToList();
 	}
 
+    // The players of the winning team win
+    public override void DetermineIfWinner()
+    {
+        winner = GetTeamOfPlayer(PhotonNetwork.player) == GetWinningTeam();
+    }
+
     /// <summary>
     /// Returns winning team
     /// </summary>

@@ -39,7 +39,7 @@ public class IG_EndGameRewards_Deathmatch : IG_Base
 
     private void SetRewards()
     {
-        GameTypeData gameTypeData = _Data.datas.GetGameTypeById(2);
+        GameTypeData gameTypeData = _Data.datas.GetGameType(gmDeathmatch.GetCurrentGameMode());
 
         // Calcul des récompenses
         int earnedXFPD = gameTypeData.XFPD_base;
