@@ -187,11 +187,11 @@ public class PhotonPlayersManager : MonoBehaviour
 		{
 			playersTeam.Add(_playerID, (PlayerParams.Team)(int)Enum.Parse(typeof(PlayerParams.Team), _team.ToString()));
 		}
-		playersPseudos.Add(_playerID, (from p in PhotonNetwork.playerList
+		playersPseudos[_playerID] = (from p in PhotonNetwork.playerList
 			where p.ID == _playerID
-			select p).First().name);
+			select p).First().name;
 		pair = !pair;
-		_GUI.attenteConnexion.SetPlayerInfos(playersTeam[_playerID], _playerID, GetPlayerPseudo(_playerID), _level, 0, true, pair);
+		_GUI.attenteConnexion.SetPlayerInfos(playersTeam[_playerID], _playerID, GetPlayerPseudo(_playerID), _level, _elo, true, pair);
 		if (playersElo.ContainsKey(_playerID))
 		{
 			playersElo[_playerID] = _elo;
