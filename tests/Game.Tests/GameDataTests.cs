@@ -9,9 +9,9 @@ public abstract class ServerTest : EngineTest, IDisposable
 	readonly Webservice server;
 	protected int loads;
 
-	protected ServerTest(bool maintenance)
+	protected ServerTest(bool maintenance, string settings = "")
 	{
-		server = new Webservice(maintenance);
+		server = new Webservice(maintenance, settings);
 		GameData.OnEndLoadDatas = () => loads++;
 	}
 

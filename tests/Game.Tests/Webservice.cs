@@ -7,12 +7,13 @@ public sealed class Webservice : IDisposable
 {
 	readonly Process process;
 
-	public Webservice(bool maintenance = false)
+	// settings: "key=value" values of the catalogue's server entry, such as "gameVersion=1.15"
+	public Webservice(bool maintenance = false, string settings = "")
 	{
 		string config = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
 		string dll = Path.Combine(EngineTest.Root, "stubs", "Webservice", "bin", config, "net10.0", "Webservice.dll");
 		int port = new Random().Next(20000, 40000);
-		process = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" " + port + (maintenance ? " --maintenance" : ""))
+		process = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" " + port + (maintenance ? " --maintenance" : "") + " " + settings)
 		{
 			RedirectStandardOutput = true,
 			UseShellExecute = false,
