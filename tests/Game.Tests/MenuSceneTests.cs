@@ -116,6 +116,20 @@ public class MenuSceneTests : ServerTest
 	}
 
 	[Fact]
+	public void TheControlsHelpOpensOverTheMenuAndTheBackButtonClosesIt()
+	{
+		EnterAsGuest();
+		Program.Deliver("HelpControl ShowTutoSlider");
+		Assert.True(Shown("Tips_1(Clone)"));
+		Assert.False(Shown("Floor0"));
+
+		Program.Deliver("Back OnClick");
+		Assert.False(Shown("Slider"));
+		Assert.False(Shown("Back"));
+		Assert.True(Shown("Floor0"));
+	}
+
+	[Fact]
 	public void TheTeamContractOverlayFadesInAndItsDismissalStepsBackAFloor()
 	{
 		EnterAsGuest();
