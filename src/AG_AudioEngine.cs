@@ -56,7 +56,7 @@ public class AG_AudioEngine : MonoBehaviour {
 		play_source (ag_source, 0, followOriginalSource);
 	}
 
-	public void play_source(AG_Source ag_source, ulong delay, bool followOriginalSource) {
+	public void play_source(AG_Source ag_source, float delay, bool followOriginalSource) {
 		if (ag_source == null) {
 			logTraceEvent(LogLevel.Error, "AG Source null for default event");
 			return;
@@ -205,7 +205,10 @@ public class AG_AudioEngine : MonoBehaviour {
 	}
 
 	public void OnApplicationPause (bool pause) {
-		mixer.cutAllSound (pause);
+		if (pause) {
+			cutBeforePause = !mixer.isSoundOn ();
+		}
+		mixer.cutAllSound (pause || cutBeforePause);
 	}
 
 	//linking clip part
@@ -247,7 +250,7 @@ public class AG_AudioEngine : MonoBehaviour {
 		{
 			AGp_AudioEvent audio_event = kvp.Value;
 
-			if ("All_scene_audioprefab".IndexOf(clipPrefab.name) != -1 || (audio_event.scene_name+"_scene_audioprefab").IndexOf(clipPrefab.name) != -1) {
+			if (clipPrefab.name.IndexOf("All_scene_audioprefab") != -1 || (audio_event.scene_name+"_scene_audioprefab").IndexOf(clipPrefab.name) != -1) {
 
 				if (audio_event.audio_clips[0] != null) {
 					Debug.Log("Not relinking event "+audio_event.name);
@@ -276,11 +279,13 @@ public class AG_AudioEngine : MonoBehaviour {
 	private void cleanUpOldClips() {
 		Dictionary<string, AGp_AudioEvent>  events = audioevent_pool.getAllAudioEvents();
 		String level = Application.loadedLevelName;
+		int prefixEnd = level.IndexOf("_", level.IndexOf("_", 0) + 1);
+		String levelPrefix = prefixEnd == -1 ? level : level.Substring(0, prefixEnd);
 		foreach (KeyValuePair<string, AGp_AudioEvent> kvp in events)
 		{
 			AGp_AudioEvent audio_event = kvp.Value;
 
-			if ("All".IndexOf(audio_event.scene_name) != -1) {
+			if (audio_event.scene_name.IndexOf("All") != -1) {
 				continue;
 			}
 
@@ -291,7 +296,7 @@ public class AG_AudioEngine : MonoBehaviour {
 					}
 				}
 			} else {
-				if (audio_event.scene_name.IndexOf(level.Substring(0,level.IndexOf("_",level.IndexOf("_",0)+1)) ) == -1 && audio_event.audio_clips[0] != null) {
+				if (audio_event.scene_name.IndexOf(levelPrefix) == -1 && audio_event.audio_clips[0] != null) {
 					for (int i = 0; i < audio_event.audio_clips_count; i++) {
 						audio_event.audio_clips[i] = null;
 					}
@@ -332,6 +337,7 @@ public class AG_AudioEngine : MonoBehaviour {
 	public GameObject AllScenesAudioClipsPrefab;
 
 	private bool _applicationQuitting = false;
+	private bool cutBeforePause = false;
 	
 	public LogLevel loglevel;
 

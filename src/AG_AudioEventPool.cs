@@ -8,6 +8,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 
 public class AG_AudioEventPool : MonoBehaviour {
 	
@@ -265,18 +266,18 @@ public class AG_AudioEventPool : MonoBehaviour {
 		current_event.one_shot = true;
 		
 		//get event pitch
-		current_event.pitch = float.Parse(tokens[(int)parse_position.pitch]);
+		current_event.pitch = float.Parse(tokens[(int)parse_position.pitch], CultureInfo.InvariantCulture);
 		
 		//get event random_pitch
-		current_event.random_pitch = (float.Parse(tokens[(int)parse_position.random_pitch]) );
+		current_event.random_pitch = (float.Parse(tokens[(int)parse_position.random_pitch], CultureInfo.InvariantCulture) );
 		
 		//get event gain	
-		current_event.gain = float.Parse(tokens[(int)parse_position.gain]);
+		current_event.gain = float.Parse(tokens[(int)parse_position.gain], CultureInfo.InvariantCulture);
 		
 		// get fade in
-		current_event.fade_in = float.Parse(tokens[(int)parse_position.fade_in]);
+		current_event.fade_in = float.Parse(tokens[(int)parse_position.fade_in], CultureInfo.InvariantCulture);
 		// get fade out
-		current_event.fade_out = float.Parse(tokens[(int)parse_position.fade_out]);
+		current_event.fade_out = float.Parse(tokens[(int)parse_position.fade_out], CultureInfo.InvariantCulture);
 		//get the bus
 		if(tokens[(int)parse_position.bus] =="*")
 		{

@@ -161,7 +161,7 @@ public class AG_Source : MonoBehaviour {
 		logEvent (LogLevel.Verbose,"play Source Event "+default_event);
 		if (sound_manager != null) {
 			// get a source from object pool
-			sound_manager.play_source (this,(ulong)delay,followOriginalSource);
+			sound_manager.play_source (this,delay,followOriginalSource);
 		}
 	}
 

@@ -284,7 +284,8 @@ namespace UnityEngine
 	{
 		float[] data = new float[0];
 
-		public AudioClip() { frequency = 44100; channels = 1; }
+		// a blank placeholder clip (Resources) is one second of silence, so that a source plays it for that long
+		public AudioClip() { frequency = 44100; channels = 1; data = new float[44100]; }
 
 		public int samples { get { return channels > 0 ? data.Length / channels : 0; } }
 		public int channels { get; private set; }

@@ -1,0 +1,199 @@
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The AG audio engine on the engine stand-in: nothing is heard, each playing event is an AudioSource that holds its clip.
+public class AudioTests : EngineTest
+{
+	// The AudioSources that play the event now.
+	protected static AudioSource[] Playing(string eventName)
+	{
+		return Object.FindObjectsOfType<AudioSource>().Where(s => s.name == eventName && s.isPlaying).ToArray();
+	}
+
+	// A scene whose bank holds the clips of the events of that scene.
+	protected static void LoadLevelWithBank(string level, string bank, params string[] clips)
+	{
+		UnityHost.levelLoader = (name, index) =>
+		{
+			if (name != level) return;
+			AG_AudioClipPool pool = new GameObject(bank).AddComponent<AG_AudioClipPool>();
+			pool.allClips = clips.Select(c => (AudioClip)Resources.Load("Audio/Clips/" + c, typeof(AudioClip))).ToList();
+		};
+		Application.LoadLevel(level);
+		UnityHost.RunFrames(2);
+		UnityHost.levelLoader = null;
+	}
+
+	[Fact]
+	public void TheEngineBootsFromItsPrefabWithTheEventListAndOutlivesALevelLoad()
+	{
+		AG_AudioEngine engine = AG_AudioEngineSingleton.GetInstance();
+
+		Assert.Same(engine, AG_AudioEngineSingleton.GetInstance());
+		AGp_AudioEvent back = engine.audioevent_pool.GetEvent("sfx_menu_back");
+		Assert.Equal("sfx_menu_back", back.audio_clips[0].name);
+		Assert.Equal(0.8f, back.gain);
+		Assert.Same(engine.getMixer().GetBus(AG_Mixer.MENU_BUS), back.bus);
+		Assert.Null(engine.audioevent_pool.GetEvent("amb_solo_camp").audio_clips[0]);
+
+		Application.LoadLevel("MainMenu");
+		UnityHost.RunFrames(2);
+		Assert.True(engine != null);
+		Assert.Same(engine, AG_AudioEngineSingleton.GetInstance());
+	}
+
+	[Fact]
+	public void TheSoundManagerSingletonIsASecondWayToTheSamePrefab()
+	{
+		AG_SoundManagerSingleton.PlayEvent("sfx_menu_starting_horn");
+		UnityHost.RunFrame();
+
+		Assert.Single(Playing("sfx_menu_starting_horn"));
+		Assert.NotNull(AG_SoundManagerSingleton.GetSoundManager().audioevent_pool.GetEvent("sfx_menu_back"));
+	}
+
+	[Fact]
+	public void TheEventListIsReadTheSameWithACommaDecimalSeparator()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+		try
+		{
+			Assert.Equal(0.8f, AG_AudioEngineSingleton.GetInstance().audioevent_pool.GetEvent("sfx_menu_back").gain);
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
+	}
+
+	[Fact]
+	public void AMalformedLineOfTheEventListIsRefusedAndTheRestKept()
+	{
+		GameObject go = new GameObject("Events");
+		AG_AudioEventPool pool = go.AddComponent<AG_AudioEventPool>();
+		pool.mixer = go.AddComponent<AG_Mixer>();
+		pool.event_list_string = "first\tGood\tAll\tmenu_bus\t2D\t1\t0\t1\tFALSE\t0\t0\tclip_a\tclip_b\n"
+			+ "short\tGood\tAll\tmenu_bus\n"
+			+ "nobus\tGood\tAll\tno_such_bus\t2D\t1\t0\t1\tFALSE\t0\t0\tclip\n"
+			+ "# a comment\n"
+			+ "last\tGood\tAll\tsfx_3D_bus\t3D\t1\t0.1\t0.5\tTRUE\t0.2\t0.4\tclip_c\r\n";
+
+		pool.init();
+
+		Assert.Equal(new[] { "first", "last" }, pool.getAllAudioEvents().Keys.OrderBy(k => k));
+		Assert.Equal(2, pool.GetEvent("first").audio_clips_count);
+		Assert.True(pool.GetEvent("last").loop);
+		Assert.Equal("clip_c", pool.GetEvent("last").audio_clips_names[0]);
+	}
+
+	[Fact]
+	public void AMenuSoundPlaysOnTheDefaultSourceForItsClipsLength()
+	{
+		AG_AudioEngine engine = AG_AudioEngineSingleton.GetInstance();
+		engine.play_event_source("sfx_menu_back", 0.25f);
+		UnityHost.RunFrame();
+
+		AudioSource back = Playing("sfx_menu_back").Single();
+		Assert.Equal("sfx_menu_back", back.clip.name);
+		Assert.Equal(0.8f * 0.25f, back.volume, 4);
+
+		UnityHost.RunFrames(65);
+		Assert.True(back == null);
+	}
+
+	[Fact]
+	public void AnEventWaitsForItsSceneBankThenPlaysUntilStoppedByName()
+	{
+		AG_Source source = new GameObject("Ambience").AddComponent<AG_Source>();
+		source.template_audiosource = (GameObject)Resources.Load("Audio/PrefabAudio/AudioSourceTemplate");
+		Object.DontDestroyOnLoad(source);
+		UnityHost.RunFrame();
+
+		source.play_audio_event("amb_solo_camp");
+		UnityHost.RunFrames(2);
+		Assert.Empty(Playing("amb_solo_camp"));
+
+		LoadLevelWithBank("Solo_Camp_1", "Solo_Camp_scene_audioprefab", "amb_solo_camp");
+		AudioSource ambience = Playing("amb_solo_camp").Single();
+		Assert.True(ambience.loop);
+		UnityHost.RunFrames(120);
+		Assert.True(ambience.isPlaying);
+
+		source.stop_audio_event("amb_solo_camp");
+		UnityHost.RunFrames(30);
+		Assert.True(ambience != null);
+		UnityHost.RunFrames(70);
+		Assert.True(ambience == null);
+	}
+
+	[Fact]
+	public void ALevelLoadSwapsTheSceneBank()
+	{
+		AG_AudioEngine engine = AG_AudioEngineSingleton.GetInstance();
+		LoadLevelWithBank("Solo_Camp_2", "Solo_Camp_scene_audioprefab", "amb_solo_camp");
+		Assert.NotNull(engine.audioevent_pool.GetEvent("amb_solo_camp").audio_clips[0]);
+
+		LoadLevelWithBank("Photon_Chantilly_2013", "Photon_Chantilly_scene_audioprefab");
+		Assert.Null(engine.audioevent_pool.GetEvent("amb_solo_camp").audio_clips[0]);
+		Assert.NotNull(engine.audioevent_pool.GetEvent("sfx_menu_back").audio_clips[0]);
+	}
+
+	[Fact]
+	public void TheEngineBootsInALevelWhoseNameHasOneUnderscore()
+	{
+		Application.LoadLevel("Solo_Camp");
+		UnityHost.RunFrame();
+
+		Assert.NotNull(AG_AudioEngineSingleton.GetInstance().audioevent_pool.GetEvent("sfx_menu_back").audio_clips[0]);
+	}
+
+	[Fact]
+	public void ASourcesFractionalDelayIsKept()
+	{
+		AG_Source source = new GameObject("Delayed").AddComponent<AG_Source>();
+		source.template_audiosource = (GameObject)Resources.Load("Audio/PrefabAudio/AudioSourceTemplate");
+		source.default_event = "sfx_menu_startingbeep_low";
+		source.delay = 0.5f;
+		UnityHost.RunFrame();
+
+		source.play_source_event();
+		UnityHost.RunFrames(72);
+		Assert.Single(Playing("sfx_menu_startingbeep_low"));
+		UnityHost.RunFrames(30);
+		Assert.Empty(Playing("sfx_menu_startingbeep_low"));
+	}
+
+	[Fact]
+	public void MuteAndVolumesReachTheVoicesThroughTheMixerBuses()
+	{
+		AG_AudioEngine engine = AG_AudioEngineSingleton.GetInstance();
+		engine.play_event_source("sfx_menu_startingbeep_high", 1f);
+		UnityHost.RunFrame();
+		AudioSource beep = Playing("sfx_menu_startingbeep_high").Single();
+
+		engine.setBusVolume(AG_Mixer.MENU_BUS, AGp_Bus.GainType.GlobalUserGain, 1f, 0.5f);
+		UnityHost.RunFrame();
+		Assert.Equal(0.5f, beep.volume, 4);
+
+		engine.getMixer().cutAllSound(true);
+		UnityHost.RunFrame();
+		Assert.Equal(0f, beep.volume);
+	}
+
+	[Fact]
+	public void ThePauseMutesAndTheResumeKeepsTheUsersMute()
+	{
+		AG_Mixer mixer = AG_AudioEngineSingleton.GetInstance().getMixer();
+		UnityHost.RunFrame();
+
+		UnityHost.SendApplicationPause(true);
+		Assert.False(mixer.isSoundOn());
+		UnityHost.SendApplicationPause(false);
+		Assert.True(mixer.isSoundOn());
+
+		mixer.cutAllSound(true);
+		UnityHost.SendApplicationPause(true);
+		UnityHost.SendApplicationPause(false);
+		Assert.False(mixer.isSoundOn());
+	}
+}
