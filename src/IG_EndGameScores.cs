@@ -42,7 +42,7 @@ public class IG_EndGameScores : IG_Base
         Dictionary<int, ScoreDragPanel> dic = blueScores;
         UITable grid = blueScoreboardGrid;
 
-        if (_team == PlayerParams.Team.RED)
+        if (_team == PlayerParams.Team.Red)
         {
             dic = redScores;
             grid = redScoreboardGrid;
@@ -63,7 +63,7 @@ public class IG_EndGameScores : IG_Base
 
         Dictionary<int, ScoreDragPanel> dic = blueScores;
 
-        if (_team == PlayerParams.Team.RED)
+        if (_team == PlayerParams.Team.Red)
         {
             dic = redScores;
         }
@@ -97,7 +97,7 @@ public class IG_EndGameScores : IG_Base
     public void SetRemainingTime(float _value)
     {
         int min = (int)(_value / 60f);
-        float sec = _value - (min * 60f);
+        float sec = Mathf.Floor(_value - (min * 60f));
         remainingTime.text = min.ToString("00") + ":" + sec.ToString("00");
     }
 }
