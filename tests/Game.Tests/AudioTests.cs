@@ -7,7 +7,7 @@ using Xunit;
 public class AudioTests : EngineTest
 {
 	// The AudioSources that play the event now.
-	protected static AudioSource[] Playing(string eventName)
+	public static AudioSource[] Playing(string eventName)
 	{
 		return Object.FindObjectsOfType<AudioSource>().Where(s => s.name == eventName && s.isPlaying).ToArray();
 	}
@@ -84,21 +84,6 @@ public class AudioTests : EngineTest
 		Assert.Equal(2, pool.GetEvent("first").audio_clips_count);
 		Assert.True(pool.GetEvent("last").loop);
 		Assert.Equal("clip_c", pool.GetEvent("last").audio_clips_names[0]);
-	}
-
-	[Fact]
-	public void AMenuSoundPlaysOnTheDefaultSourceForItsClipsLength()
-	{
-		AG_AudioEngine engine = AG_AudioEngineSingleton.GetInstance();
-		engine.play_event_source("sfx_menu_back", 0.25f);
-		UnityHost.RunFrame();
-
-		AudioSource back = Playing("sfx_menu_back").Single();
-		Assert.Equal("sfx_menu_back", back.clip.name);
-		Assert.Equal(0.8f * 0.25f, back.volume, 4);
-
-		UnityHost.RunFrames(65);
-		Assert.True(back == null);
 	}
 
 	[Fact]
@@ -195,5 +180,28 @@ public class AudioTests : EngineTest
 		UnityHost.SendApplicationPause(true);
 		UnityHost.SendApplicationPause(false);
 		Assert.False(mixer.isSoundOn());
+	}
+}
+
+// The menu scene of the start, as a guest.
+public class MenuSoundTests : ServerTest
+{
+	public MenuSoundTests() : base(false) { }
+
+	[Fact]
+	public void TheCarouselsMoveSoundPlaysOnTheDefaultSourceForItsClipsLength()
+	{
+		Program.CreateMenuScene();
+		WaitFor<ChoicePopup>().SendMessage("Guest");
+		WaitForLoad(1);
+
+		Program.Deliver("items MoveUp");
+		UnityHost.RunFrame();
+		AudioSource back = AudioTests.Playing("sfx_menu_back").Single();
+		Assert.Equal("sfx_menu_back", back.clip.name);
+		Assert.Equal(0.8f * 0.25f, back.volume, 4);
+
+		UnityHost.RunFrames(65);
+		Assert.True(back == null);
 	}
 }
