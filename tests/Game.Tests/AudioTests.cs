@@ -183,18 +183,19 @@ public class AudioTests : EngineTest
 	}
 }
 
-// The menu scene of the start, as a guest.
-public class MenuSoundTests : ServerTest
+// The sounds of the menu scene and of a match, logged in as a guest.
+public class GameSoundTests : ServerTest
 {
-	public MenuSoundTests() : base(false) { }
-
-	[Fact]
-	public void TheCarouselsMoveSoundPlaysOnTheDefaultSourceForItsClipsLength()
+	public GameSoundTests() : base(false)
 	{
 		Program.CreateMenuScene();
 		WaitFor<ChoicePopup>().SendMessage("Guest");
 		WaitForLoad(1);
+	}
 
+	[Fact]
+	public void TheCarouselsMoveSoundPlaysOnTheDefaultSourceForItsClipsLength()
+	{
 		Program.Deliver("items MoveUp");
 		UnityHost.RunFrame();
 		AudioSource back = AudioTests.Playing("sfx_menu_back").Single();
@@ -203,5 +204,33 @@ public class MenuSoundTests : ServerTest
 
 		UnityHost.RunFrames(65);
 		Assert.True(back == null);
+	}
+
+	[Fact]
+	public void TheCompetitionsRoundsPlayTheCountdownTheRoundEndAndTheLoseMusic()
+	{
+		PhotonNetwork.offlineMode = true;
+		PhotonNetwork.CreateRoom("Match", true, true, 2);
+		Competition competition = new GameObject("GM_Competition").AddComponent<Competition>();
+		GameObject sounds = new GameObject("GameModeSounds");
+		sounds.SetActive(false);
+		AG_Source_Game_Mode source = sounds.AddComponent<AG_Source_Game_Mode>();
+		source.template_audiosource = (GameObject)Resources.Load("Audio/PrefabAudio/AudioSourceTemplate");
+		source.competition = competition;
+		source.roundCountDownEvent = "sfx_round_countdown";
+		source.roundCountDownEndEvent = "sfx_round_go";
+		source.roundEndEvent = "sfx_round_end";
+		source.winMusicEvent = "music_win";
+		source.looseMusicEvent = "music_lose";
+		sounds.SetActive(true);
+		UnityHost.RunFrame();
+
+		competition.StartInitPlayers();
+		UnityHost.RunFrame();
+		Assert.Single(AudioTests.Playing("sfx_round_countdown"));
+		Assert.True(UnityHost.RunUntil(() => AudioTests.Playing("sfx_round_go").Length == 1, 200));
+		Assert.True(UnityHost.RunUntil(() => AudioTests.Playing("sfx_round_end").Length == 1, 400, 0.5f));
+		Assert.True(UnityHost.RunUntil(() => AudioTests.Playing("music_lose").Length == 1, 2000, 0.5f));
+		Assert.Empty(AudioTests.Playing("music_win"));
 	}
 }
