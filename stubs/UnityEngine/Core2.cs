@@ -81,6 +81,7 @@ namespace UnityEngine
 				Time.s_deltaTime = Time.fixedDeltaTime;
 				s_fixedSteps++;
 				CallAll(all, "FixedUpdate");
+				Physics.Step();
 				if (s_afterFixedStep != null) s_afterFixedStep();
 				ResumeCoroutines(Phase.FixedUpdate);
 			}

@@ -1,5 +1,6 @@
 // Stand-in for the Unity 4 engine's rendering, animation, audio, physics, camera and IMGUI types: plain holders
-// for a headless run. Values set are read back; nothing is drawn, heard or simulated (no collision geometry).
+// for a headless run. Values set are read back; nothing is drawn or heard. Physics is boxes only: raycasts and
+// triggers use the colliders' world bounds, and a NavMeshAgent walks straight to its destination; nothing falls.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -1254,19 +1255,37 @@ namespace UnityEngine
 		public static int solverIterationCount { get; set; } = 6;
 		public static float minPenetrationForPenalty { get; set; } = 0.01f;
 
-		// no collision geometry in the stand-in: casts never hit
-		public static bool Raycast(Vector3 origin, Vector3 direction) { return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Ray ray) { return false; }
-		public static bool Raycast(Ray ray, float distance) { return false; }
-		public static bool Raycast(Ray ray, float distance, int layerMask) { return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = new RaycastHit(); return false; }
+		// casts meet the enabled, non-trigger colliders of active objects as their world bounds, except those they start in
+		public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, Mathf.Infinity, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, distance, layerMask); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(new Ray(origin, direction), out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return Raycast(new Ray(origin, direction), out hitInfo, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask); }
+		public static bool Raycast(Ray ray) { RaycastHit h; return Raycast(ray, out h, Mathf.Infinity, DefaultRaycastLayers); }
+		public static bool Raycast(Ray ray, float distance) { RaycastHit h; return Raycast(ray, out h, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Ray ray, float distance, int layerMask) { RaycastHit h; return Raycast(ray, out h, distance, layerMask); }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
+		{
+			hitInfo = new RaycastHit();
+			foreach (Collider c in Object.FindObjectsOfType<Collider>())
+			{
+				Bounds b = c.bounds;
+				float d;
+				if (!c.enabled || c.isTrigger || (layerMask & (1 << c.gameObject.layer)) == 0 || b.Contains(ray.origin)
+					|| !b.IntersectRay(ray, out d) || d > distance || (hitInfo.collider != null && d >= hitInfo.distance))
+					continue;
+				Vector3 point = ray.GetPoint(d), q = point - b.center, normal = Vector3.zero;
+				int axis = 0;
+				for (int i = 1; i < 3; i++)
+					if (Mathf.Abs(q[i]) * b.extents[axis] > Mathf.Abs(q[axis]) * b.extents[i]) axis = i;
+				normal[axis] = Mathf.Sign(q[axis]);
+				hitInfo = new RaycastHit { point = point, normal = normal, distance = d, collider = c };
+			}
+			return hitInfo.collider != null;
+		}
 		public static RaycastHit[] RaycastAll(Ray ray) { return new RaycastHit[0]; }
 		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return new RaycastHit[0]; }
 		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask) { return new RaycastHit[0]; }
@@ -1308,6 +1327,36 @@ namespace UnityEngine
 		{
 			long key = Math.Min(layer1, layer2) * 32L + Math.Max(layer1, layer2);
 			lock (ignoredLayers) return ignoredLayers.Contains(key);
+		}
+
+		static HashSet<KeyValuePair<Collider, Collider>> s_touching = new HashSet<KeyValuePair<Collider, Collider>>();
+
+		// each fixed step: a trigger and another collider whose bounds overlap, one of them with a rigidbody, get
+		// OnTriggerEnter, then OnTriggerStay, then OnTriggerExit once apart; the agents walk
+		internal static void Step()
+		{
+			Collider[] all = Object.FindObjectsOfType<Collider>();
+			HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
+			foreach (Collider t in all)
+				if (t.enabled && t.isTrigger)
+					foreach (Collider o in all)
+						if (o.enabled && !o.isTrigger && (t.attachedRigidbody != null || o.attachedRigidbody != null) && t.bounds.Intersects(o.bounds))
+							now.Add(new KeyValuePair<Collider, Collider>(t, o));
+			foreach (KeyValuePair<Collider, Collider> pair in now)
+				SendTrigger(pair, s_touching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
+			foreach (KeyValuePair<Collider, Collider> pair in s_touching)
+				if (!now.Contains(pair) && pair.Key != null && pair.Value != null)
+					SendTrigger(pair, "OnTriggerExit");
+			s_touching = now;
+			foreach (NavMeshAgent agent in Object.FindObjectsOfType<NavMeshAgent>())
+				agent.Step(Time.deltaTime);
+		}
+
+		static void SendTrigger(KeyValuePair<Collider, Collider> pair, string message)
+		{
+			pair.Key.gameObject.SendMessage(message, pair.Value, SendMessageOptions.DontRequireReceiver);
+			if (pair.Value != null && pair.Key != null)
+				pair.Value.gameObject.SendMessage(message, pair.Key, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
@@ -1355,6 +1404,13 @@ namespace UnityEngine
 		public bool Warp(Vector3 newPosition) { if (transform != null) transform.position = newPosition; return true; }
 		public void Move(Vector3 offset) { if (transform != null) transform.position += offset; }
 		public void CompleteOffMeshLink() { }
+		internal void Step(float deltaTime)
+		{
+			if (!enabled || !m_HasPath || m_Stopped || transform == null) return;
+			Vector3 next = Vector3.MoveTowards(transform.position, m_Destination, speed * deltaTime);
+			velocity = deltaTime > 0f ? (next - transform.position) / deltaTime : Vector3.zero;
+			transform.position = next;
+		}
 	}
 
 	// ---------- gizmos and IMGUI (nothing is drawn) ----------
