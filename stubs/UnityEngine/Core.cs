@@ -710,6 +710,12 @@ namespace UnityEngine
 				foreach (Type req in new Type[] { a.m_Type0, a.m_Type1, a.m_Type2 })
 					if (req != null && GetComponent(req) == null) AddComponentInternal(req);
 			Component c = (Component)Activator.CreateInstance(type, true);
+			// as Unity's serializer does, a script's serialized arrays and lists start empty, not null
+			for (Type t = type; c is MonoBehaviour && t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsNotSerialized && f.GetValue(c) == null
+						&& (f.FieldType.IsArray || (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))))
+						f.SetValue(c, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
 			Attach(c);
 			return c;
 		}

@@ -4,7 +4,7 @@
 // with '#' is a comment, leading whitespace is ignored (indent freely).
 //   GameObject <name>              the first one is the root, named <name>
 //   GameObject <path below root>   a child, by its path below the root ("Body/Head"); its parent must come earlier
-//   tag = Player   layer = 8   active = false   position = x y z   rotation = x y z (euler degrees)   scale = x y z
+//   tag = Player   layer = 8 (or a name)   active = false   position = x y z   rotation = x y z (euler degrees)   scale = x y z
 //                                  the current GameObject's values (local); they come before its first Component line
 //   Component <TypeName>           adds a component (class name or full name) to the current GameObject; when the object
 //                                  already has one of exactly that type (a second line, or one added by [RequireComponent]),
@@ -261,7 +261,7 @@ namespace UnityEngine
 			switch (member)
 			{
 				case "tag": go.tag = value; break;
-				case "layer": go.layer = int.Parse(value, CultureInfo.InvariantCulture); break;
+				case "layer": int layer; go.layer = int.TryParse(value, out layer) ? layer : LayerMask.NameToLayer(value); break;
 				case "active": go.m_activeSelf = bool.Parse(value); break;
 				case "name": go.name = value; break;
 				case "position": go.transform.m_localPosition = (Vector3)Parse(value, typeof(Vector3), null); break;
