@@ -219,8 +219,8 @@ public class AG_AudioEngine : MonoBehaviour {
 		if(find0_ >= 0) {
 			find1_ = level.IndexOf("_", find0_+1);
 		}
-		if(find1_ >= 0) {
-			currentSceneAudioClipsPrefab = GameObject.Find(level.Substring(0, find1_)+"_scene_audioprefab");
+		if(find0_ >= 0) {
+			currentSceneAudioClipsPrefab = GameObject.Find((find1_ >= 0 ? level.Substring(0, find1_) : level)+"_scene_audioprefab");
 		}
 
 		if (currentSceneAudioClipsPrefab == null) {

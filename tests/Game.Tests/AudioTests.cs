@@ -12,18 +12,12 @@ public class AudioTests : EngineTest
 		return Object.FindObjectsOfType<AudioSource>().Where(s => s.name == eventName && s.isPlaying).ToArray();
 	}
 
-	// A scene whose bank holds the clips of the events of that scene.
-	protected static void LoadLevelWithBank(string level, string bank, params string[] clips)
+	// A level built from its scene file, as the host builds it.
+	protected static void LoadLevel(string level)
 	{
-		UnityHost.levelLoader = (name, index) =>
-		{
-			if (name != level) return;
-			AG_AudioClipPool pool = new GameObject(bank).AddComponent<AG_AudioClipPool>();
-			pool.allClips = clips.Select(c => (AudioClip)Resources.Load("Audio/Clips/" + c, typeof(AudioClip))).ToList();
-		};
+		UnityHost.levelLoader = (name, index) => UnityHost.BuildScene(System.IO.Path.Combine(Root, "host", "Scenes", name + ".txt"));
 		Application.LoadLevel(level);
 		UnityHost.RunFrames(2);
-		UnityHost.levelLoader = null;
 	}
 
 	[Fact]
@@ -36,7 +30,7 @@ public class AudioTests : EngineTest
 		Assert.Equal("sfx_menu_back", back.audio_clips[0].name);
 		Assert.Equal(0.8f, back.gain);
 		Assert.Same(engine.getMixer().GetBus(AG_Mixer.MENU_BUS), back.bus);
-		Assert.Null(engine.audioevent_pool.GetEvent("amb_solo_camp").audio_clips[0]);
+		Assert.Null(engine.audioevent_pool.GetEvent("amb_field_woods").audio_clips[0]);
 
 		Application.LoadLevel("MainMenu");
 		UnityHost.RunFrames(2);
@@ -87,24 +81,43 @@ public class AudioTests : EngineTest
 	}
 
 	[Fact]
+	public void ALevelLoadSwapsTheSceneBankAndItsAmbiencePlaysUntilTheLevelGoes()
+	{
+		AG_AudioEngine engine = AG_AudioEngineSingleton.GetInstance();
+		LoadLevel("Field_Woods");
+		AudioSource woods = Playing("amb_field_woods").Single();
+		Assert.True(woods.loop);
+		Assert.Equal("amb_field_woods", woods.clip.name);
+		UnityHost.RunFrames(120);
+		Assert.Equal(0.6f, woods.volume, 4);
+
+		LoadLevel("Field_Arena");
+		Assert.Null(engine.audioevent_pool.GetEvent("amb_field_woods").audio_clips[0]);
+		Assert.NotNull(engine.audioevent_pool.GetEvent("sfx_menu_back").audio_clips[0]);
+		Assert.Single(Playing("amb_field_arena"));
+		UnityHost.RunFrames(100);
+		Assert.True(woods == null);
+	}
+
+	[Fact]
 	public void AnEventWaitsForItsSceneBankThenPlaysUntilStoppedByName()
 	{
 		AG_Source source = new GameObject("Ambience").AddComponent<AG_Source>();
 		source.template_audiosource = (GameObject)Resources.Load("Audio/PrefabAudio/AudioSourceTemplate");
+		source.transform.position = new Vector3(5f, 0f, 0f);
 		Object.DontDestroyOnLoad(source);
 		UnityHost.RunFrame();
 
-		source.play_audio_event("amb_solo_camp");
+		source.play_audio_event("amb_field_ruins");
 		UnityHost.RunFrames(2);
-		Assert.Empty(Playing("amb_solo_camp"));
+		Assert.Empty(Playing("amb_field_ruins"));
 
-		LoadLevelWithBank("Solo_Camp_1", "Solo_Camp_scene_audioprefab", "amb_solo_camp");
-		AudioSource ambience = Playing("amb_solo_camp").Single();
-		Assert.True(ambience.loop);
+		LoadLevel("Field_Ruins");
+		AudioSource ambience = Playing("amb_field_ruins").Single(s => s.transform.position == source.transform.position);
 		UnityHost.RunFrames(120);
 		Assert.True(ambience.isPlaying);
 
-		source.stop_audio_event("amb_solo_camp");
+		source.stop_audio_event("amb_field_ruins");
 		UnityHost.RunFrames(30);
 		Assert.True(ambience != null);
 		UnityHost.RunFrames(70);
@@ -112,23 +125,11 @@ public class AudioTests : EngineTest
 	}
 
 	[Fact]
-	public void ALevelLoadSwapsTheSceneBank()
+	public void TheEngineBootsInALevelWhoseNameHasOneUnderscoreAndLinksItsBank()
 	{
-		AG_AudioEngine engine = AG_AudioEngineSingleton.GetInstance();
-		LoadLevelWithBank("Solo_Camp_2", "Solo_Camp_scene_audioprefab", "amb_solo_camp");
-		Assert.NotNull(engine.audioevent_pool.GetEvent("amb_solo_camp").audio_clips[0]);
+		LoadLevel("Field_Woods");
 
-		LoadLevelWithBank("Photon_Chantilly_2013", "Photon_Chantilly_scene_audioprefab");
-		Assert.Null(engine.audioevent_pool.GetEvent("amb_solo_camp").audio_clips[0]);
-		Assert.NotNull(engine.audioevent_pool.GetEvent("sfx_menu_back").audio_clips[0]);
-	}
-
-	[Fact]
-	public void TheEngineBootsInALevelWhoseNameHasOneUnderscore()
-	{
-		Application.LoadLevel("Solo_Camp");
-		UnityHost.RunFrame();
-
+		Assert.Single(Playing("amb_field_woods"));
 		Assert.NotNull(AG_AudioEngineSingleton.GetInstance().audioevent_pool.GetEvent("sfx_menu_back").audio_clips[0]);
 	}
 
