@@ -212,18 +212,7 @@ public class GameSoundTests : ServerTest
 	{
 		PhotonNetwork.offlineMode = true;
 		PhotonNetwork.CreateRoom("Match", true, true, 2);
-		Competition competition = new GameObject("GM_Competition").AddComponent<Competition>();
-		GameObject sounds = new GameObject("GameModeSounds");
-		sounds.SetActive(false);
-		AG_Source_Game_Mode source = sounds.AddComponent<AG_Source_Game_Mode>();
-		source.template_audiosource = (GameObject)Resources.Load("Audio/PrefabAudio/AudioSourceTemplate");
-		source.competition = competition;
-		source.roundCountDownEvent = "sfx_round_countdown";
-		source.roundCountDownEndEvent = "sfx_round_go";
-		source.roundEndEvent = "sfx_round_end";
-		source.winMusicEvent = "music_win";
-		source.looseMusicEvent = "music_lose";
-		sounds.SetActive(true);
+		Competition competition = ((GameObject)Object.Instantiate(Resources.Load("GM_Competition"))).GetComponent<Competition>();
 		UnityHost.RunFrame();
 
 		competition.StartInitPlayers();
