@@ -1,10 +1,11 @@
 /*
- * Stands in for Photon PUN 1.x's PhotonNetwork and for the Photon Cloud it talks to. The cloud
- * (PhotonCloud) lives in this process: connecting succeeds on a later frame, rooms made with
- * CreateRoom are listed and joined here, and every callback (OnJoinedRoom, OnPhotonJoinRoomFailed,
- * ...) is sent by name to the active MonoBehaviours, as PUN does. Server answers wait while
- * isMessageQueueRunning is false. There are no remote peers unless a test adds them with
- * PhotonCloud.HostRoom / AddRemotePlayer. Own code, written from the callers in src/.
+ * Stands in for Photon PUN 1.x's PhotonNetwork, the client of the Photon Cloud. The cloud is the
+ * relay in stubs/PhotonServer (PhotonRelay.cs holds the connection): rooms made by one start are
+ * listed and joined by another, properties, RPCs, instantiations and the views' streams reach the
+ * room's other players. The relay's answers and events are read once a frame and handled on the
+ * next one, each callback (OnJoinedRoom, OnPhotonJoinRoomFailed, ...) sent by name to the active
+ * MonoBehaviours, as PUN does; they wait while isMessageQueueRunning is false. offlineMode stays
+ * inside the process. Own code, written from the callers in src/.
  */
 using System;
 using System.Collections;
@@ -46,10 +47,10 @@ public static class PhotonNetwork
 		set { PhotonCloud.queueRunning = value; }
 	}
 
-	/// <summary>The cloud's clock, in seconds.</summary>
+	/// <summary>The cloud's clock, in seconds (the relay's, once connected).</summary>
 	public static double time
 	{
-		get { return Time.realtimeSinceStartup; }
+		get { return Time.realtimeSinceStartup + PhotonCloud.timeOffset; }
 	}
 
 	public static bool offlineMode
@@ -168,7 +169,7 @@ public static class PhotonNetwork
 		return ConnectToMaster(serverAddress, port, appID, gameVersion);
 	}
 
-	/// <summary>Connects to the in-process cloud: OnConnectedToPhoton, then OnJoinedLobby on the frames after.</summary>
+	/// <summary>Connects to the relay (whatever the address): OnConnectedToPhoton, then OnJoinedLobby on the frames after, or OnFailedToConnectToPhoton.</summary>
 	public static bool ConnectToMaster(string masterServerAddress, int port, string appID, string gameVersion)
 	{
 		PhotonCloud.Check();
@@ -184,7 +185,19 @@ public static class PhotonNetwork
 		}
 		PhotonCloud.serverAddress = masterServerAddress + ":" + port;
 		PhotonCloud.state = PeerState.Connecting;
-		PhotonCloud.Enqueue(PhotonCloud.FinishConnect);
+		string error = PhotonRelay.Open();
+		if (error != null)
+		{
+			PhotonCloud.Enqueue(delegate
+			{
+				Debug.LogWarning(error);
+				PhotonCloud.state = PeerState.Disconnected;
+				PhotonCloud.SendMonoMessage("OnFailedToConnectToPhoton", DisconnectCause.ExceptionOnConnect);
+			});
+			return true;
+		}
+		PhotonCloud.EnsureHandler();
+		PhotonRelay.Send("HELLO", player.name);
 		return true;
 	}
 
@@ -201,6 +214,7 @@ public static class PhotonNetwork
 			return;
 		PhotonCloud.ExitRoom();
 		PhotonCloud.ClearAnswers();
+		PhotonRelay.Close();
 		PhotonCloud.state = PeerState.Disconnecting;
 		PhotonCloud.Enqueue(delegate
 		{
@@ -209,20 +223,13 @@ public static class PhotonNetwork
 		});
 	}
 
-	/// <summary>The rooms the lobby lists (visible ones), with their lobby properties.</summary>
+	/// <summary>The rooms the lobby lists (visible ones), with their lobby properties, as the relay last sent them.</summary>
 	public static RoomInfo[] GetRoomList()
 	{
 		PhotonCloud.Check();
-		List<RoomInfo> list = new List<RoomInfo>();
-		if (!PhotonCloud.offline && connected)
-		{
-			foreach (Room r in PhotonCloud.rooms)
-			{
-				if (r.visible)
-					list.Add(r.ToLobbyInfo());
-			}
-		}
-		return list.ToArray();
+		if (PhotonCloud.offline || !connected)
+			return new RoomInfo[0];
+		return PhotonCloud.lobbyRooms.ToArray();
 	}
 
 	public static bool CreateRoom(string roomName, bool isVisible, bool isOpen, int maxPlayers)
@@ -249,20 +256,9 @@ public static class PhotonNetwork
 		if (!PhotonCloud.ReadyForRoomOperation("CreateRoom"))
 			return false;
 		string name = string.IsNullOrEmpty(roomName) ? Guid.NewGuid().ToString() : roomName;
-		PeerState before = PhotonCloud.state;
-		PhotonCloud.state = PeerState.Joining;
-		PhotonCloud.Enqueue(delegate
-		{
-			if (PhotonCloud.FindRoom(name) != null)
-			{
-				PhotonCloud.state = before;
-				PhotonCloud.SendMonoMessage("OnPhotonCreateRoomFailed");
-				return;
-			}
-			Room r = new Room(name, isVisible, isOpen, maxPlayers, customRoomProperties, propsToListInLobby);
-			PhotonCloud.rooms.Add(r);
-			PhotonCloud.EnterRoom(r, true);
-		});
+		PhotonCloud.SendRoomOperation("CREATE", name, isVisible ? "1" : "0", isOpen ? "1" : "0", maxPlayers.ToString(),
+			PhotonRelay.EncodeTable(customRoomProperties == null ? null : PhotonCloud.CopyStringKeys(customRoomProperties)),
+			propsToListInLobby == null ? "" : string.Join(",", propsToListInLobby));
 		return true;
 	}
 
@@ -284,19 +280,7 @@ public static class PhotonNetwork
 			return CreateRoom(roomName, true, true, 0, null, null);
 		if (!PhotonCloud.ReadyForRoomOperation("JoinRoom"))
 			return false;
-		PeerState before = PhotonCloud.state;
-		PhotonCloud.state = PeerState.Joining;
-		PhotonCloud.Enqueue(delegate
-		{
-			Room r = PhotonCloud.FindRoom(roomName);
-			if (r == null || !r.open || r.IsFull)
-			{
-				PhotonCloud.state = before;
-				PhotonCloud.SendMonoMessage("OnPhotonJoinRoomFailed");
-				return;
-			}
-			PhotonCloud.EnterRoom(r, false);
-		});
+		PhotonCloud.SendRoomOperation("JOIN", roomName);
 		return true;
 	}
 
@@ -308,27 +292,7 @@ public static class PhotonNetwork
 			return CreateRoom(null, true, true, expectedMaxPlayers, expectedCustomRoomProperties, null);
 		if (!PhotonCloud.ReadyForRoomOperation("JoinRandomRoom"))
 			return false;
-		PeerState before = PhotonCloud.state;
-		PhotonCloud.state = PeerState.Joining;
-		PhotonCloud.Enqueue(delegate
-		{
-			Room found = null;
-			foreach (Room r in PhotonCloud.rooms)
-			{
-				if (PhotonCloud.MatchesRandom(r, expectedCustomRoomProperties, expectedMaxPlayers))
-				{
-					found = r;
-					break;
-				}
-			}
-			if (found == null)
-			{
-				PhotonCloud.state = before;
-				PhotonCloud.SendMonoMessage("OnPhotonRandomJoinFailed");
-				return;
-			}
-			PhotonCloud.EnterRoom(found, false);
-		});
+		PhotonCloud.SendRoomOperation("RANDOM", PhotonRelay.EncodeTable(expectedCustomRoomProperties), expectedMaxPlayers.ToString());
 		return true;
 	}
 
@@ -350,12 +314,7 @@ public static class PhotonNetwork
 		}
 		PhotonCloud.ExitRoom();
 		PhotonCloud.state = PeerState.Leaving;
-		PhotonCloud.Enqueue(delegate
-		{
-			PhotonCloud.state = PeerState.ConnectedToMaster;
-			PhotonCloud.SendMonoMessage("OnLeftRoom");
-			PhotonCloud.Enqueue(PhotonCloud.JoinLobby);
-		});
+		PhotonRelay.Send("LEAVE");
 	}
 
 	/// <summary>The master client hands its role to another player of the room: OnMasterClientSwitched.</summary>
@@ -374,8 +333,9 @@ public static class PhotonNetwork
 		}
 		if (r.masterClientId == masterClientPlayer.ID)
 			return true;
-		r.masterClientId = masterClientPlayer.ID;
-		PhotonCloud.Enqueue(delegate { PhotonCloud.SendMonoMessage("OnMasterClientSwitched", masterClientPlayer); });
+		if (PhotonCloud.offline)
+			return false;
+		PhotonRelay.Send("MASTER", masterClientPlayer.ID.ToString());
 		return true;
 	}
 
@@ -392,7 +352,7 @@ public static class PhotonNetwork
 		if (kickPlayer.isLocal)
 			Disconnect();
 		else
-			PhotonCloud.RemoveRemotePlayer(kickPlayer);
+			PhotonRelay.Send("KICK", kickPlayer.ID.ToString());
 	}
 
 	public static void SetPlayerCustomProperties(Hashtable customProperties)
@@ -414,7 +374,7 @@ public static class PhotonNetwork
 		return Instantiate(prefabName, position, rotation, group, null);
 	}
 
-	/// <summary>Instantiates the Resources prefab with view ids owned by the local player, then sends it OnPhotonInstantiate.</summary>
+	/// <summary>Instantiates the Resources prefab with view ids owned by the local player, then sends it OnPhotonInstantiate; the room's other players get a copy.</summary>
 	public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, int group, object[] data)
 	{
 		PhotonCloud.Check();
@@ -429,55 +389,20 @@ public static class PhotonNetwork
 			Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". Verify the Prefab is in a Resources folder.");
 			return null;
 		}
-		// The prefab's views carry the new ids while it is copied, so the copy's Awake sees them.
-		PhotonView[] prefabViews = prefab.GetComponentsInChildren<PhotonView>();
-		int[] ids = new int[prefabViews.Length];
-		int[] oldIds = new int[prefabViews.Length];
-		int[] oldOwners = new int[prefabViews.Length];
+		int[] ids = new int[prefab.GetComponentsInChildren<PhotonView>().Length];
 		for (int i = 0; i < ids.Length; i++)
-		{
 			ids[i] = AllocateViewID();
-			oldIds[i] = prefabViews[i].viewID;
-			oldOwners[i] = prefabViews[i].ownerId;
-			prefabViews[i].viewID = ids[i];
-			prefabViews[i].instantiationData = data;
-		}
-		GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
-		for (int i = 0; i < prefabViews.Length; i++)
-		{
-			prefabViews[i].viewID = oldIds[i];
-			prefabViews[i].ownerId = oldOwners[i];
-			prefabViews[i].instantiationData = null;
-		}
-		PhotonView[] views = go.GetComponentsInChildren<PhotonView>();
-		for (int i = 0; i < views.Length && i < ids.Length; i++)
-		{
-			views[i].viewID = ids[i];
-			views[i].instantiationData = data;
-			views[i].group = group;
-		}
-		PhotonCloud.instantiated.Add(go);
-		PhotonCloud.SendToObject(go, "OnPhotonInstantiate", true, new PhotonMessageInfo(player, time, views.Length > 0 ? views[0] : null));
-		return go;
+		if (!PhotonCloud.offline)
+			PhotonRelay.Send("INST", prefabName, PhotonRelay.Encode(position), PhotonRelay.Encode(rotation), group.ToString(), PhotonRelay.Encode(ids), PhotonRelay.Encode(data));
+		return PhotonCloud.Spawn(prefab, position, rotation, group, ids, data, player);
 	}
 }
-
 /// <summary>
-/// The in-process Photon Cloud: its rooms, the local client's state and the queue of answers the
-/// cloud sends back. Tests clear it with ResetCloud; HostRoom, AddRemotePlayer and
-/// RemoveRemotePlayer play the part of other clients.
+/// The client's side of the cloud: its state, the current room, the lobby's room list and the
+/// queue of answers and events, each handled on the frame after it came.
 /// </summary>
 public static class PhotonCloud
 {
-	internal class BufferedRpc
-	{
-		public int viewID;
-		public string methodName;
-		public object[] args;
-		public PhotonPlayer sender;
-		public double timestamp;
-	}
-
 	private class Answer
 	{
 		public int frame;
@@ -486,7 +411,7 @@ public static class PhotonCloud
 
 	private static readonly object[] noArgs = new object[0];
 
-	internal static readonly List<Room> rooms = new List<Room>();
+	internal static readonly List<RoomInfo> lobbyRooms = new List<RoomInfo>();
 	private static readonly List<Answer> answers = new List<Answer>();
 	internal static readonly List<GameObject> instantiated = new List<GameObject>();
 	internal static ServerSettings settings;
@@ -499,12 +424,10 @@ public static class PhotonCloud
 	internal static Room room;
 	internal static PhotonPlayer localPlayer;
 	internal static int lastViewSubId;
+	internal static double timeOffset;
+	private static PeerState beforeJoin;
 	private static PhotonHandler handler;
 	private static bool handlerMade;
-	private static int remoteNumber;
-
-	/// <summary>When set, connecting fails with OnFailedToConnectToPhoton.</summary>
-	public static bool refuseConnections;
 
 	static PhotonCloud()
 	{
@@ -514,7 +437,8 @@ public static class PhotonCloud
 	/// <summary>Forgets every room, the local client's state and the pending answers.</summary>
 	public static void ResetCloud()
 	{
-		rooms.Clear();
+		PhotonRelay.Close();
+		lobbyRooms.Clear();
 		answers.Clear();
 		instantiated.Clear();
 		settings = new ServerSettings();
@@ -527,8 +451,7 @@ public static class PhotonCloud
 		room = null;
 		localPlayer = new PhotonPlayer(true, -1, string.Empty);
 		lastViewSubId = 0;
-		remoteNumber = 0;
-		refuseConnections = false;
+		timeOffset = 0;
 		PhotonHandler old = handler;
 		handler = null;
 		handlerMade = false;
@@ -536,89 +459,9 @@ public static class PhotonCloud
 			UnityEngine.Object.Destroy(old.gameObject);
 	}
 
-	/// <summary>A room made by another client, who is its master client.</summary>
-	public static Room HostRoom(string roomName, bool isVisible, bool isOpen, int maxPlayers, Hashtable customRoomProperties, string[] propsToListInLobby)
-	{
-		Check();
-		Room r = new Room(roomName, isVisible, isOpen, maxPlayers, customRoomProperties, propsToListInLobby);
-		rooms.Add(r);
-		PhotonPlayer host = AddRemotePlayer(r, "Remote" + (remoteNumber + 1));
-		r.masterClientId = host.ID;
-		if (state == PeerState.JoinedLobby)
-			Enqueue(delegate { SendMonoMessage("OnReceivedRoomListUpdate"); });
-		return r;
-	}
-
-	/// <summary>Another client enters the room; the local player, if inside, gets OnPhotonPlayerConnected.</summary>
-	public static PhotonPlayer AddRemotePlayer(Room r, string playerName)
-	{
-		Check();
-		remoteNumber++;
-		PhotonPlayer p = new PhotonPlayer(false, r.nextActorId++, playerName ?? ("Remote" + remoteNumber));
-		r.AddPlayer(p);
-		if (r.players.Count == 1)
-			r.masterClientId = p.ID;
-		if (r == room)
-			Enqueue(delegate { SendMonoMessage("OnPhotonPlayerConnected", p); });
-		return p;
-	}
-
-	/// <summary>Another client leaves its room: its buffered RPCs go, the master role passes on, OnPhotonPlayerDisconnected.</summary>
-	public static void RemoveRemotePlayer(PhotonPlayer p)
-	{
-		Room r = RoomOf(p);
-		if (r == null || p.isLocal)
-			return;
-		bool wasMaster = r.masterClientId == p.ID;
-		LeavePlayer(r, p);
-		if (r != room)
-			return;
-		Enqueue(delegate { SendMonoMessage("OnPhotonPlayerDisconnected", p); });
-		if (wasMaster && r.players.Count > 0)
-		{
-			PhotonPlayer master = PhotonPlayer.Find(r.masterClientId);
-			Enqueue(delegate { SendMonoMessage("OnMasterClientSwitched", master); });
-		}
-	}
-
 	internal static Room RoomOf(PhotonPlayer p)
 	{
-		if (room != null && room.players.Contains(p))
-			return room;
-		foreach (Room r in rooms)
-		{
-			if (r.players.Contains(p))
-				return r;
-		}
-		return null;
-	}
-
-	internal static Room FindRoom(string roomName)
-	{
-		foreach (Room r in rooms)
-		{
-			if (r.name == roomName)
-				return r;
-		}
-		return null;
-	}
-
-	internal static bool MatchesRandom(Room r, Hashtable expected, byte expectedMaxPlayers)
-	{
-		if (!r.open || !r.visible || r.IsFull)
-			return false;
-		if (expectedMaxPlayers > 0 && r.maxPlayers != expectedMaxPlayers)
-			return false;
-		if (expected != null)
-		{
-			Hashtable listed = r.ToLobbyInfo().customProperties;
-			foreach (DictionaryEntry e in expected)
-			{
-				if (!listed.ContainsKey(e.Key) || !object.Equals(listed[e.Key], e.Value))
-					return false;
-			}
-		}
-		return true;
+		return room != null && room.players.Contains(p) ? room : null;
 	}
 
 	/// <summary>Clears the answers of a cloud that UnityHost.Reset destroyed with the scene.</summary>
@@ -661,58 +504,236 @@ public static class PhotonCloud
 		return false;
 	}
 
-	internal static void FinishConnect()
+	/// <summary>Asks the relay to create or join a room, with the local player's name and properties.</summary>
+	internal static void SendRoomOperation(params string[] words)
 	{
-		if (refuseConnections)
+		beforeJoin = state;
+		state = PeerState.Joining;
+		List<string> all = new List<string>(words);
+		all.Add(localPlayer.name);
+		all.Add(PhotonRelay.EncodeTable(localPlayer.customProperties));
+		PhotonRelay.Send(all.ToArray());
+	}
+
+	/// <summary>Handles one message of the relay (see stubs/PhotonServer/Program.cs).</summary>
+	internal static void Receive(string[] w)
+	{
+		switch (w[0])
 		{
-			state = PeerState.Disconnected;
-			SendMonoMessage("OnFailedToConnectToPhoton", DisconnectCause.ExceptionOnConnect);
+		case "WELCOME":
+			timeOffset = double.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture) - Time.realtimeSinceStartup;
+			state = PeerState.ConnectedToMaster;
+			SendMonoMessage("OnConnectedToPhoton");
+			PhotonRelay.Send("LOBBY");
+			return;
+		case "LOBBY":
+			if (state != PeerState.ConnectedToMaster)
+				return;
+			state = PeerState.JoinedLobby;
+			SendMonoMessage("OnJoinedLobby");
+			SendMonoMessage("OnReceivedRoomListUpdate");
+			return;
+		case "ROOMS":
+			lobbyRooms.Clear();
+			for (int i = 1; i + 5 < w.Length; i += 6)
+				lobbyRooms.Add(new RoomInfo(w[i], int.Parse(w[i + 1]), int.Parse(w[i + 2]), w[i + 3] == "1", w[i + 4] == "1", PhotonRelay.DecodeTable(w[i + 5])));
+			if (state == PeerState.JoinedLobby)
+				SendMonoMessage("OnReceivedRoomListUpdate");
+			return;
+		case "FAIL":
+			state = beforeJoin;
+			SendMonoMessage(w[1]);
+			return;
+		case "CREATED":
+		case "JOINED":
+			Room r = new Room(w[2], w[3] == "1", w[4] == "1", int.Parse(w[5]), PhotonRelay.DecodeTable(w[7]), w[8].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+			r.masterClientId = int.Parse(w[6]);
+			for (int i = 9; i + 2 < w.Length; i += 3)
+			{
+				PhotonPlayer p = w[i] == w[1] ? localPlayer : new PhotonPlayer(false, int.Parse(w[i]), w[i + 1]);
+				p.ID = int.Parse(w[i]);
+				p.customProperties = PhotonRelay.DecodeTable(w[i + 2]);
+				r.AddPlayer(p);
+			}
+			EnterRoom(r, w[0] == "CREATED");
+			return;
+		case "LEFT":
+			state = PeerState.ConnectedToMaster;
+			SendMonoMessage("OnLeftRoom");
+			PhotonRelay.Send("LOBBY");
 			return;
 		}
-		state = PeerState.ConnectedToMaster;
-		SendMonoMessage("OnConnectedToPhoton");
-		Enqueue(JoinLobby);
-	}
-
-	internal static void JoinLobby()
-	{
-		if (state != PeerState.ConnectedToMaster)
+		if (room == null)
 			return;
-		state = PeerState.JoinedLobby;
-		SendMonoMessage("OnJoinedLobby");
-		SendMonoMessage("OnReceivedRoomListUpdate");
+		PhotonPlayer sender = w.Length > 1 ? PhotonPlayer.Find(ParseInt(w[1])) : null;
+		switch (w[0])
+		{
+		case "ENTER":
+			PhotonPlayer entered = new PhotonPlayer(false, int.Parse(w[1]), w[2]);
+			entered.customProperties = PhotonRelay.DecodeTable(w[3]);
+			room.AddPlayer(entered);
+			SendMonoMessage("OnPhotonPlayerConnected", entered);
+			break;
+		case "EXIT":
+			if (sender == null)
+				break;
+			room.RemovePlayer(sender);
+			foreach (GameObject go in instantiated.ToArray())
+			{
+				PhotonView v = go == null ? null : go.GetComponentInChildren<PhotonView>();
+				if (v != null && v.ownerId == sender.ID)
+				{
+					instantiated.Remove(go);
+					UnityEngine.Object.Destroy(go);
+				}
+			}
+			bool switched = room.masterClientId != int.Parse(w[2]);
+			room.masterClientId = int.Parse(w[2]);
+			SendMonoMessage("OnPhotonPlayerDisconnected", sender);
+			if (switched)
+				SendMonoMessage("OnMasterClientSwitched", PhotonPlayer.Find(room.masterClientId));
+			break;
+		case "MASTER":
+			room.masterClientId = int.Parse(w[1]);
+			SendMonoMessage("OnMasterClientSwitched", sender);
+			break;
+		case "ROOMPROPS":
+			Hashtable changes = PhotonRelay.DecodeTable(w[1]);
+			MergeProperties(room.customProperties, changes);
+			SendMonoMessage("OnPhotonCustomRoomPropertiesChanged", changes);
+			break;
+		case "PLAYERPROPS":
+			Hashtable playerChanges = PhotonRelay.DecodeTable(w[2]);
+			if (sender == null)
+				break;
+			MergeProperties(sender.customProperties, playerChanges);
+			SendMonoMessage("OnPhotonPlayerPropertiesChanged", sender, playerChanges);
+			break;
+		case "FLAGS":
+			room.SetFlags(w[1] == "1", w[2] == "1", int.Parse(w[3]));
+			break;
+		case "RPC":
+			PhotonView view = FindView(int.Parse(w[2]));
+			if (view == null)
+				Debug.LogWarning("Received RPC \"" + w[3] + "\" for view ID " + w[2] + " but this PhotonView does not exist.");
+			else
+				ExecuteRpc(view, w[3], (object[])PhotonRelay.Decode(w[7]), sender, double.Parse(w[6], System.Globalization.CultureInfo.InvariantCulture));
+			break;
+		case "INST":
+			GameObject prefab = Resources.Load(w[2], typeof(GameObject)) as GameObject;
+			if (prefab != null)
+				Spawn(prefab, (Vector3)PhotonRelay.Decode(w[3]), (Quaternion)PhotonRelay.Decode(w[4]), int.Parse(w[5]), (int[])PhotonRelay.Decode(w[6]), (object[])PhotonRelay.Decode(w[7]), sender);
+			break;
+		case "SER":
+			PhotonView observer = FindView(int.Parse(w[2]));
+			if (observer != null)
+				Serialize(observer, new PhotonStream(false, (object[])PhotonRelay.Decode(w[3])), sender);
+			break;
+		}
 	}
 
-	/// <summary>The local player enters the room; the other clients' buffered RPCs follow as answers.</summary>
+	private static int ParseInt(string word)
+	{
+		int value;
+		return int.TryParse(word, out value) ? value : -1;
+	}
+
+	/// <summary>Calls OnPhotonSerializeView on the view's observed script, with a stream to write or to read.</summary>
+	internal static void Serialize(PhotonView view, PhotonStream stream, PhotonPlayer sender)
+	{
+		MonoBehaviour observed = view.observed as MonoBehaviour;
+		if (observed == null)
+			return;
+		MethodInfo m = observed.GetType().GetMethod("OnPhotonSerializeView", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		if (m != null)
+			m.Invoke(observed, new object[] { stream, new PhotonMessageInfo(sender, PhotonNetwork.time, view) });
+	}
+
+	/// <summary>Once a frame: the local player's views write their streams, then the relay's news are read, to be handled on the next frame.</summary>
+	internal static void Pump()
+	{
+		if (!PhotonRelay.IsOpen)
+			return;
+		if (room != null && state == PeerState.Joined)
+		{
+			foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(PhotonView)))
+			{
+				PhotonView v = (PhotonView)o;
+				if (!v.isMine || v.synchronization == ViewSynchronization.Off)
+					continue;
+				PhotonStream stream = new PhotonStream(true, null);
+				Serialize(v, stream, localPlayer);
+				if (stream.Count > 0)
+					PhotonRelay.Send("SER", v.viewID.ToString(), PhotonRelay.Encode(stream.ToArray()));
+			}
+		}
+		List<string[]> received = PhotonRelay.Sync();
+		if (received == null)
+		{
+			Enqueue(delegate
+			{
+				ExitRoom();
+				state = PeerState.Disconnected;
+				SendMonoMessage("OnConnectionFail", DisconnectCause.DisconnectByServer);
+				SendMonoMessage("OnDisconnectedFromPhoton");
+			});
+			return;
+		}
+		foreach (string[] words in received)
+		{
+			string[] w = words;
+			Enqueue(delegate { Receive(w); });
+		}
+	}
+
+	/// <summary>Instantiates a copy of the prefab whose views carry the given ids, then sends it OnPhotonInstantiate.</summary>
+	internal static GameObject Spawn(GameObject prefab, Vector3 position, Quaternion rotation, int group, int[] ids, object[] data, PhotonPlayer sender)
+	{
+		// The prefab's views carry the new ids while it is copied, so the copy's Awake sees them.
+		PhotonView[] prefabViews = prefab.GetComponentsInChildren<PhotonView>();
+		int[] oldIds = new int[prefabViews.Length];
+		int[] oldOwners = new int[prefabViews.Length];
+		for (int i = 0; i < prefabViews.Length && i < ids.Length; i++)
+		{
+			oldIds[i] = prefabViews[i].viewID;
+			oldOwners[i] = prefabViews[i].ownerId;
+			prefabViews[i].viewID = ids[i];
+			prefabViews[i].instantiationData = data;
+		}
+		GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+		for (int i = 0; i < prefabViews.Length && i < ids.Length; i++)
+		{
+			prefabViews[i].viewID = oldIds[i];
+			prefabViews[i].ownerId = oldOwners[i];
+			prefabViews[i].instantiationData = null;
+		}
+		PhotonView[] views = go.GetComponentsInChildren<PhotonView>();
+		for (int i = 0; i < views.Length && i < ids.Length; i++)
+		{
+			views[i].viewID = ids[i];
+			views[i].instantiationData = data;
+			views[i].group = group;
+		}
+		instantiated.Add(go);
+		SendToObject(go, "OnPhotonInstantiate", true, new PhotonMessageInfo(sender, PhotonNetwork.time, views.Length > 0 ? views[0] : null));
+		return go;
+	}
+
+	/// <summary>The local player enters the room (the relay's buffered messages follow).</summary>
 	internal static void EnterRoom(Room r, bool created)
 	{
 		if (r.offline)
+		{
 			localPlayer.ID = 1;
-		else
-			localPlayer.ID = r.nextActorId++;
-		r.AddPlayer(localPlayer);
-		if (created || r.players.Count == 1)
+			r.AddPlayer(localPlayer);
 			r.masterClientId = localPlayer.ID;
+		}
 		room = r;
 		if (!r.offline)
 			state = PeerState.Joined;
 		if (created)
 			SendMonoMessage("OnCreatedRoom");
 		SendMonoMessage("OnJoinedRoom");
-		foreach (BufferedRpc call in r.buffered.ToArray())
-		{
-			BufferedRpc c = call;
-			Enqueue(delegate
-			{
-				if (room != r)
-					return;
-				PhotonView view = FindView(c.viewID);
-				if (view == null)
-					Debug.LogWarning("Received RPC \"" + c.methodName + "\" for view ID " + c.viewID + " but this PhotonView does not exist.");
-				else
-					ExecuteRpc(view, c.methodName, c.args, c.sender, c.timestamp);
-			});
-		}
 	}
 
 	/// <summary>The local player leaves the room at once: its buffered RPCs and networked objects go.</summary>
@@ -722,8 +743,6 @@ public static class PhotonCloud
 		if (r == null)
 			return;
 		room = null;
-		if (!r.offline)
-			LeavePlayer(r, localPlayer);
 		localPlayer.ID = -1;
 		foreach (GameObject go in instantiated)
 		{
@@ -731,24 +750,6 @@ public static class PhotonCloud
 				UnityEngine.Object.Destroy(go);
 		}
 		instantiated.Clear();
-	}
-
-	private static void LeavePlayer(Room r, PhotonPlayer p)
-	{
-		r.RemovePlayer(p);
-		r.buffered.RemoveAll(delegate(BufferedRpc b) { return b.sender == p; });
-		if (r.players.Count == 0)
-		{
-			rooms.Remove(r);
-			return;
-		}
-		if (r.masterClientId == p.ID)
-		{
-			int lowest = int.MaxValue;
-			foreach (PhotonPlayer other in r.players)
-				lowest = Math.Min(lowest, other.ID);
-			r.masterClientId = lowest;
-		}
 	}
 
 	internal static void Enqueue(Action action)
@@ -762,7 +763,7 @@ public static class PhotonCloud
 		answers.Clear();
 	}
 
-	private static void EnsureHandler()
+	internal static void EnsureHandler()
 	{
 		if (handler != null)
 			return;
@@ -883,7 +884,7 @@ public static class PhotonCloud
 		return type.IsInstanceOfType(arg);
 	}
 
-	/// <summary>An RPC: runs on the local copy when the targets include the local player; buffered ones are kept by the room.</summary>
+	/// <summary>An RPC: runs on the local copy when the targets include the local player, and goes through the relay to the others (buffered ones are kept there for later comers).</summary>
 	internal static void SendRpc(PhotonView view, string methodName, PhotonTargets target, PhotonPlayer targetPlayer, object[] args)
 	{
 		Check();
@@ -904,8 +905,9 @@ public static class PhotonCloud
 			local = PhotonNetwork.isMasterClient;
 		else
 			local = false;
-		if (targetPlayer == null && (target == PhotonTargets.AllBuffered || target == PhotonTargets.OthersBuffered))
-			room.buffered.Add(new BufferedRpc { viewID = view.viewID, methodName = methodName, args = args, sender = localPlayer, timestamp = now });
+		if (!room.offline && !(local && (targetPlayer != null || target == PhotonTargets.MasterClient)))
+			PhotonRelay.Send("RPC", view.viewID.ToString(), methodName, target.ToString(), targetPlayer == null ? "0" : targetPlayer.ID.ToString(),
+				now.ToString("R", System.Globalization.CultureInfo.InvariantCulture), PhotonRelay.Encode(args));
 		if (local)
 			ExecuteRpc(view, methodName, args, localPlayer, now);
 	}
@@ -981,11 +983,12 @@ public static class PhotonCloud
 	}
 }
 
-/// <summary>Delivers the in-process cloud's answers, once a frame.</summary>
+/// <summary>Handles the cloud's answers of the frames before, then reads the relay's new ones, once a frame.</summary>
 public class PhotonHandler : MonoBehaviour
 {
 	private void Update()
 	{
 		PhotonCloud.DispatchAnswers();
+		PhotonCloud.Pump();
 	}
 }

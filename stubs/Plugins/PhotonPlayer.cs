@@ -1,7 +1,8 @@
 /*
- * Stands in for Photon PUN 1.x's PhotonPlayer, RoomInfo and Room. The rooms and their players
- * live in the in-process cloud (PhotonCloud in PhotonNetwork.cs). Custom properties merge, and a
- * null value deletes its key, as Photon does. Own code, written from the callers in src/.
+ * Stands in for Photon PUN 1.x's PhotonPlayer, RoomInfo and Room, as the client sees them: the
+ * rooms live in the relay (stubs/PhotonServer), which passes property changes to the room's other
+ * players. Custom properties merge, and a null value deletes its key, as Photon does. Own code,
+ * written from the callers in src/.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -53,13 +54,15 @@ public class PhotonPlayer
 		}
 	}
 
-	/// <summary>Merges the given properties (a null value deletes its key) and sends OnPhotonPlayerPropertiesChanged.</summary>
+	/// <summary>Merges the given properties (a null value deletes its key) and sends OnPhotonPlayerPropertiesChanged, here and, in a room, to the other players.</summary>
 	public void SetCustomProperties(Hashtable propertiesToSet)
 	{
 		if (propertiesToSet == null)
 			return;
 		Hashtable changed = PhotonCloud.CopyStringKeys(propertiesToSet);
 		PhotonCloud.MergeProperties(customProperties, changed);
+		if (PhotonCloud.RoomOf(this) != null && !PhotonCloud.offline)
+			PhotonRelay.Send("PLAYERPROPS", actorID.ToString(), PhotonRelay.EncodeTable(changed));
 		PhotonCloud.SendMonoMessage("OnPhotonPlayerPropertiesChanged", this, changed);
 	}
 
@@ -94,22 +97,14 @@ public class RoomInfo
 		nameField = name;
 	}
 
-	/// <summary>A lobby entry for the room: only the properties listed for the lobby.</summary>
-	internal RoomInfo(Room room)
+	internal RoomInfo(string name, int playerCount, int maxPlayers, bool open, bool visible, Hashtable listedProperties)
 	{
-		nameField = room.nameField;
-		playerCountField = room.playerCountField;
-		maxPlayersField = room.maxPlayersField;
-		openField = room.openField;
-		visibleField = room.visibleField;
-		if (room.propsListedInLobby != null)
-		{
-			foreach (string key in room.propsListedInLobby)
-			{
-				if (key != null && room.customPropertiesField.ContainsKey(key))
-					customPropertiesField[key] = room.customPropertiesField[key];
-			}
-		}
+		nameField = name;
+		playerCountField = playerCount;
+		maxPlayersField = maxPlayers;
+		openField = open;
+		visibleField = visible;
+		customPropertiesField = listedProperties;
 	}
 
 	public string name
@@ -150,14 +145,12 @@ public class RoomInfo
 	}
 }
 
-/// <summary>A room of the in-process cloud, as its players see it (all its properties).</summary>
+/// <summary>The room the local player is in, as its players see it (all its properties).</summary>
 public class Room : RoomInfo
 {
 	internal readonly List<PhotonPlayer> players = new List<PhotonPlayer>();
-	internal readonly List<PhotonCloud.BufferedRpc> buffered = new List<PhotonCloud.BufferedRpc>();
 	internal string[] propsListedInLobby;
 	internal int masterClientId;
-	internal int nextActorId = 1;
 	internal bool offline;
 
 	internal Room(string name, bool visible, bool open, int maxPlayers, IDictionary props, string[] propsToListInLobby) : base(name)
@@ -173,24 +166,32 @@ public class Room : RoomInfo
 	public new int maxPlayers
 	{
 		get { return maxPlayersField; }
-		set { maxPlayersField = value; }
+		set { SetFlags(openField, visibleField, value); SendFlags(); }
 	}
 
 	public new bool open
 	{
 		get { return openField; }
-		set { openField = value; }
+		set { SetFlags(value, visibleField, maxPlayersField); SendFlags(); }
 	}
 
 	public new bool visible
 	{
 		get { return visibleField; }
-		set { visibleField = value; }
+		set { SetFlags(openField, value, maxPlayersField); SendFlags(); }
 	}
 
-	internal bool IsFull
+	internal void SetFlags(bool open, bool visible, int maxPlayers)
 	{
-		get { return maxPlayersField > 0 && players.Count >= maxPlayersField; }
+		openField = open;
+		visibleField = visible;
+		maxPlayersField = maxPlayers;
+	}
+
+	private void SendFlags()
+	{
+		if (!offline && PhotonCloud.room == this)
+			PhotonRelay.Send("FLAGS", openField ? "1" : "0", visibleField ? "1" : "0", maxPlayersField.ToString());
 	}
 
 	internal void AddPlayer(PhotonPlayer player)
@@ -205,19 +206,15 @@ public class Room : RoomInfo
 		playerCountField = players.Count;
 	}
 
-	/// <summary>Merges the given properties (a null value deletes its key) and sends OnPhotonCustomRoomPropertiesChanged.</summary>
+	/// <summary>Merges the given properties (a null value deletes its key) and sends OnPhotonCustomRoomPropertiesChanged, here and to the room's other players.</summary>
 	public void SetCustomProperties(Hashtable propertiesToSet)
 	{
 		if (propertiesToSet == null)
 			return;
 		Hashtable changed = PhotonCloud.CopyStringKeys(propertiesToSet);
 		PhotonCloud.MergeProperties(customPropertiesField, changed);
+		if (!offline && PhotonCloud.room == this)
+			PhotonRelay.Send("ROOMPROPS", PhotonRelay.EncodeTable(changed));
 		PhotonCloud.SendMonoMessage("OnPhotonCustomRoomPropertiesChanged", changed);
-	}
-
-	/// <summary>What the lobby shows of this room.</summary>
-	internal RoomInfo ToLobbyInfo()
-	{
-		return new RoomInfo(this);
 	}
 }

@@ -1,8 +1,7 @@
 /*
  * Stands in for the small types of Photon PUN 1.x and of ExitGames.Client.Photon (the [RPC]
- * attribute, enums, server settings, message info, stream, Hashtable). There is no Photon Cloud:
- * the stand-in cloud lives in this process (see PhotonNetwork.cs). Own code, written from the
- * callers in src/.
+ * attribute, enums, server settings, message info, stream, Hashtable). The Photon Cloud is the
+ * relay in stubs/PhotonServer (see PhotonNetwork.cs). Own code, written from the callers in src/.
  */
 using System;
 using System.Collections.Generic;
@@ -143,7 +142,7 @@ public class TypedLobby
 	public string name = string.Empty;
 }
 
-/// <summary>The project's Photon settings. Every region maps to the in-process cloud.</summary>
+/// <summary>The project's Photon settings. Every region maps to the relay that PHOTON_SERVER names.</summary>
 public class ServerSettings
 {
 	public string AppID = "local-app";
@@ -158,7 +157,7 @@ public class ServerSettings
 
 public static class PingCloudRegions
 {
-	/// <summary>The cloud is in this process, so every host resolves to this machine.</summary>
+	/// <summary>The relay runs on this machine, so every host resolves to it.</summary>
 	public static string ResolveHost(string hostName)
 	{
 		return "127.0.0.1";

@@ -1,8 +1,8 @@
 /*
- * Stands in for Photon PUN 1.x's PhotonView. There are no remote peers: an RPC runs its [RPC]
- * method on this copy when the targets include the local player, and buffered calls are kept by
- * the room of the in-process cloud (PhotonCloud in PhotonNetwork.cs). Own code, written from the
- * callers in src/.
+ * Stands in for Photon PUN 1.x's PhotonView. An RPC runs its [RPC] method on this copy when the
+ * targets include the local player, and goes through the relay (stubs/PhotonServer) to the same
+ * view of the room's other players; buffered calls are kept there for later comers. Own code,
+ * written from the callers in src/.
  */
 using UnityEngine;
 

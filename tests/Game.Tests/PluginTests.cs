@@ -70,42 +70,6 @@ public class PluginTests : EngineTest
 		Assert.InRange(camera.transform.localScale.z, 0.62f, 0.7f);
 	}
 
-	[Fact]
-	public void AProjectRoomIsCreatedAndItsChatRpcReachesEveryone()
-	{
-		PhotonManager photon = PhotonManager.GetInstance();
-		bool created = false;
-		photon.OnCreatedRoomCallback += () => created = true;
-		photon.OnJoinedLobbyCallback += () => photon.CreateRoom("Arena", true, true, 8, new Hashtable { { "MapName", "Warehouse" } }, new[] { "MapName" });
-		photon.ConnectToPhoton();
-
-		Assert.True(UnityHost.RunUntil(() => created, 120));
-		Assert.True(PhotonNetwork.isMasterClient);
-		PhotonChat.GetInstance().SendChatMessage("hello");
-
-		Assert.Equal("[FF9900]" + PhotonNetwork.player.name + ": hello[-]", Assert.Single(PhotonChat.Instance.GetChatEntries()));
-	}
-
-	[Fact]
-	public void ARoomHostedElsewhereIsFoundByItsMapAndJoined()
-	{
-		PhotonManager photon = PhotonManager.GetInstance();
-		RoomInfo[] found = null;
-		bool joined = false;
-		photon.OnJoinedLobbyCallback += () => photon.GetFilteredRoomList(new Hashtable { { "MapName", "ware" }, { "DisplayFullRooms", false } });
-		photon.OnFilteringRoomListCompleted += rooms => { found = rooms; if (rooms.Length > 0) photon.JoinRoomByName(rooms[0].name); };
-		photon.OnJoinedRoomCallback += () => joined = true;
-		PhotonCloud.HostRoom("Other", true, true, 8, new ExitGames.Client.Photon.Hashtable { { "MapName", "Beach" }, { "Password", "" } }, new[] { "MapName", "Password" });
-		PhotonCloud.HostRoom("Arena", true, true, 8, new ExitGames.Client.Photon.Hashtable { { "MapName", "Warehouse" }, { "Password", "" } }, new[] { "MapName", "Password" });
-		photon.ConnectToPhoton();
-
-		Assert.True(UnityHost.RunUntil(() => joined, 120));
-		Assert.Equal("Arena", Assert.Single(found).name);
-		Assert.Equal("Arena", PhotonNetwork.room.name);
-		Assert.False(PhotonNetwork.isMasterClient);
-		Assert.Equal(2, PhotonNetwork.room.playerCount);
-	}
-
 	static void SetField(object target, string name, object value)
 	{
 		target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);

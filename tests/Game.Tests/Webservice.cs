@@ -9,17 +9,24 @@ public sealed class Webservice : IDisposable
 
 	public Webservice(bool maintenance = false)
 	{
-		string config = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
-		string dll = Path.Combine(EngineTest.Root, "stubs", "Webservice", "bin", config, "net10.0", "Webservice.dll");
 		int port = new Random().Next(20000, 40000);
-		process = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" " + port + (maintenance ? " --maintenance" : ""))
+		process = Start("Webservice", port + (maintenance ? " --maintenance" : ""));
+		Environment.SetEnvironmentVariable("WEBSERVICE_URL", "http://127.0.0.1:" + port + "/");
+	}
+
+	// Starts a stand-in server of stubs/ and waits for its first line ("listening on ...").
+	public static Process Start(string name, string arguments)
+	{
+		string config = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
+		string dll = Path.Combine(EngineTest.Root, "stubs", name, "bin", config, "net10.0", name + ".dll");
+		Process process = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" " + arguments)
 		{
 			RedirectStandardOutput = true,
 			UseShellExecute = false,
 		});
-		process.StandardOutput.ReadLine(); // "listening on ..."
+		process.StandardOutput.ReadLine();
 		new System.Threading.Thread(() => process.StandardOutput.ReadToEnd()) { IsBackground = true }.Start();
-		Environment.SetEnvironmentVariable("WEBSERVICE_URL", "http://127.0.0.1:" + port + "/");
+		return process;
 	}
 
 	public void Dispose()
