@@ -70,7 +70,7 @@ public class PluginTests : EngineTest
 		Assert.InRange(camera.transform.localScale.z, 0.62f, 0.7f);
 	}
 
-	static void SetField(object target, string name, object value)
+	internal static void SetField(object target, string name, object value)
 	{
 		target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
 	}
