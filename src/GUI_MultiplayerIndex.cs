@@ -116,7 +116,7 @@ public class GUI_MultiplayerIndex : MonoBehaviour {
         else {
             buttonPressed = Button.Matchmaking;
 
-            SendCouldJoinGameVerification();
+            PlayConditionChecker.SendCouldJoinGameVerification(OnCouldJoinGameSuccess);
         }
     }
 
@@ -127,113 +127,32 @@ public class GUI_MultiplayerIndex : MonoBehaviour {
     private void OnDeathmatchButtonPressed() {
         buttonPressed = Button.Deathmatch;
 
-        SendCouldJoinGameVerification();
+        PlayConditionChecker.SendCouldJoinGameVerification(OnCouldJoinGameSuccess);
     }
 
     private void OnPrivateButtonPressed() {
         buttonPressed = Button.Private;
 
-        SendCouldJoinGameVerification();
+        PlayConditionChecker.SendCouldJoinGameVerification(OnCouldJoinGameSuccess);
     }
 
     private void OnKingOfTheHillButtonPressed() {
         buttonPressed = Button.KingOfTheHill;
 
-        SendCouldJoinGameVerification();
+        PlayConditionChecker.SendCouldJoinGameVerification(OnCouldJoinGameSuccess);
     }
     
     private void OnTeamDeathmatchButtonPressed() {
         buttonPressed = Button.TeamDeathmatch;
 
-        SendCouldJoinGameVerification();
+        PlayConditionChecker.SendCouldJoinGameVerification(OnCouldJoinGameSuccess);
     }
 
     #endregion
 
     #region COULD JOIN GAME MANAGEMENT
 
-    private void SendCouldJoinGameVerification() {
-        DB_Debug.AddLog("InternetReachability: " + Application.internetReachability);        
-
-        if (Application.internetReachability != NetworkReachability.NotReachable) {
-            if (PhotonNetwork.connectionState != ConnectionState.Disconnected && PhotonNetwork.connectionState != ConnectionState.Disconnecting)
-                DB_Debug.AddLogError("Player should be disconnected.");
-            else {
-                if (!PlayerPrefs.HasKey("PreferedRegion")) {
-                    PopupBuilder.GetInstance().CreateValidationPopup().Init(
-                            _Loc.Get("Matchmaking"),
-                            _Loc.Get("SelectRegion")
-                        );
-                } else {
-                    PopupBuilder.GetInstance().ShowWaitingMessage(_Loc.Get("ReachingServer"));
-
-                    _Data.OnCouldJoinGameFail += OnCouldJoinGameFail;
-                    _Data.OnCouldJoinGameSuccess += OnCouldJoinGameSuccess;
-
-                    _Data.SendCouldJoinGame();
-                }
-            }
-        } else {
-            PopupBuilder.GetInstance().CreateValidationPopup().Init(
-                            _Loc.Get("Matchmaking"),
-                            _Loc.Get("SelectRegion")
-                        );
-        }
-    }
-
-    private void OnCouldJoinGameFail(string error) {
-        DB_Debug.AddLogError("OnCouldJoinGameFail - " + error);
-
-        _Data.OnCouldJoinGameFail -= OnCouldJoinGameFail;
-        _Data.OnCouldJoinGameSuccess -= OnCouldJoinGameSuccess;
-
-        PopupBuilder.GetInstance().DestroyWaitingMessage();
-        GA.API.Design.NewEvent("InGame:Game:OnCouldJoinGameFail:" + error);
-
-        if (error == "not enought air") {
-            DateTime futureDate = _Data.datas.lastDataUpdateDeviceTime.AddSeconds(_Data.datas.player.delayBeforeAirUpdate);
-            double timeBeforeTaxi = futureDate.Subtract(DateTime.Now).TotalSeconds;
-            int minutesLeft = (int)(timeBeforeTaxi / 60);
-            int secondsLeft = (int)(timeBeforeTaxi - (minutesLeft * 60));
-
-            PopupBuilder.GetInstance().CreateAirWarningPopup().Init(
-                    _Loc.Get("Matchmaking"),
-                    string.Format(_Loc.Get("CouldNotJoin"), minutesLeft, secondsLeft)
-                );
-        } else if (error == "maintenance") {
-            PopupBuilder.GetInstance().CreateValidationPopup().Init(
-                _Loc.Get("Matchmaking"),
-                _Loc.Get("MaintenanceText"),
-                QuitGame,
-                null
-            );
-        } else if (error == "update") {
-            PopupBuilder.GetInstance().CreateValidationPopup().Init(
-                _Loc.Get("Matchmaking"),
-                _Loc.Get("LatestVersion"),
-                QuitGameToDownload,
-                null
-            );
-        }
-    }
-
-    private void QuitGameToDownload(object _o) {
-        Application.OpenURL(GlobalStaticParameters.GameStoreURL);
-        Application.Quit();
-    }
-
-    private void QuitGame(object o) {
-        Application.Quit();
-    }
-
     private void OnCouldJoinGameSuccess() {
-        DB_Debug.AddLog("Could join game success: " + _Data.datas.player.AirActual);
-
-        _Data.OnCouldJoinGameFail -= OnCouldJoinGameFail;
-        _Data.OnCouldJoinGameSuccess -= OnCouldJoinGameSuccess;
-
-        GA.API.Design.NewEvent("InGame:Game:CouldJoinGameSuccess");
-
         switch (buttonPressed) {
             case Button.Deathmatch:
                 PBD_DeathmatchManager.Instance.Initialize(2);

@@ -2,8 +2,8 @@
  * Checks that the player may start an online game before the multiplayer menu connects: the device
  * must reach the network, no Photon connection may be open, a region must be chosen, and the web
  * service must accept (GameData.SendCouldJoinGame). On success it calls the given delegate; on a
- * refusal it shows why (not enough air, maintenance, update needed). Same checks as
- * GUI_MultiplayerIndex's own, with the next step passed in by the caller.
+ * refusal it shows why (not enough air, maintenance, update needed). UI_Multiplayer and
+ * GUI_MultiplayerIndex run it, each passing its next step.
  */
 using System;
 using UnityEngine;

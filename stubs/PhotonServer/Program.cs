@@ -237,6 +237,8 @@ static class Program
 		foreach (Peer p in room.players)
 			words.AddRange(new[] { p.actor.ToString(), p == peer ? playerName : p.name, Table(p.props) });
 		peer.name = playerName;
+		if (answer == "JOINED")
+			Console.WriteLine(playerName + " joined room " + room.name);
 		peer.Send(words.ToArray());
 		foreach (KeyValuePair<Peer, string[]> b in room.buffered)
 			peer.Send(b.Value);

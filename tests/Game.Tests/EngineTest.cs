@@ -13,6 +13,7 @@ public abstract class EngineTest
 
 	protected EngineTest()
 	{
+		UnityHost.rethrowExceptions = false; // the last test's scene goes as the game quits: what it throws is only logged
 		UnityHost.Reset();
 		UnityHost.rethrowExceptions = true;
 		UnityHost.Init(Path.Combine(Root, "Resources"), PlayerPrefsPath);

@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
+using System.Threading;
 
 // Runs the Photon relay stand-in on a free local port for one test, with PHOTON_SERVER pointing at it.
 public sealed class Relay : IDisposable
@@ -30,14 +33,15 @@ public sealed class Relay : IDisposable
 	public sealed class Peer : IDisposable
 	{
 		readonly TcpClient client;
-		readonly StreamReader reader;
 		readonly StreamWriter writer;
+		readonly BlockingCollection<string[]> received = new BlockingCollection<string[]>();
 
 		public Peer(int port, string name)
 		{
-			client = new TcpClient("127.0.0.1", port) { ReceiveTimeout = 5000 };
-			reader = new StreamReader(client.GetStream());
+			client = new TcpClient("127.0.0.1", port);
 			writer = new StreamWriter(client.GetStream()) { AutoFlush = true };
+			StreamReader reader = new StreamReader(client.GetStream());
+			new Thread(() => { try { string line; while ((line = reader.ReadLine()) != null) received.Add(PhotonRelay.Words(line)); } catch (IOException) { } }) { IsBackground = true }.Start();
 			Send("HELLO", name);
 			Expect("WELCOME");
 		}
@@ -47,15 +51,20 @@ public sealed class Relay : IDisposable
 			writer.Write(PhotonRelay.Line(words));
 		}
 
+		// Whether a message of that kind came (while the test runs this process's frames).
+		public bool Has(string kind)
+		{
+			return received.Any(words => words[0] == kind);
+		}
+
 		// Reads the relay's messages up to the next one of that kind, and returns its words.
 		public string[] Expect(string kind)
 		{
-			while (true)
-			{
-				string[] words = PhotonRelay.Words(reader.ReadLine());
+			string[] words;
+			while (received.TryTake(out words, 5000))
 				if (words[0] == kind)
 					return words;
-			}
+			throw new TimeoutException("no " + kind + " from the relay");
 		}
 
 		public void Dispose()

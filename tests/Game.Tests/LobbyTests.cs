@@ -1,0 +1,132 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using PhotonHashtable = ExitGames.Client.Photon.Hashtable;
+
+// The multiplayer floor of the menu scene, against the web-service stand-in and the Photon relay,
+// with Relay.Peer as the other player.
+public class LobbyTests : ServerTest, IDisposable
+{
+	readonly Relay relay = new Relay();
+
+	public LobbyTests() : base(false) { }
+
+	public new void Dispose()
+	{
+		relay.Dispose();
+		base.Dispose();
+	}
+
+	// A new account on the multiplayer floor, with a region chosen.
+	GameData OpenMultiplayer(string region = "EU")
+	{
+		GameData data = CreateAccount("eve@example.com", "Eve");
+		Program.Deliver("MainController ScreenMultiFromMainMenu");
+		UnityHost.RunFrames(120);
+		if (region != null)
+			Program.Deliver(region + " OnClick");
+		return data;
+	}
+
+	static string Label(string path)
+	{
+		return GameObject.Find(path).GetComponent<UILabel>().text;
+	}
+
+	static void WaitForScene(string scene)
+	{
+		Assert.True(UnityHost.RunUntil(() => Application.loadedLevelName == scene, 1200), "never loaded " + scene + ": " + Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void TheRegionChosenOnThePanelIsFoundAgainOnTheNextStart()
+	{
+		OpenMultiplayer(null);
+		Assert.True(GameObject.Find("Floor2_MultiIndex/RegionSelection") != null);
+		Assert.Equal("[FF0000]No region selected.[-]", Label("Floor2_MultiIndex/Title/Region/Label"));
+		Program.Deliver("US OnClick");
+		Assert.Equal("US", Label("Floor2_MultiIndex/Title/Region/Label"));
+		Assert.True(GameObject.Find("Floor2_MultiIndex/RegionSelection") == null);
+
+		NextStart();
+		WaitForLoad(2);
+		Program.Deliver("MainController ScreenMultiFromMainMenu");
+		UnityHost.RunFrames(120);
+		Assert.Equal("US", Label("Floor2_MultiIndex/Title/Region/Label"));
+		Assert.True(GameObject.Find("Floor2_MultiIndex/RegionSelection") == null);
+	}
+
+	[Fact]
+	public void AModeIsRefusedUnderItsLevelAndForWantOfAir()
+	{
+		GameData data = OpenMultiplayer();
+		Program.Deliver("TeamDeathmatch OnClick");
+		Assert.Contains("level 15", WaitFor<ValidationPopup>().message.text);
+
+		for (int air = data.datas.player.AirActual; air > 0; air--)
+			data.SendJoinGame();
+		UnityHost.RunFrames(2);
+		Program.Deliver("Deathmatch OnClick");
+		WaitFor<GameModePopup>().SendMessage("Arcade");
+		WaitFor<AirWarningPopup>();
+		Assert.Equal(ConnectionState.Disconnected, PhotonNetwork.connectionState);
+	}
+
+	[Fact]
+	public void TwoPlayersAreMatchedIntoOneDeathmatchRoomAndBothLoadTheField()
+	{
+		OpenMultiplayer();
+		Program.Deliver("Deathmatch OnClick");
+		WaitFor<GameModePopup>().SendMessage("Arcade");
+		Assert.True(UnityHost.RunUntil(() => PhotonNetwork.room != null, 600));
+		Assert.Equal("2", PhotonNetwork.room.customProperties["GameType"]);
+		Assert.Equal("", PhotonNetwork.room.customProperties["Password"]);
+		FieldData field = GameData.GetInstance().datas.GetFieldsWithGameModeId(2)[(int)PhotonNetwork.room.customProperties["FieldId"]];
+		Assert.Equal(field.name, PhotonNetwork.room.customProperties["Map"]);
+		WaitForScene(field.scene);
+
+		using Relay.Peer other = relay.Join("Bob");
+		other.Send("RANDOM", PhotonRelay.EncodeTable(new PhotonHashtable { { "GameType", "2" }, { "Password", "" } }), "0", "Bob", "");
+		Assert.Equal(PhotonNetwork.room.name, other.Expect("JOINED")[2]);
+	}
+
+	[Fact]
+	public void QuickPlayJoinsTheOpenRoomOfAnotherPlayer()
+	{
+		using Relay.Peer other = relay.Join("Bob");
+		other.Send("CREATE", "Hill", "1", "1", "8", PhotonRelay.EncodeTable(new PhotonHashtable { { "GameType", "4" }, { "Password", "" }, { "FieldId", 1 } }), "GameType,Password,FieldId", "Bob", "");
+		other.Expect("CREATED");
+		OpenMultiplayer();
+		Program.Deliver("QuickPlay OnClick");
+
+		WaitForScene(GameData.GetInstance().datas.GetFieldsWithGameModeId(4)[1].scene);
+		Assert.Equal("Hill", PhotonNetwork.room.name);
+		Assert.Equal("Eve", other.Expect("ENTER")[2]);
+	}
+
+	[Fact]
+	public void TwoPlayersOfTheWaitingRoomAreSentToOneCompetitionRoomAndLoadItsField()
+	{
+		OpenMultiplayer();
+		Program.Deliver("Competition OnClick");
+		Assert.True(UnityHost.RunUntil(() => PhotonNetwork.room != null, 600));
+		Assert.Equal("WaitingRoom-0", PhotonNetwork.room.name);
+		using Relay.Peer other = relay.Join("Bob");
+		other.Send("JOIN", "WaitingRoom-0", "Bob", PhotonRelay.EncodeTable(new PhotonHashtable { { "Priority", 0 } }));
+		other.Expect("JOINED");
+
+		Assert.True(UnityHost.RunUntil(() => other.Has("RPC"), 900));
+		string[] switchRoom = other.Expect("RPC");
+		Assert.Equal("SwitchRoom", switchRoom[3]);
+		object[] args = (object[])PhotonRelay.Decode(switchRoom[7]);
+		Assert.True(UnityHost.RunUntil(() => PhotonNetwork.room != null && PhotonNetwork.room.name == (string)args[0], 600));
+		other.Send("LEAVE");
+		other.Expect("LEFT");
+		other.Send("JOIN", (string)args[0], "Bob", "");
+		other.Expect("JOINED");
+		FieldData field = GameData.GetInstance().datas.GetFieldsWithGameModeId(1)[(int)PhotonNetwork.room.customProperties["FieldId"]];
+		WaitForScene(field.scene);
+		Assert.Equal(2, args[1]);
+	}
+}
