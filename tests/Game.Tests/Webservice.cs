@@ -7,10 +7,11 @@ public sealed class Webservice : IDisposable
 {
 	readonly Process process;
 
-	public Webservice(bool maintenance = false)
+	// settings: "key=value" values of the catalogue's server entry, such as "gameVersion=1.15"
+	public Webservice(bool maintenance = false, string settings = "")
 	{
 		int port = new Random().Next(20000, 40000);
-		process = Start("Webservice", port + (maintenance ? " --maintenance" : ""));
+		process = Start("Webservice", port + (maintenance ? " --maintenance" : "") + " " + settings);
 		Environment.SetEnvironmentVariable("WEBSERVICE_URL", "http://127.0.0.1:" + port + "/");
 	}
 
