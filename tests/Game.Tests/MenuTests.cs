@@ -108,17 +108,17 @@ public class MenuTests : ServerTest
 	public void TheMiniProfileShowsTheLevelAndXpBarAndTheCommunityProfileTheSame()
 	{
 		GameData data = CreateAccount("hal@example.com", "Hal");
-		data.datas.player.XP = 450; // level 5 begins at 400 and lasts 170
+		data.datas.player.XP = 350; // level 4 begins at 300 and lasts 100
 		Program.Deliver("MainController ScreenSettingsFromMainMenu");
 		Program.Deliver("MainController Etage_inferieur");
-		Assert.Equal("LEVEL [ffa102]5", Label("MiniProfile/Level"));
-		Assert.Equal(50f / 170, GameObject.Find("MiniProfile/XpBar").GetComponent<UISprite>().fillAmount, 4);
+		Assert.Equal("LEVEL [ffa102]4", Label("MiniProfile/Level"));
+		Assert.Equal(0.5f, GameObject.Find("MiniProfile/XpBar").GetComponent<UISprite>().fillAmount, 4);
 
 		Program.Deliver("MainMenu OnCommunityButtonPressed");
 		Assert.False(GameObject.Find("Floor0") != null);
-		Assert.Equal("LEVEL [ffb400]5[-]", Label("Community/Panel/Profile/Level"));
-		Assert.Equal("XP 450", Label("Community/Panel/Profile/Experience"));
-		Assert.Equal(50f / 170, GameObject.Find("Community/Panel/Profile/LevelGauge").GetComponent<UISprite>().fillAmount, 4);
+		Assert.Equal("LEVEL [ffb400]4[-]", Label("Community/Panel/Profile/Level"));
+		Assert.Equal("XP 350", Label("Community/Panel/Profile/Experience"));
+		Assert.Equal(0.5f, GameObject.Find("Community/Panel/Profile/LevelGauge").GetComponent<UISprite>().fillAmount, 4);
 		Program.Deliver("Community OnBackPressed");
 		Assert.NotNull(GameObject.Find("Floor0"));
 		Assert.Null(GameObject.Find("Community/Panel"));
