@@ -169,9 +169,9 @@ public class GM_TeamDeathmatch : GM_Deathmatch
         int killCount = PhotonPropertiesManager.GetPlayerProperty<int>("killcount", player);
         UpdatePauseMenuOnKillCountChanged(player, killCount);
 
-        if (PhotonPropertiesManager.GetPlayerProperty<int>("killcount", player) != 0)
+        if (player.isLocal && PhotonPropertiesManager.GetPlayerProperty<int>("killcount", player) != 0)
         {
-            //On augmente le score de l'équipe associée au joueur
+            //On augmente le score de l'équipe associée au joueur, une fois : sur le client du tireur
             if (playerteam == PlayerParams.Team.Blue)
                 PhotonPropertiesManager.UpdateRoomProperty("blue", PhotonPropertiesManager.Operation.ADD, 1);
             else
@@ -318,6 +318,12 @@ public class GM_TeamDeathmatch : GM_Deathmatch
 	{
 		return GetPlayerList().Where(p => GetTeamOfPlayer(p) == team).ToList();
 	}
+
+    // The players of the winning team win
+    public override void DetermineIfWinner()
+    {
+        winner = GetTeamOfPlayer(PhotonNetwork.player) == GetWinningTeam();
+    }
 
     /// <summary>
     /// Returns winning team
