@@ -162,8 +162,12 @@ public class GameData : MonoBehaviour
 		_com.SendEndGameDeathmatchCallbackError += OnRequestError;
 		_com.SendUsedInstantRespawnCallback += OnSendUsedInstantRespawn;
 		_com.SendUsedInstantRespawnCallbackError += OnRequestError;
+		_com.EndGameCallback += OnEndGame;
+		_com.EndGameCallbackError += OnRequestError;
 		_com.ChangeLevelRewardCallback += OnChangeLevelReward;
 		_com.ChangeLevelRewardCallbackError += OnRequestError;
+		_com.SetSoloProgressionCallback += OnSetSoloProgression;
+		_com.SetSoloProgressionCallbackError += OnRequestError;
 		_com.BuyFillInAirCallback += OnBuyFillInAir;
 		_com.BuyFillInAirCallbackError += OnBuyError;
 		_com.SendAchatCallback += OnSendAchat;
@@ -209,8 +213,12 @@ public class GameData : MonoBehaviour
 		_com.SendEndGameDeathmatchCallbackError -= OnRequestError;
 		_com.SendUsedInstantRespawnCallback -= OnSendUsedInstantRespawn;
 		_com.SendUsedInstantRespawnCallbackError -= OnRequestError;
+		_com.EndGameCallback -= OnEndGame;
+		_com.EndGameCallbackError -= OnRequestError;
 		_com.ChangeLevelRewardCallback -= OnChangeLevelReward;
 		_com.ChangeLevelRewardCallbackError -= OnRequestError;
+		_com.SetSoloProgressionCallback -= OnSetSoloProgression;
+		_com.SetSoloProgressionCallbackError -= OnRequestError;
 		_com.BuyFillInAirCallback -= OnBuyFillInAir;
 		_com.BuyFillInAirCallbackError -= OnBuyError;
 		_com.SendAchatCallback -= OnSendAchat;
@@ -652,6 +660,25 @@ public class GameData : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The end of a competition: won or lost, the players, their hits, outs and decisive actions.
+	/// </summary>
+	public void SendEndGame(bool _winner, Dictionary<int, PlayerParams> _players, Hashtable _gameInfos)
+	{
+		endGameWinner = _winner;
+		GetDataCom().EndGame(_winner, _players, _gameInfos, datas.GetEquippedBalls().id, 0);
+	}
+
+	private bool endGameWinner;
+
+	private void OnEndGame()
+	{
+		if (endGameWinner)
+			datas.player.victoryNbr++;
+		else
+			datas.player.defeatNbr++;
+	}
+
+	/// <summary>
 	/// Equipment id 0 sends the new level alone.
 	/// </summary>
 	public void SendChangeLevelReward(int _equipmentId, int _level)
@@ -670,6 +697,30 @@ public class GameData : MonoBehaviour
 	public void SendUsedPromo(int _promoId)
 	{
 		GetDataCom().SendUsedPromo(_promoId);
+	}
+
+	public void SendSoloProgression(int _idWorld, int _idMap, int _stars)
+	{
+		GetDataCom().SetSoloProgression(_idWorld, _idMap, _stars);
+	}
+
+	/// <summary>
+	/// The level keeps its best stars; a land finished for the first time gives its reward items.
+	/// </summary>
+	private void OnSetSoloProgression(Dictionary<string, object> _answer)
+	{
+		SoloLandsData _land = datas.GetSoloLandByID(System.Convert.ToInt32(_answer["idWorld"]));
+		_land.GetLevelWithID(System.Convert.ToInt32(_answer["idMap"])).Load((string)_answer["stars"]);
+		_land.UpdateTotalStars();
+		bool _rewardObtained = bool.Parse((string)_answer["rewardObtained"]);
+		if (_rewardObtained && !_land.rewardObtained)
+		{
+			foreach (EquipmentData _item in _land.rewardItems)
+				SetOwned(_item);
+		}
+		_land.rewardObtained = _rewardObtained;
+		datas.player.XFPD = System.Convert.ToInt32(_answer["xfpd"]);
+		datas.player.XP = System.Convert.ToInt32(_answer["xp"]);
 	}
 
 	private void OnRequestError(string _error)
