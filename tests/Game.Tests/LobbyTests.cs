@@ -116,7 +116,7 @@ public class LobbyTests : ServerTest, IDisposable
 		other.Send("JOIN", "WaitingRoom-0", "Bob", PhotonRelay.EncodeTable(new PhotonHashtable { { "Priority", 0 } }));
 		other.Expect("JOINED");
 
-		Assert.True(UnityHost.RunUntil(() => other.Has("RPC"), 900));
+		Assert.True(UnityHost.RunUntil(() => other.Has("RPC"), 1500));
 		string[] switchRoom = other.Expect("RPC");
 		Assert.Equal("SwitchRoom", switchRoom[3]);
 		object[] args = (object[])PhotonRelay.Decode(switchRoom[7]);

@@ -4,9 +4,18 @@ using Xunit;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 // Matches: the managers of the game modes, their rules and screens, against the web-service and Photon stand-ins.
-public class MatchTests : ServerTest
+public class MatchTests : ServerTest, System.IDisposable
 {
+	readonly Relay relay = new Relay();
+	Relay.Peer bobPeer;
+
 	public MatchTests() : base(false) { }
+
+	public new void Dispose()
+	{
+		relay.Dispose();
+		base.Dispose();
+	}
 
 	// The local player, logged in, alone in a room of that game type with one other player ("Bob").
 	PhotonPlayer JoinRoomWithBob(int gameType)
@@ -16,7 +25,11 @@ public class MatchTests : ServerTest
 		Assert.True(UnityHost.RunUntil(() => PhotonNetwork.insideLobby, 60));
 		PhotonNetwork.CreateRoom("Match", true, true, 2, new Hashtable { { "GameType", gameType.ToString() }, { "FieldId", 1 } }, null);
 		Assert.True(UnityHost.RunUntil(() => PhotonNetwork.room != null, 60));
-		return PhotonCloud.AddRemotePlayer(PhotonNetwork.room, "Bob");
+		bobPeer = relay.Join("Bob");
+		bobPeer.Send("JOIN", "Match", "Bob", "");
+		bobPeer.Expect("JOINED");
+		Assert.True(UnityHost.RunUntil(() => PhotonNetwork.room.playerCount == 2, 60));
+		return PhotonNetwork.playerList.First(p => !p.isLocal);
 	}
 
 	static GameObject Character(PhotonPlayer owner, PlayerParams.Team team)
