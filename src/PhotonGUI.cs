@@ -197,9 +197,9 @@ public class PhotonGUI : MonoBehaviour
         {
             System.Collections.Hashtable properties = new System.Collections.Hashtable();
             properties["Password"] = password;
-            properties["MapName"] = this.mapstochose[selectedMap];
+            properties["Map"] = this.mapstochose[selectedMap];
             properties["FieldType"] = "0";
-            m_PhotonManager.CreateRoom(roomName, true, true, int.Parse(maxPlayers), properties, new string[] { "Password", "MapName" });
+            m_PhotonManager.CreateRoom(roomName, true, true, int.Parse(maxPlayers), properties, new string[] { "Password", "Map" });
         }
     }
 
@@ -263,7 +263,7 @@ public class PhotonGUI : MonoBehaviour
                     if (GUILayout.Button("JOIN", GUILayout.Width(100)) || joiningRoom) joiningRoom = true;
                 GUILayout.Label("    " + strPlayerCount, GUILayout.Width(110));
                 GUILayout.Label(room.name, uselessOptions);
-                GUILayout.Label(room.customProperties["MapName"].ToString(), uselessOptions);
+                GUILayout.Label(Convert.ToString(room.customProperties["Map"]), uselessOptions);
                 GUILayout.EndHorizontal();
             }
 
@@ -359,7 +359,7 @@ public class PhotonGUI : MonoBehaviour
     {
         //Set it back to false
         PhotonNetwork.isMessageQueueRunning = false;
-        Application.LoadLevel(PhotonNetwork.room.customProperties["MapName"].ToString());
+        Application.LoadLevel(PhotonNetwork.room.customProperties["Map"].ToString());
     }
 
     private void OnLevelWasLoaded(int levelIndex)

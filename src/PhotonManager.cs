@@ -355,7 +355,7 @@ public class PhotonManager : MonoBehaviour
                 continue;
             }
             //Filter by Map
-            if (filters.ContainsKey("MapName") && !(room.customProperties["MapName"].ToString().ToLower().Contains(filters["MapName"].ToString().ToLower())))
+            if (filters.ContainsKey("MapName") && !(System.Convert.ToString(room.customProperties["Map"]).ToLower().Contains(filters["MapName"].ToString().ToLower())))
             {
                 continue;
             }

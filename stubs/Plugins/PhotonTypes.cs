@@ -157,10 +157,11 @@ public class ServerSettings
 
 public static class PingCloudRegions
 {
-	/// <summary>The relay runs on this machine, so every host resolves to it.</summary>
+	/// <summary>Every region's host resolves to the relay's, the host part of PHOTON_SERVER.</summary>
 	public static string ResolveHost(string hostName)
 	{
-		return "127.0.0.1";
+		string relay = Environment.GetEnvironmentVariable("PHOTON_SERVER");
+		return string.IsNullOrEmpty(relay) ? hostName : relay.Substring(0, relay.LastIndexOf(':'));
 	}
 }
 

@@ -129,4 +129,33 @@ public class LobbyTests : ServerTest, IDisposable
 		WaitForScene(field.scene);
 		Assert.Equal(2, args[1]);
 	}
+
+	[Fact]
+	public void TheDebugLobbyFindsARoomJoinsItLoadsItsMapAndChatsThere()
+	{
+		using Relay.Peer other = relay.Join("Bob");
+		other.Send("CREATE", "Arena", "1", "1", "8", PhotonRelay.EncodeTable(new PhotonHashtable { { "Map", "Photon_Urban_Carparc" }, { "Password", "" } }), "Map,Password", "Bob", "");
+		other.Expect("CREATED");
+		Program.CreateMenuScene();
+		Program.Deliver("LoadMap PhotonLobby");
+		WaitForScene("PhotonLobby");
+		Program.Deliver("GUI EUROPE");
+		Assert.True(UnityHost.RunUntil(() => PhotonNetwork.insideLobby, 60));
+		UnityHost.RunFrame();
+		Program.Deliver("GUI FILTER");
+		UnityHost.RunFrames(3);
+		Assert.Contains("JOIN", UnityHost.guiButtons);
+		Program.Deliver("GUI JOIN");
+
+		WaitForScene("Photon_Urban_Carparc");
+		Assert.Equal("Arena", PhotonNetwork.room.name);
+		other.Send("RPC", "903", "AddChatEntry", "All", "0", "0", PhotonRelay.Encode(new object[] { "hi" }));
+		Assert.True(UnityHost.RunUntil(() => PhotonChat.Instance.GetChatEntries().Count == 1, 60));
+		Assert.Equal("[FF9900]Bob: hi[-]", PhotonChat.Instance.GetChatEntries()[0]);
+		Program.Deliver("GUI = hello");
+		UnityHost.RunFrame();
+		Program.Deliver("GUI Send");
+		UnityHost.RunFrame();
+		Assert.Equal(new object[] { "hello" }, PhotonRelay.Decode(other.Expect("RPC")[7]));
+	}
 }

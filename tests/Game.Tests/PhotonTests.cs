@@ -13,7 +13,7 @@ public class PhotonTests : EngineTest
 		PhotonManager photon = PhotonManager.GetInstance();
 		bool created = false;
 		photon.OnCreatedRoomCallback += () => created = true;
-		photon.OnJoinedLobbyCallback += () => photon.CreateRoom("Arena", true, true, 8, new Hashtable { { "MapName", "Warehouse" } }, new[] { "MapName" });
+		photon.OnJoinedLobbyCallback += () => photon.CreateRoom("Arena", true, true, 8, new Hashtable { { "Map", "Warehouse" } }, new[] { "Map" });
 		photon.ConnectToPhoton();
 		Assert.True(UnityHost.RunUntil(() => created, 120));
 		Assert.True(PhotonNetwork.isMasterClient);
@@ -42,9 +42,9 @@ public class PhotonTests : EngineTest
 	{
 		using Relay relay = new Relay();
 		using Relay.Peer other = relay.Join("Bob");
-		other.Send("CREATE", "Other", "1", "1", "8", PhotonRelay.EncodeTable(new PhotonHashtable { { "MapName", "Beach" }, { "Password", "" } }), "MapName,Password", "Bob", "");
+		other.Send("CREATE", "Other", "1", "1", "8", PhotonRelay.EncodeTable(new PhotonHashtable { { "Map", "Beach" }, { "Password", "" } }), "Map,Password", "Bob", "");
 		other.Expect("CREATED");
-		other.Send("CREATE", "Arena", "1", "1", "8", PhotonRelay.EncodeTable(new PhotonHashtable { { "MapName", "Warehouse" }, { "Password", "" } }), "MapName,Password", "Bob", "");
+		other.Send("CREATE", "Arena", "1", "1", "8", PhotonRelay.EncodeTable(new PhotonHashtable { { "Map", "Warehouse" }, { "Password", "" } }), "Map,Password", "Bob", "");
 		other.Expect("CREATED");
 		PhotonManager photon = PhotonManager.GetInstance();
 		RoomInfo[] found = null;
