@@ -1,5 +1,7 @@
 // Stand-in for the Unity 4 engine's rendering, animation, audio, physics, camera and IMGUI types: plain holders
-// for a headless run. Values set are read back; nothing is drawn, heard or simulated (no collision geometry).
+// for a headless run. Values set are read back; nothing is drawn or heard. Physics is boxes only: raycasts and
+// triggers use the colliders' world bounds, a NavMeshAgent walks straight to its destination, and a rigidbody moves
+// by its velocity until a collider's bounds stop it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -284,7 +286,8 @@ namespace UnityEngine
 	{
 		float[] data = new float[0];
 
-		public AudioClip() { frequency = 44100; channels = 1; }
+		// a blank placeholder clip (Resources) is one second of silence, so that a source plays it for that long
+		public AudioClip() { frequency = 44100; channels = 1; data = new float[44100]; }
 
 		public int samples { get { return channels > 0 ? data.Length / channels : 0; } }
 		public int channels { get; private set; }
@@ -1043,7 +1046,6 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		static Rigidbody() { UnityHost.s_afterFixedStep += Physics.Step; }
 		public Vector3 velocity { get; set; }
 		public Vector3 angularVelocity { get; set; }
 		public float mass { get; set; } = 1f;
@@ -1255,20 +1257,37 @@ namespace UnityEngine
 		public static int solverIterationCount { get; set; } = 6;
 		public static float minPenetrationForPenalty { get; set; } = 0.01f;
 
-		// Casts test the colliders' bounds (the boxes around them), nearest first; a collider the ray starts in, a disabled or
-		// inactive one and one whose layer the mask leaves out are not hit. A sphere cast is a ray against bounds grown by its radius.
-		public static bool Raycast(Vector3 origin, Vector3 direction) { return Raycast(origin, direction, Mathf.Infinity); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { return Raycast(origin, direction, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { RaycastHit h; return Raycast(origin, direction, out h, distance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(origin, direction, out hitInfo, Mathf.Infinity); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return Raycast(origin, direction, out hitInfo, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { return Cast(new Ray(origin, direction), 0f, distance, layerMask, out hitInfo); }
-		public static bool Raycast(Ray ray) { return Raycast(ray, Mathf.Infinity); }
-		public static bool Raycast(Ray ray, float distance) { return Raycast(ray, distance, DefaultRaycastLayers); }
+		// casts meet the enabled, non-trigger colliders of active objects as their world bounds, except those they start in
+		public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, Mathf.Infinity, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, distance, layerMask); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(new Ray(origin, direction), out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return Raycast(new Ray(origin, direction), out hitInfo, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask); }
+		public static bool Raycast(Ray ray) { RaycastHit h; return Raycast(ray, out h, Mathf.Infinity, DefaultRaycastLayers); }
+		public static bool Raycast(Ray ray, float distance) { RaycastHit h; return Raycast(ray, out h, distance, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, float distance, int layerMask) { RaycastHit h; return Raycast(ray, out h, distance, layerMask); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity); }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { return Cast(ray, 0f, distance, layerMask, out hitInfo); }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
+		{
+			hitInfo = new RaycastHit();
+			foreach (Collider c in Object.FindObjectsOfType<Collider>())
+			{
+				Bounds b = c.bounds;
+				float d;
+				if (!c.enabled || c.isTrigger || (layerMask & (1 << c.gameObject.layer)) == 0 || b.Contains(ray.origin)
+					|| !b.IntersectRay(ray, out d) || d > distance || (hitInfo.collider != null && d >= hitInfo.distance))
+					continue;
+				Vector3 point = ray.GetPoint(d), q = point - b.center, normal = Vector3.zero;
+				int axis = 0;
+				for (int i = 1; i < 3; i++)
+					if (Mathf.Abs(q[i]) * b.extents[axis] > Mathf.Abs(q[axis]) * b.extents[i]) axis = i;
+				normal[axis] = Mathf.Sign(q[axis]);
+				hitInfo = new RaycastHit { point = point, normal = normal, distance = d, collider = c };
+			}
+			return hitInfo.collider != null;
+		}
 		public static RaycastHit[] RaycastAll(Ray ray) { return new RaycastHit[0]; }
 		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return new RaycastHit[0]; }
 		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask) { return new RaycastHit[0]; }
@@ -1279,69 +1298,15 @@ namespace UnityEngine
 		public static bool Linecast(Vector3 start, Vector3 end, int layerMask) { return false; }
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask) { hitInfo = new RaycastHit(); return false; }
-		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo) { return SphereCast(origin, radius, direction, out hitInfo, Mathf.Infinity); }
-		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance) { return SphereCast(origin, radius, direction, out hitInfo, distance, DefaultRaycastLayers); }
-		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { return Cast(new Ray(origin, direction), radius, distance, layerMask, out hitInfo); }
-		public static bool SphereCast(Ray ray, float radius) { return SphereCast(ray, radius, Mathf.Infinity); }
-		public static bool SphereCast(Ray ray, float radius, float distance) { return SphereCast(ray, radius, distance, DefaultRaycastLayers); }
-		public static bool SphereCast(Ray ray, float radius, float distance, int layerMask) { RaycastHit h; return Cast(ray, radius, distance, layerMask, out h); }
-		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo) { return SphereCast(ray, radius, out hitInfo, Mathf.Infinity); }
-		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float distance) { return SphereCast(ray, radius, out hitInfo, distance, DefaultRaycastLayers); }
-		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float distance, int layerMask) { return Cast(ray, radius, distance, layerMask, out hitInfo); }
-
-		static bool Cast(Ray ray, float radius, float distance, int layerMask, out RaycastHit hitInfo)
-		{
-			hitInfo = new RaycastHit();
-			foreach (Collider c in Object.FindObjectsOfType<Collider>())
-			{
-				Bounds b = c.bounds;
-				b.Expand(radius * 2f);
-				float d;
-				if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0 || b.Contains(ray.origin) || !b.IntersectRay(ray, out d) || d > distance) continue;
-				if (hitInfo.collider != null && d >= hitInfo.distance) continue;
-				Vector3 p = ray.GetPoint(d), n = Vector3.zero, local = p - b.center;
-				int axis = 0;
-				for (int i = 1; i < 3; i++) if (Math.Abs(local[i]) / Math.Max(b.extents[i], 1e-6f) > Math.Abs(local[axis]) / Math.Max(b.extents[axis], 1e-6f)) axis = i;
-				n[axis] = local[axis] < 0f ? -1f : 1f;
-				hitInfo = new RaycastHit { collider = c, point = p, normal = n, distance = d };
-			}
-			return hitInfo.collider != null;
-		}
-
-		// Each fixed step: gravity, then the move axis by axis; an axis whose move would make a collider of the body overlap
-		// another (not a trigger, not of the same body) is not moved, and the velocity along it drops to zero.
-		internal static void Step()
-		{
-			float dt = Time.fixedDeltaTime;
-			foreach (Rigidbody r in Object.FindObjectsOfType<Rigidbody>())
-			{
-				if (r.isKinematic) continue;
-				if (r.useGravity) r.velocity += gravity * dt;
-				Vector3 v = r.velocity;
-				for (int axis = 0; axis < 3; axis++)
-				{
-					Vector3 move = Vector3.zero;
-					move[axis] = v[axis] * dt;
-					if (move[axis] == 0f) continue;
-					r.position += move;
-					if (Blocked(r)) { r.position -= move; v[axis] = 0f; }
-				}
-				r.velocity = v;
-			}
-		}
-
-		static bool Blocked(Rigidbody r)
-		{
-			Collider[] all = Object.FindObjectsOfType<Collider>();
-			foreach (Collider own in r.GetComponentsInChildren<Collider>())
-				foreach (Collider c in all)
-				{
-					if (!own.enabled || own.isTrigger || !c.enabled || c.isTrigger || c.attachedRigidbody == r || GetIgnoreLayerCollision(own.gameObject.layer, c.gameObject.layer)) continue;
-					Bounds a = own.bounds, b = c.bounds;
-					if (a.min.x < b.max.x - 1e-4f && a.max.x > b.min.x + 1e-4f && a.min.y < b.max.y - 1e-4f && a.max.y > b.min.y + 1e-4f && a.min.z < b.max.z - 1e-4f && a.max.z > b.min.z + 1e-4f) return true;
-				}
-			return false;
-		}
+		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
+		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance) { hitInfo = new RaycastHit(); return false; }
+		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = new RaycastHit(); return false; }
+		public static bool SphereCast(Ray ray, float radius) { return false; }
+		public static bool SphereCast(Ray ray, float radius, float distance) { return false; }
+		public static bool SphereCast(Ray ray, float radius, float distance, int layerMask) { return false; }
+		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
+		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float distance) { hitInfo = new RaycastHit(); return false; }
+		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = new RaycastHit(); return false; }
 		public static RaycastHit[] SphereCastAll(Ray ray, float radius) { return new RaycastHit[0]; }
 		public static RaycastHit[] SphereCastAll(Ray ray, float radius, float distance) { return new RaycastHit[0]; }
 		public static RaycastHit[] SphereCastAll(Ray ray, float radius, float distance, int layerMask) { return new RaycastHit[0]; }
@@ -1364,6 +1329,71 @@ namespace UnityEngine
 		{
 			long key = Math.Min(layer1, layer2) * 32L + Math.Max(layer1, layer2);
 			lock (ignoredLayers) return ignoredLayers.Contains(key);
+		}
+
+		// a rigidbody that is not kinematic moves by its velocity (gravity added when it uses it), axis by axis; an axis whose move
+		// would make a collider of the body overlap another (not a trigger, not of the same body) is not moved, and its speed drops to 0
+		static void MoveBodies()
+		{
+			foreach (Rigidbody r in Object.FindObjectsOfType<Rigidbody>())
+			{
+				if (r.isKinematic) continue;
+				if (r.useGravity) r.velocity += gravity * Time.fixedDeltaTime;
+				Vector3 v = r.velocity;
+				for (int axis = 0; axis < 3; axis++)
+				{
+					Vector3 move = Vector3.zero;
+					move[axis] = v[axis] * Time.fixedDeltaTime;
+					if (move[axis] == 0f) continue;
+					r.position += move;
+					if (Blocked(r)) { r.position -= move; v[axis] = 0f; }
+				}
+				r.velocity = v;
+			}
+		}
+
+		static bool Blocked(Rigidbody r)
+		{
+			Collider[] all = Object.FindObjectsOfType<Collider>();
+			foreach (Collider own in r.GetComponentsInChildren<Collider>())
+				foreach (Collider c in all)
+				{
+					if (!own.enabled || own.isTrigger || !c.enabled || c.isTrigger || c.attachedRigidbody == r || GetIgnoreLayerCollision(own.gameObject.layer, c.gameObject.layer)) continue;
+					Bounds a = own.bounds, b = c.bounds;
+					if (a.min.x < b.max.x - 1e-4f && a.max.x > b.min.x + 1e-4f && a.min.y < b.max.y - 1e-4f && a.max.y > b.min.y + 1e-4f && a.min.z < b.max.z - 1e-4f && a.max.z > b.min.z + 1e-4f) return true;
+				}
+			return false;
+		}
+
+		static HashSet<KeyValuePair<Collider, Collider>> s_touching = new HashSet<KeyValuePair<Collider, Collider>>();
+
+		// each fixed step: a trigger and another collider whose bounds overlap, one of them with a rigidbody, get
+		// OnTriggerEnter, then OnTriggerStay, then OnTriggerExit once apart; the agents walk
+		internal static void Step()
+		{
+			MoveBodies();
+			Collider[] all = Object.FindObjectsOfType<Collider>();
+			HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
+			foreach (Collider t in all)
+				if (t.enabled && t.isTrigger)
+					foreach (Collider o in all)
+						if (o.enabled && !o.isTrigger && (t.attachedRigidbody != null || o.attachedRigidbody != null) && t.bounds.Intersects(o.bounds))
+							now.Add(new KeyValuePair<Collider, Collider>(t, o));
+			foreach (KeyValuePair<Collider, Collider> pair in now)
+				SendTrigger(pair, s_touching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
+			foreach (KeyValuePair<Collider, Collider> pair in s_touching)
+				if (!now.Contains(pair) && pair.Key != null && pair.Value != null)
+					SendTrigger(pair, "OnTriggerExit");
+			s_touching = now;
+			foreach (NavMeshAgent agent in Object.FindObjectsOfType<NavMeshAgent>())
+				agent.Step(Time.deltaTime);
+		}
+
+		static void SendTrigger(KeyValuePair<Collider, Collider> pair, string message)
+		{
+			pair.Key.gameObject.SendMessage(message, pair.Value, SendMessageOptions.DontRequireReceiver);
+			if (pair.Value != null && pair.Key != null)
+				pair.Value.gameObject.SendMessage(message, pair.Key, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
@@ -1411,6 +1441,13 @@ namespace UnityEngine
 		public bool Warp(Vector3 newPosition) { if (transform != null) transform.position = newPosition; return true; }
 		public void Move(Vector3 offset) { if (transform != null) transform.position += offset; }
 		public void CompleteOffMeshLink() { }
+		internal void Step(float deltaTime)
+		{
+			if (!enabled || !m_HasPath || m_Stopped || transform == null) return;
+			Vector3 next = Vector3.MoveTowards(transform.position, m_Destination, speed * deltaTime);
+			velocity = deltaTime > 0f ? (next - transform.position) / deltaTime : Vector3.zero;
+			transform.position = next;
+		}
 	}
 
 	// ---------- gizmos and IMGUI (nothing is drawn) ----------

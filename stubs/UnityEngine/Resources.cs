@@ -261,7 +261,7 @@ namespace UnityEngine
 			switch (member)
 			{
 				case "tag": go.tag = value; break;
-				case "layer": int l; go.layer = int.TryParse(value, out l) ? l : LayerMask.NameToLayer(value); break;
+				case "layer": int layer; go.layer = int.TryParse(value, out layer) ? layer : LayerMask.NameToLayer(value); break;
 				case "active": go.m_activeSelf = bool.Parse(value); break;
 				case "name": go.name = value; break;
 				case "position": go.transform.m_localPosition = (Vector3)Parse(value, typeof(Vector3), null); break;
