@@ -91,6 +91,13 @@ public class RemotePlayer : MonoBehaviour
 		GetComponent<EquipmentBuilder>().SetPlayerEquipment(_equipmentID, _equipmentColorsID, GetComponent<PlayerParams>().actualTeam, true);
 	}
 
+	// The owner put its character at a spawn point (GM_Deathmatch sends it to all)
+	[RPC]
+	void SetPosition(Vector3 _position)
+	{
+		transform.position = m_position = _position;
+	}
+
 	[RPC]
 	void GetHit()
 	{

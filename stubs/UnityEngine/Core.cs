@@ -70,6 +70,7 @@ namespace UnityEngine
 			clone.name = go.name + "(Clone)";
 			if (place) { clone.transform.position = position; clone.transform.rotation = rotation; }
 			else { clone.transform.position = go.transform.position; clone.transform.rotation = go.transform.rotation; }
+			clone.AwakeTree();
 			clone.ActivateTree();
 			if (comp != null) return (Object)map[comp];
 			return clone;
@@ -669,6 +670,25 @@ namespace UnityEngine
 		{
 			foreach (Transform c in m_transform.m_children.ToArray()) c.m_gameObject.SetActiveRecursively(state);
 			SetActive(state);
+		}
+
+		// Awake for every behaviour live in this tree at first, as Unity's load queue of a copy: an earlier Awake that hides
+		// an object doesn't keep that object's behaviours asleep
+		internal void AwakeTree()
+		{
+			List<MonoBehaviour> live = new List<MonoBehaviour>();
+			CollectLive(live);
+			foreach (MonoBehaviour mb in live)
+				if (!mb.m_awoken && !mb.m_destroyed) { mb.m_awoken = true; Callbacks.Call(mb, "Awake"); }
+		}
+
+		void CollectLive(List<MonoBehaviour> live)
+		{
+			if (!IsLive) return;
+			foreach (Component c in m_components)
+				if (c is MonoBehaviour) live.Add((MonoBehaviour)c);
+			foreach (Transform t in m_transform.m_children)
+				t.m_gameObject.CollectLive(live);
 		}
 
 		// Awake/OnEnable for the behaviours of the live objects of this tree
