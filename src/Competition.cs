@@ -6,6 +6,7 @@ using UnityEngine;
 // team out, or by pressing the other team's buzzer; when the round's time is over, the team with more players left
 // wins it, and an even count is a draw. The first team to win gameScoreToWin rounds wins the match, or the team
 // ahead when the match's time is over. The master client decides the end of each round and tells every client.
+// PhotonPlayersManager, which it starts, gathers the players and their teams before the first round.
 [RequireComponent(typeof(PhotonView))]
 public class Competition : GameMode
 {
@@ -23,6 +24,9 @@ public class Competition : GameMode
 	private int gameScoreToWin = 3;
 
 	private PhotonView m_PhotonView;
+	private GUI_Manager _GUI;
+	private PhotonPlayersManager playersManager;
+	private XFP_Player myPlayer;
 	private Dictionary<int, PlayerParams.Team> teams = new Dictionary<int, PlayerParams.Team>();
 	private Dictionary<int, GameObject> characters = new Dictionary<int, GameObject>();
 	private HashSet<int> outPlayers = new HashSet<int>();
@@ -42,10 +46,12 @@ public class Competition : GameMode
 		base.Awake();
 		m_PhotonView = GetComponent<PhotonView>();
 		m_PhotonView.viewID = PhotonViewManager.ManualIDs.gameMode;
+		playersManager = PhotonPlayersManager.GetInstance();
 	}
 
 	private void Start()
 	{
+		_GUI = GUI_Manager.GetInstance();
 		GameTypeData data = GameData.GetInstance().datas.GetGameType(UIGameMode.GameMode.Competition);
 		maxRoundDuration = data.maxRoundDuration;
 		maxGameDuration = data.maxGameDuration;
@@ -61,10 +67,30 @@ public class Competition : GameMode
 			GameObject character = GetPlayerGameObject(player.ID);
 			if (character == null)
 				continue;
+			PlayerParams.Team team = playersManager.GetTeamOfPlayer(player.ID);
+			teams[player.ID] = team;
 			PlayerParams playerParams = character.GetComponent<PlayerParams>();
 			playerParams.pseudo = player.name;
-			teams[player.ID] = playerParams.actualTeam;
+			playerParams.SetTeam(team, player.isLocal);
+			if (player.isLocal)
+			{
+				_GUI.myPlayer = myPlayer = character.GetComponent<XFP_Player>();
+				myPlayer.InitEquipment();
+			}
+			else
+			{
+				_GUI.inGameAndOut.AddLabel(character.GetComponent<EquipmentBuilder>().maskTransform, player.name);
+				_GUI.inGameAndOut.SetPlayerLabelColor(player.name, team);
+			}
+			UpdatePlayerScore(player.ID);
 		}
+		FindObjectOfType<OrbitalCamera>().Disable();
+		_GUI.HideAttenteConnexionUI();
+		_GUI.SetCurrentPauseMenu(_GUI.pauseMenuCompetition);
+		_GUI.inGameAndOut.ShowSABGUI();
+		_GUI.ShowInGameAndOutUI();
+		_GUI.ShowOnlyInGameUI();
+		_GUI.inGameAndOut.ShowJoinTeamMessage(GetTeamOfPlayer(PhotonNetwork.player.ID));
 		if (PhotonNetwork.isMasterClient)
 			NextRound();
 	}
@@ -85,6 +111,8 @@ public class Competition : GameMode
 
 	public override bool PlayerLeaveGame(int playerID)
 	{
+		if (teams.ContainsKey(playerID))
+			_GUI.pauseMenuCompetition.RemovePlayerScore(teams[playerID], playerID);
 		teams.Remove(playerID);
 		characters.Remove(playerID);
 		outPlayers.Remove(playerID);
@@ -113,6 +141,11 @@ public class Competition : GameMode
 		return teams.Count(t => t.Value == team && outPlayers.Contains(t.Key));
 	}
 
+	private void UpdatePlayerScore(int playerID)
+	{
+		_GUI.pauseMenuCompetition.SetPlayerScore(GetTeamOfPlayer(playerID), playerID, playersManager.GetPlayerPseudo(playerID), playersManager.GetPlayerLevel(playerID), GetActions(playerID), GetHits(playerID), GetOuts(playerID));
+	}
+
 	private static int Get(Dictionary<int, int> counts, int playerID)
 	{
 		int count;
@@ -132,6 +165,30 @@ public class Competition : GameMode
 		round = _round;
 		outPlayers.Clear();
 		roundCountdown = roundCountdownLength;
+		// Everyone back in, the local player at a safe spawn point, held until the countdown's end
+		foreach (int playerID in teams.Keys)
+		{
+			GameObject character = GetPlayerGameObject(playerID);
+			if (character == null)
+				continue;
+			character.SetActive(true);
+			character.GetComponent<FPS_Hit>().Reset();
+			if (playerID != PhotonNetwork.player.ID)
+			{
+				_GUI.inGameAndOut.DisablePlayerOutSprite(PhotonPlayer.Find(playerID).name);
+				_GUI.inGameAndOut.EnablePlayerLabel(PhotonPlayer.Find(playerID).name);
+			}
+		}
+		Transform spawnPoint = SpawnPointManager.instance.GetRandomSafeSpawnPoint();
+		myPlayer.GetComponent<PhotonView>().RPC("SetPosition", PhotonTargets.All, spawnPoint.position);
+		myPlayer._View.SetRotation(spawnPoint.rotation.eulerAngles);
+		myPlayer.ReinitPlayer();
+		myPlayer.DesactivatePlayer();
+		_GUI.onlyInGame.HideOutHit();
+		_GUI.inGameAndOut.HideRoundVictory();
+		_GUI.inGameAndOut.HideBuzzerPressed();
+		_GUI.inGameAndOut.sabGUI.InitBluePlayers(teams.Count(t => t.Value == PlayerParams.Team.Blue));
+		_GUI.inGameAndOut.sabGUI.InitRedPlayers(teams.Count(t => t.Value == PlayerParams.Team.Red));
 		InvokeRepeating("RoundCountdown", 0f, 1f);
 	}
 
@@ -139,11 +196,14 @@ public class Competition : GameMode
 	{
 		if (roundCountdown > 0)
 		{
+			_GUI.inGameAndOut.SetCountdownText(roundCountdown.ToString());
 			if (OnRoundCountdownChange != null) OnRoundCountdownChange();
 			roundCountdown--;
 			return;
 		}
 		CancelInvoke("RoundCountdown");
+		_GUI.inGameAndOut.HideCountdownText();
+		myPlayer.ActivatePlayer();
 		roundStartTime = PhotonNetwork.time;
 		roundRunning = true;
 		if (OnRoundCountdownEnd != null) OnRoundCountdownEnd();
@@ -151,6 +211,13 @@ public class Competition : GameMode
 
 	private void Update()
 	{
+		if (roundRunning)
+		{
+			float remainingTime = maxRoundDuration - (float)(PhotonNetwork.time - roundStartTime);
+			_GUI.inGameAndOut.sabGUI.SetRemainingTime(remainingTime);
+			if (_GUI.pauseMenuCompetition.isVisible)
+				_GUI.pauseMenuCompetition.SetRemainingTime(remainingTime);
+		}
 		if (roundRunning && PhotonNetwork.isMasterClient && PhotonNetwork.time - roundStartTime >= maxRoundDuration)
 		{
 			int blueAlive = AliveCount(PlayerParams.Team.Blue);
@@ -175,6 +242,11 @@ public class Competition : GameMode
 			blueScore++;
 		else if (team == PlayerParams.Team.Red)
 			redScore++;
+		_GUI.inGameAndOut.ShowRoundVictory(team, 0f);
+		_GUI.inGameAndOut.sabGUI.SetBlueScore(blueScore);
+		_GUI.inGameAndOut.sabGUI.SetRedScore(redScore);
+		_GUI.pauseMenuCompetition.SetBlueScore(blueScore);
+		_GUI.pauseMenuCompetition.SetRedScore(redScore);
 		if (OnEndRound != null) OnEndRound();
 
 		if (blueScore >= gameScoreToWin || redScore >= gameScoreToWin || PhotonNetwork.time - gameStartTime >= maxGameDuration)
@@ -195,6 +267,21 @@ public class Competition : GameMode
 		else if (!won && OnLoseGame != null)
 			OnLoseGame();
 		SendResult(won);
+		_GUI.inGameAndOut.ShowMatchVictory(team, 1f);
+		myPlayer.DesactivatePlayer();
+		Invoke("ShowScores", 5f);
+	}
+
+	private void ShowScores()
+	{
+		_GUI.HideAll();
+		foreach (int playerID in teams.Keys)
+			_GUI.endGameScores.SetPlayerScore(GetTeamOfPlayer(playerID), playerID, playersManager.GetPlayerPseudo(playerID), playersManager.GetPlayerLevel(playerID), GetActions(playerID), GetHits(playerID), GetOuts(playerID));
+		_GUI.endGameScores.SetBlueScore(blueScore);
+		_GUI.endGameScores.SetRedScore(redScore);
+		_GUI.endGameScores.SetTitle(Localization.instance.Get(winner != PlayerParams.Team.None && winner == GetTeamOfPlayer(PhotonNetwork.player.ID) ? "Congrats!" : "YouLose"));
+		_GUI.endGameScores.SetRemainingTime((float)(PhotonNetwork.time - gameStartTime));
+		_GUI.ShowEndGameScoresUI();
 	}
 
 	// The result, with each player's hits, outs and decisive actions by pseudo, to the web service
@@ -232,6 +319,23 @@ public class Competition : GameMode
 			return;
 		hits[shooterID] = Get(hits, shooterID) + 1;
 		outs[playerHitID] = Get(outs, playerHitID) + 1;
+		UpdatePlayerScore(shooterID);
+		UpdatePlayerScore(playerHitID);
+
+		PhotonPlayer playerHit = PhotonPlayer.Find(playerHitID);
+		GUIConsole.Instance.AddHit(PhotonPlayer.Find(shooterID), playerHit);
+		if (GetTeamOfPlayer(playerHitID) == PlayerParams.Team.Blue)
+			_GUI.inGameAndOut.sabGUI.BluePlayerOut();
+		else
+			_GUI.inGameAndOut.sabGUI.RedPlayerOut();
+		GetPlayerGameObject(playerHitID).GetComponent<FPS_Hit>().SetOut();
+		if (playerHit.isLocal)
+			myPlayer.GetHit(false);
+		else
+		{
+			_GUI.inGameAndOut.EnablePlayerOutSprite(playerHit.name);
+			_GUI.inGameAndOut.PlayPlayerOutSpriteAnimation(playerHit.name);
+		}
 
 		if (PhotonNetwork.isMasterClient)
 		{
@@ -253,6 +357,8 @@ public class Competition : GameMode
 	private void BuzzerPressed(int _team, PhotonMessageInfo _info)
 	{
 		actions[_info.sender.ID] = Get(actions, _info.sender.ID) + 1;
+		UpdatePlayerScore(_info.sender.ID);
+		_GUI.inGameAndOut.ShowBuzzerPressed((PlayerParams.Team)_team);
 		if (PhotonNetwork.isMasterClient && roundRunning)
 			SendEndRound((PlayerParams.Team)_team);
 	}

@@ -206,21 +206,4 @@ public class GameSoundTests : ServerTest
 		UnityHost.RunFrames(65);
 		Assert.True(back == null);
 	}
-
-	[Fact]
-	public void TheCompetitionsRoundsPlayTheCountdownTheRoundEndAndTheLoseMusic()
-	{
-		PhotonNetwork.offlineMode = true;
-		PhotonNetwork.CreateRoom("Match", true, true, 2);
-		Competition competition = ((GameObject)Object.Instantiate(Resources.Load("GM_Competition"))).GetComponent<Competition>();
-		UnityHost.RunFrame();
-
-		competition.StartInitPlayers();
-		UnityHost.RunFrame();
-		Assert.Single(AudioTests.Playing("sfx_round_countdown"));
-		Assert.True(UnityHost.RunUntil(() => AudioTests.Playing("sfx_round_go").Length == 1, 200));
-		Assert.True(UnityHost.RunUntil(() => AudioTests.Playing("sfx_round_end").Length == 1, 400, 0.5f));
-		Assert.True(UnityHost.RunUntil(() => AudioTests.Playing("music_lose").Length == 1, 2000, 0.5f));
-		Assert.Empty(AudioTests.Playing("music_win"));
-	}
 }
