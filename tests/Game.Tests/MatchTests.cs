@@ -24,6 +24,7 @@ public class MatchTests : ServerTest, System.IDisposable
 	void LoadField(int gameType, Loader.LoadingTypes loadingType)
 	{
 		CreateAccount("ann@example.com", "Ann");
+		PhotonNetwork.playerName = "Ann";
 		PhotonNetwork.ConnectToMaster("localhost", 5055, "local-app", GlobalStaticParameters.PhotonGameVersion);
 		Assert.True(UnityHost.RunUntil(() => PhotonNetwork.insideLobby, 600));
 		PhotonNetwork.CreateRoom("Match", true, true, 2, new Hashtable { { "GameType", gameType.ToString() }, { "FieldId", 0 }, { "Password", "" } }, null);
@@ -90,5 +91,94 @@ public class MatchTests : ServerTest, System.IDisposable
 		Assert.True(UnityHost.RunUntil(() => GameData.GetInstance().datas.player.victoryNbr == 1, 600), "the win never reached the server");
 		Program.Deliver("InGameGUI SwitchToRewardsPanel");
 		Assert.Contains("Congratulations", GameObject.Find("InGameGUI/EndGameRewards/Title").GetComponent<UILabel>().text);
+	}
+
+	// Bob's character in Ann's field, with its starting properties, as its GM_Deathmatch makes it
+	GameObject BobJoinsTheDeathmatch(GM_Deathmatch gm)
+	{
+		Assert.True(UnityHost.RunUntil(() => gm.GetPlayersCharacter(PhotonNetwork.player) != null, 1200), "Ann's character never came");
+		ExpectRpc("InstantiateProxyCharacter");
+		BobProps(new Hashtable { { "killcount", 0 }, { "deathcount", 0 }, { "level", 1 }, { "lives", 3 } });
+		BobRpc(990, "InstantiateProxyCharacter", "OthersBuffered", 2001, new Vector3(30f, 0f, 30f));
+		BobRpc(2001, "InitWeapon", "OthersBuffered", 1, new int[0], 1);
+		BobProps(new Hashtable { { "dead", 0 } });
+		PhotonPlayer bobPlayer = PhotonPlayer.Find(bobID);
+		Assert.True(UnityHost.RunUntil(() => gm.GetPlayersCharacter(bobPlayer) != null && PhotonPropertiesManager.GetPlayerProperty<int>("lives", bobPlayer) == 3, 600));
+		return gm.GetPlayersCharacter(bobPlayer);
+	}
+
+	// The next RPC of that name that Bob's client gets
+	void ExpectRpc(string method)
+	{
+		while (bob.Expect("RPC")[3] != method) { }
+	}
+
+	void BobProps(Hashtable props)
+	{
+		bob.Send("PLAYERPROPS", bobID.ToString(), PhotonRelay.EncodeTable(props));
+	}
+
+	// Ann's ball puts Bob out: his client takes his last life and tells the others who shot him
+	void AnnPutsBobOut(GameObject bobCharacter, int deaths)
+	{
+		bobCharacter.GetComponent<FPS_Hit>().GetHit(GM_Base.Instance.GetComponent<GM_Deathmatch>().GetPlayersCharacter(PhotonNetwork.player));
+		ExpectRpc("ReceiveHit");
+		BobProps(new Hashtable { { "lives", 0 }, { "deathcount", deaths } });
+		BobRpc(990, "OnPlayerTouched", "Others", PhotonNetwork.player.ID);
+		BobProps(new Hashtable { { "dead", 1 } });
+		BobProps(new Hashtable { { "dead", 0 }, { "lives", 3 } });
+	}
+
+	static string Text(string path)
+	{
+		return GameObject.Find(path).GetComponent<UILabel>().text;
+	}
+
+	[Fact]
+	public void ADeathmatchCountsHitsLivesAndOutsOnBothSidesThenEndsOnTimeWithScoresRewardsAndALevelUp()
+	{
+		LoadField(2, Loader.LoadingTypes.Deathmatch);
+		GM_Deathmatch gm = (GM_Deathmatch)GM_Base.Instance;
+		GameObject bobCharacter = BobJoinsTheDeathmatch(gm);
+		GameObject ann = gm.GetPlayersCharacter(PhotonNetwork.player);
+		Assert.Contains(ann.transform.position, GameObject.Find("SpawnPoints").GetComponentsInChildren<Transform>().Skip(1).Select(t => t.position));
+		Assert.Equal("Bob", Text("InGameGUI/InGameAndOut/LabelsParent/PlayerLabel(Clone)/Pseudo"));
+
+		// Ann puts Bob out twice: her kills count, his label shows "OUT" on the way
+		AnnPutsBobOut(bobCharacter, 1);
+		Assert.True(UnityHost.RunUntil(() => gm.GetKillOfPlayer(PhotonNetwork.player) == 1, 600));
+		AnnPutsBobOut(bobCharacter, 2);
+		Assert.True(UnityHost.RunUntil(() => gm.GetKillOfPlayer(PhotonNetwork.player) == 2 && bobCharacter.activeSelf, 600));
+		Assert.Equal("2", Text("InGameGUI/InGameAndOut/PbdGUI/BlueGaugeValue"));
+
+		// Bob hits Ann three times: a life each, then she is out and watches the others until she pays to come back
+		for (int hit = 1; hit <= 3; hit++)
+		{
+			BobRpc(ann.GetComponent<PhotonView>().viewID, "ReceiveHit", "All", bobID, false);
+			Assert.True(UnityHost.RunUntil(() => PhotonPropertiesManager.GetPlayerProperty<int>("lives", PhotonNetwork.player) == 3 - hit, 600));
+			ExpectRpc("OnPlayerTouched");
+		}
+		Assert.True(UnityHost.RunUntil(() => Shown("InGameGUI/SpectatorDeathmatch"), 600, 0.1f));
+		Assert.Equal(1, gm.GetDeathOfPlayer(PhotonNetwork.player));
+		Assert.False(ann.activeSelf);
+		Program.Deliver("SpectatorDeathmatch OnBuyInstantRespawnButtonPressed");
+		Assert.True(UnityHost.RunUntil(() => ann.activeSelf && !Shown("InGameGUI/SpectatorDeathmatch"), 600));
+		Assert.Equal(495, GameData.GetInstance().datas.player.XFPD);
+		Assert.Equal(3, PhotonPropertiesManager.GetPlayerProperty<int>("lives", PhotonNetwork.player));
+
+		// The pause menu lists both players
+		Program.Deliver("PbdGUI PauseGame");
+		Assert.Equal(new[] { "Ann", "Bob" }, GameObject.Find("InGameGUI/PauseMenuDeathmatch/ScoreGrid").GetComponentsInChildren<UIPlayerScore>().OrderBy(r => r.name).Select(r => r.transform.Find("PlayerName").GetComponent<UILabel>().text));
+		Program.Deliver("PauseMenuDeathmatch Resume");
+
+		// Time is up: the scores, then the rewards, sent to the server, with Ann's first level-up
+		Assert.True(UnityHost.RunUntil(() => Shown("InGameGUI/EndGameScoresDeathmatch"), 400, 1f), "the match never ended");
+		Assert.True(gm.winner);
+		Program.Deliver("EndGameScoresDeathmatch OnNextButtonPressed");
+		Assert.Equal(2, GameData.GetInstance().datas.player.level);
+		GameObject.Find("InGameGUI/EndGameRewardsDeathmatch/UI Msgbox InGame Reward(Clone)").SendMessage("HidePanel");
+		UnityHost.RunFrame();
+		Assert.Contains("Congratulations", Text("InGameGUI/EndGameRewardsDeathmatch/Title"));
+		Assert.True(UnityHost.RunUntil(() => GameData.GetInstance().datas.player.XFPD == 495 + 10 + 2 * 3 + 20, 600), "the rewards never reached the server");
 	}
 }
