@@ -108,9 +108,13 @@ public class MatchTests : ServerTest, System.IDisposable
 	}
 
 	// The next RPC of that name that Bob's client gets
-	void ExpectRpc(string method)
+	object[] ExpectRpc(string method)
 	{
-		while (bob.Expect("RPC")[3] != method) { }
+		string[] rpc;
+		do
+			Assert.True(UnityHost.RunUntil(() => bob.Has("RPC"), 1200), "no " + method + " for Bob");
+		while ((rpc = bob.Expect("RPC"))[3] != method);
+		return (object[])PhotonRelay.Decode(rpc[7]);
 	}
 
 	void BobProps(Hashtable props)
@@ -180,5 +184,65 @@ public class MatchTests : ServerTest, System.IDisposable
 		UnityHost.RunFrame();
 		Assert.Contains("Congratulations", Text("InGameGUI/EndGameRewardsDeathmatch/Title"));
 		Assert.True(UnityHost.RunUntil(() => GameData.GetInstance().datas.player.XFPD == 495 + 10 + 2 * 3 + 20, 600), "the rewards never reached the server");
+	}
+
+	[Fact]
+	public void ATeamDeathmatchSplitsTheTeamsCountsEachKillOnceForTheShootersTeamAndRewardsTheWinningTeam()
+	{
+		LoadField(3, Loader.LoadingTypes.Deathmatch);
+		GM_TeamDeathmatch gm = (GM_TeamDeathmatch)GM_Base.Instance;
+		// The master puts itself in the smaller team, Blue, then asks Bob's client to join the other, which it does
+		Assert.True(UnityHost.RunUntil(() => gm.GetPlayersCharacter(PhotonNetwork.player) != null && gm.GetPlayersCharacter(PhotonNetwork.player).tag == "Blue", 1200));
+		GameObject bobCharacter = BobJoinsTheDeathmatch(gm);
+		GameObject ann = gm.GetPlayersCharacter(PhotonNetwork.player);
+		BobProps(new Hashtable { { "team", ExpectRpc("AssignTeamToLocalPlayer")[0] } });
+		Assert.True(UnityHost.RunUntil(() => bobCharacter.tag == "Red", 600));
+		Assert.False(gm.CanPlayerBeHit(ann, ann));
+
+		AnnPutsBobOut(bobCharacter, 1);
+		AnnPutsBobOut(bobCharacter, 2);
+		Assert.True(UnityHost.RunUntil(() => gm.GetScoreOfTeam(PlayerParams.Team.Blue) == 2, 600));
+		// Bob's kill is his client's to count for Red
+		BobProps(new Hashtable { { "killcount", 1 } });
+		Assert.True(UnityHost.RunUntil(() => gm.GetKillOfPlayer(PhotonPlayer.Find(bobID)) == 1, 600));
+		UnityHost.RunFrames(10);
+		Assert.Equal(0, gm.GetScoreOfTeam(PlayerParams.Team.Red));
+		Assert.Equal("2", Text("InGameGUI/InGameAndOut/PbdGUI/BlueGaugeValue"));
+
+		Assert.True(UnityHost.RunUntil(() => Shown("InGameGUI/EndGameScoresTeamDeathmatch"), 400, 1f), "the match never ended");
+		Assert.True(gm.winner);
+		Program.Deliver("EndGameScoresTeamDeathmatch OnNextButtonPressed");
+		Assert.Contains("Congratulations", Text("InGameGUI/EndGameRewardsTeamDeathmatch/Title"));
+	}
+
+	[Fact]
+	public void KingOfTheHillScoresThePlayerWhoHoldsTheActiveHillAndEndsAtTheCaptureGoal()
+	{
+		LoadField(4, Loader.LoadingTypes.Deathmatch);
+		GM_KingOfTheHill gm = (GM_KingOfTheHill)GM_Base.Instance;
+		BobJoinsTheDeathmatch(gm);
+		GameObject ann = gm.GetPlayersCharacter(PhotonNetwork.player);
+		// The master drew the first hill and told Bob's client which
+		ExpectRpc("ChangeHill");
+		Transform hills = GameObject.Find("Hills").transform;
+
+		// Bob holds a hill: his score shows in the red gauge
+		BobProps(new Hashtable { { "cs", 1 } });
+		Assert.True(UnityHost.RunUntil(() => Text("InGameGUI/InGameAndOut/PbdGUI/RedGaugeValue") == "1", 600));
+		ExpectRpc("ChangeHill");
+
+		// Ann away from the hill scores nothing; on it for its capture time, she takes it, and another hill comes
+		UnityHost.RunFrames(600);
+		Assert.Equal(0, gm.GetCaptureScoreOfPlayer(PhotonNetwork.player));
+		for (int capture = 1; capture <= 3; capture++)
+		{
+			Transform hill = hills.Cast<Transform>().Single(h => h.gameObject.activeSelf);
+			ann.transform.position = hill.position;
+			Assert.True(UnityHost.RunUntil(() => gm.GetCaptureScoreOfPlayer(PhotonNetwork.player) == capture, 600), "capture " + capture);
+			if (capture < 3)
+				Assert.False(hill.gameObject.activeSelf);
+		}
+		Assert.True(UnityHost.RunUntil(() => Shown("InGameGUI/EndGameScoresKingOfTheHill"), 600, 0.1f), "the match never ended");
+		Assert.True(gm.winner);
 	}
 }
