@@ -245,4 +245,29 @@ public class MatchTests : ServerTest, System.IDisposable
 		Assert.True(UnityHost.RunUntil(() => Shown("InGameGUI/EndGameScoresKingOfTheHill"), 600, 0.1f), "the match never ended");
 		Assert.True(gm.winner);
 	}
+
+	// Ann alone in the Deathmatch until its time is up, then on its rewards
+	GM_Deathmatch PlayDeathmatchToItsRewards()
+	{
+		GM_Deathmatch gm = (GM_Deathmatch)GM_Base.Instance;
+		Assert.True(UnityHost.RunUntil(() => gm.GetPlayersCharacter(PhotonNetwork.player) != null, 1200));
+		Assert.True(UnityHost.RunUntil(() => Shown("InGameGUI/EndGameScoresDeathmatch"), 400, 1f), "the match never ended");
+		Program.Deliver("EndGameScoresDeathmatch OnNextButtonPressed");
+		return gm;
+	}
+
+	[Fact]
+	public void APromotionOfferedAfterAMatchIsTriedInTheNextOneThroughPlayAgain()
+	{
+		LoadField(2, Loader.LoadingTypes.Deathmatch);
+		GM_Deathmatch first = PlayDeathmatchToItsRewards();
+		WaitFor<TryPromoPopup>().DestroyPopup();
+
+		// Play again: the same mode, in a new room (the ended one is closed), the promoted marker in hand
+		Program.Deliver("EndGameRewardsDeathmatch PlayAgainSameMode");
+		Assert.True(UnityHost.RunUntil(() => GM_Base.Instance != null && GM_Base.Instance != first && PhotonNetwork.room.name != "Match", 1200), "no new match");
+		GM_Deathmatch second = (GM_Deathmatch)GM_Base.Instance;
+		Assert.True(UnityHost.RunUntil(() => second.GetPlayersCharacter(PhotonNetwork.player) != null && second.GetPlayersCharacter(PhotonNetwork.player).GetComponent<EquipmentBuilder>().equipedWeapon != null, 1200));
+		Assert.Equal("Volt Two", second.GetPlayersCharacter(PhotonNetwork.player).GetComponent<EquipmentBuilder>().equipedWeapon.name);
+	}
 }
