@@ -16,6 +16,7 @@ public class MatchTests : ServerTest, System.IDisposable
 
 	public new void Dispose()
 	{
+		PromoManager.promoAccepted = false;
 		relay.Dispose();
 		base.Dispose();
 	}
