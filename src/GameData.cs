@@ -825,6 +825,7 @@ public class GameData : MonoBehaviour
 		int _equipmentId = System.Convert.ToInt32(_answer["equipmentId"]);
 		int _colorId = System.Convert.ToInt32(_answer["colorId"]);
 		AddOwnedColor(datas.GetEquipmentById(_equipmentId), datas.GetColorById(_colorId), false);
+		UnlockShopColor(_equipmentId, _colorId);
 		DestroyWaitingMessage();
 		if (OnBuyColorSuccess != null)
 			OnBuyColorSuccess(_equipmentId, _colorId);
@@ -870,6 +871,16 @@ public class GameData : MonoBehaviour
 		_equipment.owned = true;
 		_equipment.remainingDeliveryTime = 0f;
 		AddOwnedColor(_equipment, _equipment.baseColor, true);
+		UnlockShopColor(_equipment.id, _equipment.baseColor.id);
+	}
+
+	/// <summary>
+	/// Unlocks a colour's cell in the shop when its item is the one shown, as UpdateObjectsDelivery does.
+	/// </summary>
+	private void UnlockShopColor(int _equipmentId, int _colorId)
+	{
+		if (HC_ShopProductMenu.Instance != null)
+			HC_ShopProductMenu.Instance.UpdateEquippedColor(_equipmentId, _colorId, 0);
 	}
 
 	/// <summary>

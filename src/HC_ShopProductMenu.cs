@@ -242,6 +242,9 @@ public class HC_ShopProductMenu : MonoBehaviour {
 	/// </summary>
 	private int currentBallsQuantity = 500;
 
+	/// <summary>
+	/// Start value of the price tween: the last price shown, by OnEquipmentSelected or OnColorSelected.
+	/// </summary>
 	float OldPrice;
 	float DestinationPrice;
 	public Transform ModelShadow;

@@ -97,6 +97,7 @@ public class ShopTests : ServerTest
 		Confirm();
 		Until(() => Text("Topbar/XFPD") == "225");
 		Assert.True(Shown("Floor1_ShopInterior/Panel/Buttons/EquipButton"));
+		Assert.False(Shown("Floor1_ShopInterior/Panel/Colors/ColorPrefab(Clone)/locked")); // both colours owned
 
 		Send("Floor1_ShopInterior EquipButton");
 		Until(() => Shown("Floor1_ShopInterior/Panel/Buttons/EquippedButton"));
