@@ -31,7 +31,12 @@ public class PaintballUpgradeManager : MonoBehaviour
 	{
 		_Loc = Localization.instance;
 		_Data = GameData.GetInstance();
+		// Each load (a guest who then logs in, say) draws the list anew for its balls.
+		_Data.OnBuyBallsSuccess -= OnBuyBallsSuccess;
 		_Data.OnBuyBallsSuccess += OnBuyBallsSuccess;
+		foreach(PaintballUpgradeElement old in paintballsElements)
+			Destroy(old.gameObject);
+		paintballsElements.Clear();
 		
 		foreach(BallData paintball in _Data.datas.listBalls)
 		{

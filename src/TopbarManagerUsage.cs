@@ -24,14 +24,13 @@ public class TopbarManagerUsage : MonoBehaviour
 
 	private void OnDisable ()
 	{
+		GameData.OnEndLoadDatas -= SubscribeCallbacks;
 		UnsubscribeCallbacks();
 	}
 	
 	private void SubscribeCallbacks ()
 	{
-		// Removes itself first so the subscriptions happen once per load event and are not stacked
-		// if the event fires again.
-		GameData.OnEndLoadDatas -= SubscribeCallbacks;
+		// Each load brings a new player (a guest who then logs in, say), whose values are followed.
         _Data.datas.player.OnAirActualModified += OnAirActualModified;		
 		_Data.datas.player.OnGoldModified += OnGoldModified;
 		_Data.datas.player.OnXFPDModified += OnXFPDModified;

@@ -217,7 +217,7 @@ public class ShopTests : ServerTest
 	}
 
 	[Fact]
-	public void AGuestIsSentToTheNoMoreGuestPopupAtTheBankAndTheShop()
+	public void AGuestIsSentToTheNoMoreGuestPopupAtTheBankAndTheShopAndTheAccountMadeThereIsFollowed()
 	{
 		Guest();
 		Send("Bank OpenAir");
@@ -229,6 +229,18 @@ public class ShopTests : ServerTest
 		Send("Tab_Jerseys OnClick");
 		Send("Floor1_ShopInterior BuyButton");
 		Assert.Equal(Localization.instance.Get("NoMoreGuest"), WaitFor<YesNoPopup>().message.text);
+
+		WaitFor<YesNoPopup>().SendMessage("Validate");
+		WaitFor<ChoicePopup>().SendMessage("Cancel");
+		WaitFor<AccountPopup>();
+		foreach (string[] field in new[] { new[] { "Email", "noa@example.com" }, new[] { "Login", "Noa" }, new[] { "Password", "secret1" }, new[] { "PasswordCheck", "secret1" } })
+			Type(field[0], field[1]);
+		Program.Deliver("AccountPopup(Clone) Validate");
+		WaitForLoad(2);
+		Send("MainMenu UpgradeBalls");
+		Until(() => Text("Topbar/XFPD") == "350");
+		Assert.Equal("2", Text("Topbar/Balls"));
+		Assert.Equal(3, Object.FindObjectOfType<BankMenu>().paintballsTable.transform.childCount);
 	}
 
 	[Fact]
