@@ -74,6 +74,8 @@ public class ShopTests : ServerTest
 		Assert.False(Shown("Floor1_ShopInterior/Panel/Gauges/Accuracy"));
 		UnityHost.RunFrames(60);
 		Assert.Equal("250 <icone class=\"xfps\">", Text("Floor1_ShopInterior/Panel/Price"));
+		Assert.InRange(GameObject.Find("ShopStage/EquipmentCamera").transform.position.z, -3.9f, -2f); // on its way to the chest
+		Assert.NotEqual(Quaternion.identity, GameObject.Find("ShopStage/Avatar").transform.localRotation); // turning
 		Assert.Equal(2, GameObject.Find("Floor1_ShopInterior/Panel/Colors").transform.childCount);
 	}
 
