@@ -192,6 +192,7 @@ public class GameSoundTests : ServerTest
 		Program.CreateMenuScene();
 		WaitFor<ChoicePopup>().SendMessage("Guest");
 		WaitForLoad(1);
+		UnityHost.RunFrame(); // floor 0, shown when the intro ends, starts
 	}
 
 	[Fact]
