@@ -1,6 +1,7 @@
 // Stand-in for the Unity 4 engine's rendering, animation, audio, physics, camera and IMGUI types: plain holders
 // for a headless run. Values set are read back; nothing is drawn or heard. Physics is boxes only: raycasts and
-// triggers use the colliders' world bounds, and a NavMeshAgent walks straight to its destination; nothing falls.
+// triggers use the colliders' world bounds, a NavMeshAgent walks straight to its destination, and a rigidbody moves
+// by its velocity until a collider's bounds stop it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -1330,12 +1331,47 @@ namespace UnityEngine
 			lock (ignoredLayers) return ignoredLayers.Contains(key);
 		}
 
+		// a rigidbody that is not kinematic moves by its velocity (gravity added when it uses it), axis by axis; an axis whose move
+		// would make a collider of the body overlap another (not a trigger, not of the same body) is not moved, and its speed drops to 0
+		static void MoveBodies()
+		{
+			foreach (Rigidbody r in Object.FindObjectsOfType<Rigidbody>())
+			{
+				if (r.isKinematic) continue;
+				if (r.useGravity) r.velocity += gravity * Time.fixedDeltaTime;
+				Vector3 v = r.velocity;
+				for (int axis = 0; axis < 3; axis++)
+				{
+					Vector3 move = Vector3.zero;
+					move[axis] = v[axis] * Time.fixedDeltaTime;
+					if (move[axis] == 0f) continue;
+					r.position += move;
+					if (Blocked(r)) { r.position -= move; v[axis] = 0f; }
+				}
+				r.velocity = v;
+			}
+		}
+
+		static bool Blocked(Rigidbody r)
+		{
+			Collider[] all = Object.FindObjectsOfType<Collider>();
+			foreach (Collider own in r.GetComponentsInChildren<Collider>())
+				foreach (Collider c in all)
+				{
+					if (!own.enabled || own.isTrigger || !c.enabled || c.isTrigger || c.attachedRigidbody == r || GetIgnoreLayerCollision(own.gameObject.layer, c.gameObject.layer)) continue;
+					Bounds a = own.bounds, b = c.bounds;
+					if (a.min.x < b.max.x - 1e-4f && a.max.x > b.min.x + 1e-4f && a.min.y < b.max.y - 1e-4f && a.max.y > b.min.y + 1e-4f && a.min.z < b.max.z - 1e-4f && a.max.z > b.min.z + 1e-4f) return true;
+				}
+			return false;
+		}
+
 		static HashSet<KeyValuePair<Collider, Collider>> s_touching = new HashSet<KeyValuePair<Collider, Collider>>();
 
 		// each fixed step: a trigger and another collider whose bounds overlap, one of them with a rigidbody, get
 		// OnTriggerEnter, then OnTriggerStay, then OnTriggerExit once apart; the agents walk
 		internal static void Step()
 		{
+			MoveBodies();
 			Collider[] all = Object.FindObjectsOfType<Collider>();
 			HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
 			foreach (Collider t in all)
