@@ -216,6 +216,53 @@ public class MenuTests : ServerTest
 		Assert.Equal("", PlayerPrefs.GetString("email"));
 	}
 
+	[Fact]
+	public void ASettingSavedIsFoundAgainOnTheNextStartAndAChangeLeftUnsavedIsNot()
+	{
+		CreateAccount("max@example.com", "Max");
+		Program.Deliver("MainController ScreenSettingsFromMainMenu");
+		Program.Deliver("SettingsMenu ShowMenuAudio");
+		Program.Deliver("SettingsMenu OnVolumeMusicChange 0.4"); // as its slider sends it
+		Program.Deliver("SettingsMenu DisableSound");
+		Program.Deliver("SettingsMenu Save");
+		AGp_Bus music = AG_AudioEngineSingleton.GetInstance().getMixer().GetBus("music_menu_bus");
+		Assert.Equal(0.4f, music.user_target_gain, 4);
+		Assert.Equal(0f, music.cut_gain);
+
+		Program.Deliver("SettingsMenu EnableSound"); // changed, then left without Save
+		Program.Deliver("SettingsMenu OnVolumeFxChange 0.2");
+		Program.Deliver("MainController Etage_inferieur");
+		Assert.Equal(0f, music.cut_gain);
+		Assert.Equal(1f, AG_AudioEngineSingleton.GetInstance().getMixer().GetBus("menu_bus").user_target_gain);
+
+		NextStart();
+		WaitForLoad(2);
+		music = AG_AudioEngineSingleton.GetInstance().getMixer().GetBus("music_menu_bus");
+		Assert.Equal(0f, music.cut_gain);
+		Assert.Equal(0.4f, music.user_target_gain, 4);
+		Program.Deliver("MainController ScreenSettingsFromMainMenu");
+		Program.Deliver("SettingsMenu ShowMenuAudio");
+		Assert.NotNull(GameObject.Find("Floor4_Settings/Panel/Audio/SoundOffOn"));
+		Assert.Equal(1f, GameObject.Find("SettingsMenu").GetComponent<SettingsMenu>().volumeFxSlider.value);
+	}
+
+	[Fact]
+	public void ALanguageChosenInTheSettingsSwitchesTheFonts()
+	{
+		CreateAccount("ned@example.com", "Ned");
+		Program.Deliver("MainController ScreenSettingsFromMainMenu");
+		Program.Deliver("SettingsMenu ShowLanguageSelectionMenu");
+		UnityHost.RunFrame();
+		Program.Deliver("Russian OnClick");
+		UIFont title = GameObject.Find("Fonts/Title").GetComponent<UIFont>();
+		Assert.Equal("CyrillicTitle", title.replacement.name);
+		Assert.NotNull(GameObject.Find("Russian/Button"));
+		Assert.Null(GameObject.Find("English/Button"));
+
+		Program.Deliver("English OnClick");
+		Assert.Equal("LatinTitle", title.replacement.name);
+	}
+
 	static string Label(string path)
 	{
 		return GameObject.Find(path).GetComponent<UILabel>().text;
