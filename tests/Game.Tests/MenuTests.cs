@@ -224,7 +224,10 @@ public class MenuTests : ServerTest
 		Program.Deliver("SettingsMenu ShowMenuAudio");
 		Program.Deliver("SettingsMenu OnVolumeMusicChange 0.4"); // as its slider sends it
 		Program.Deliver("SettingsMenu DisableSound");
+		Program.Deliver("SettingsMenu OnLongTapTimeChange 1");
+		Program.Deliver("SettingsMenu SetShootModeLongPress");
 		Program.Deliver("SettingsMenu Save");
+		Assert.Equal(0.5f, EasyTouch.instance.longTapTime);
 		AGp_Bus music = AG_AudioEngineSingleton.GetInstance().getMixer().GetBus("music_menu_bus");
 		Assert.Equal(0.4f, music.user_target_gain, 4);
 		Assert.Equal(0f, music.cut_gain);
@@ -243,6 +246,8 @@ public class MenuTests : ServerTest
 		Program.Deliver("MainController ScreenSettingsFromMainMenu");
 		Program.Deliver("SettingsMenu ShowMenuAudio");
 		Assert.NotNull(GameObject.Find("Floor4_Settings/Panel/Audio/SoundOffOn"));
+		Program.Deliver("SettingsMenu ShowMenuInputs");
+		Assert.NotNull(GameObject.Find("Floor4_Settings/Panel/Inputs/LongPressOn"));
 		Assert.Equal(1f, GameObject.Find("SettingsMenu").GetComponent<SettingsMenu>().volumeFxSlider.value);
 	}
 
