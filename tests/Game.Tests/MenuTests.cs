@@ -108,17 +108,17 @@ public class MenuTests : ServerTest
 	public void TheMiniProfileShowsTheLevelAndXpBarAndTheCommunityProfileTheSame()
 	{
 		GameData data = CreateAccount("hal@example.com", "Hal");
-		data.datas.player.XP = 450; // level 5 begins at 400 and lasts 170
+		data.datas.player.XP = 350; // level 4 begins at 300 and lasts 100
 		Program.Deliver("MainController ScreenSettingsFromMainMenu");
 		Program.Deliver("MainController Etage_inferieur");
-		Assert.Equal("LEVEL [ffa102]5", Label("MiniProfile/Level"));
-		Assert.Equal(50f / 170, GameObject.Find("MiniProfile/XpBar").GetComponent<UISprite>().fillAmount, 4);
+		Assert.Equal("LEVEL [ffa102]4", Label("MiniProfile/Level"));
+		Assert.Equal(0.5f, GameObject.Find("MiniProfile/XpBar").GetComponent<UISprite>().fillAmount, 4);
 
 		Program.Deliver("MainMenu OnCommunityButtonPressed");
 		Assert.False(GameObject.Find("Floor0") != null);
-		Assert.Equal("LEVEL [ffb400]5[-]", Label("Community/Panel/Profile/Level"));
-		Assert.Equal("XP 450", Label("Community/Panel/Profile/Experience"));
-		Assert.Equal(50f / 170, GameObject.Find("Community/Panel/Profile/LevelGauge").GetComponent<UISprite>().fillAmount, 4);
+		Assert.Equal("LEVEL [ffb400]4[-]", Label("Community/Panel/Profile/Level"));
+		Assert.Equal("XP 350", Label("Community/Panel/Profile/Experience"));
+		Assert.Equal(0.5f, GameObject.Find("Community/Panel/Profile/LevelGauge").GetComponent<UISprite>().fillAmount, 4);
 		Program.Deliver("Community OnBackPressed");
 		Assert.NotNull(GameObject.Find("Floor0"));
 		Assert.Null(GameObject.Find("Community/Panel"));
@@ -214,6 +214,58 @@ public class MenuTests : ServerTest
 		NextStart();
 		WaitFor<ChoicePopup>();
 		Assert.Equal("", PlayerPrefs.GetString("email"));
+	}
+
+	[Fact]
+	public void ASettingSavedIsFoundAgainOnTheNextStartAndAChangeLeftUnsavedIsNot()
+	{
+		CreateAccount("max@example.com", "Max");
+		Program.Deliver("MainController ScreenSettingsFromMainMenu");
+		Program.Deliver("SettingsMenu ShowMenuAudio");
+		Program.Deliver("SettingsMenu OnVolumeMusicChange 0.4"); // as its slider sends it
+		Program.Deliver("SettingsMenu DisableSound");
+		Program.Deliver("SettingsMenu OnLongTapTimeChange 1");
+		Program.Deliver("SettingsMenu SetShootModeLongPress");
+		Program.Deliver("SettingsMenu Save");
+		Assert.Equal(0.5f, EasyTouch.instance.longTapTime);
+		AGp_Bus music = AG_AudioEngineSingleton.GetInstance().getMixer().GetBus("music_menu_bus");
+		Assert.Equal(0.4f, music.user_target_gain, 4);
+		Assert.Equal(0f, music.cut_gain);
+
+		Program.Deliver("SettingsMenu EnableSound"); // changed, then left without Save
+		Program.Deliver("SettingsMenu OnVolumeFxChange 0.2");
+		Program.Deliver("MainController Etage_inferieur");
+		Assert.Equal(0f, music.cut_gain);
+		Assert.Equal(1f, AG_AudioEngineSingleton.GetInstance().getMixer().GetBus("menu_bus").user_target_gain);
+
+		NextStart();
+		WaitForLoad(2);
+		music = AG_AudioEngineSingleton.GetInstance().getMixer().GetBus("music_menu_bus");
+		Assert.Equal(0f, music.cut_gain);
+		Assert.Equal(0.4f, music.user_target_gain, 4);
+		Program.Deliver("MainController ScreenSettingsFromMainMenu");
+		Program.Deliver("SettingsMenu ShowMenuAudio");
+		Assert.NotNull(GameObject.Find("Floor4_Settings/Panel/Audio/SoundOffOn"));
+		Program.Deliver("SettingsMenu ShowMenuInputs");
+		Assert.NotNull(GameObject.Find("Floor4_Settings/Panel/Inputs/LongPressOn"));
+		Assert.Equal(1f, GameObject.Find("SettingsMenu").GetComponent<SettingsMenu>().volumeFxSlider.value);
+	}
+
+	[Fact]
+	public void ALanguageChosenInTheSettingsSwitchesTheFonts()
+	{
+		CreateAccount("ned@example.com", "Ned");
+		Program.Deliver("MainController ScreenSettingsFromMainMenu");
+		Program.Deliver("SettingsMenu ShowLanguageSelectionMenu");
+		UnityHost.RunFrame();
+		Program.Deliver("Russian OnClick");
+		UIFont title = GameObject.Find("Fonts/Title").GetComponent<UIFont>();
+		Assert.Equal("CyrillicTitle", title.replacement.name);
+		Assert.NotNull(GameObject.Find("Russian/Button"));
+		Assert.Null(GameObject.Find("English/Button"));
+
+		Program.Deliver("English OnClick");
+		Assert.Equal("LatinTitle", title.replacement.name);
 	}
 
 	static string Label(string path)

@@ -1,0 +1,227 @@
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The AG audio engine on the engine stand-in: nothing is heard, each playing event is an AudioSource that holds its clip.
+public class AudioTests : EngineTest
+{
+	// The AudioSources that play the event now.
+	public static AudioSource[] Playing(string eventName)
+	{
+		return Object.FindObjectsOfType<AudioSource>().Where(s => s.name == eventName && s.isPlaying).ToArray();
+	}
+
+	// A level built from its scene file, as the host builds it.
+	protected static void LoadLevel(string level)
+	{
+		UnityHost.levelLoader = (name, index) => UnityHost.BuildScene(System.IO.Path.Combine(Root, "host", "Scenes", name + ".txt"));
+		Application.LoadLevel(level);
+		UnityHost.RunFrames(2);
+	}
+
+	[Fact]
+	public void TheEngineBootsFromItsPrefabWithTheEventListAndOutlivesALevelLoad()
+	{
+		AG_AudioEngine engine = AG_AudioEngineSingleton.GetInstance();
+
+		Assert.Same(engine, AG_AudioEngineSingleton.GetInstance());
+		AGp_AudioEvent back = engine.audioevent_pool.GetEvent("sfx_menu_back");
+		Assert.Equal("sfx_menu_back", back.audio_clips[0].name);
+		Assert.Equal(0.8f, back.gain);
+		Assert.Same(engine.getMixer().GetBus(AG_Mixer.MENU_BUS), back.bus);
+		Assert.Null(engine.audioevent_pool.GetEvent("amb_field_woods").audio_clips[0]);
+
+		Application.LoadLevel("MainMenu");
+		UnityHost.RunFrames(2);
+		Assert.True(engine != null);
+		Assert.Same(engine, AG_AudioEngineSingleton.GetInstance());
+	}
+
+	[Fact]
+	public void TheSoundManagerSingletonIsASecondWayToTheSamePrefab()
+	{
+		AG_SoundManagerSingleton.PlayEvent("sfx_menu_starting_horn");
+		UnityHost.RunFrame();
+
+		Assert.Single(Playing("sfx_menu_starting_horn"));
+		Assert.NotNull(AG_SoundManagerSingleton.GetSoundManager().audioevent_pool.GetEvent("sfx_menu_back"));
+	}
+
+	[Fact]
+	public void TheEventListIsReadTheSameWithACommaDecimalSeparator()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+		try
+		{
+			Assert.Equal(0.8f, AG_AudioEngineSingleton.GetInstance().audioevent_pool.GetEvent("sfx_menu_back").gain);
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
+	}
+
+	[Fact]
+	public void AMalformedLineOfTheEventListIsRefusedAndTheRestKept()
+	{
+		GameObject go = new GameObject("Events");
+		AG_AudioEventPool pool = go.AddComponent<AG_AudioEventPool>();
+		pool.mixer = go.AddComponent<AG_Mixer>();
+		pool.event_list_string = "first\tGood\tAll\tmenu_bus\t2D\t1\t0\t1\tFALSE\t0\t0\tclip_a\tclip_b\n"
+			+ "short\tGood\tAll\tmenu_bus\n"
+			+ "nobus\tGood\tAll\tno_such_bus\t2D\t1\t0\t1\tFALSE\t0\t0\tclip\n"
+			+ "# a comment\n"
+			+ "last\tGood\tAll\tsfx_3D_bus\t3D\t1\t0.1\t0.5\tTRUE\t0.2\t0.4\tclip_c\r\n";
+
+		pool.init();
+
+		Assert.Equal(new[] { "first", "last" }, pool.getAllAudioEvents().Keys.OrderBy(k => k));
+		Assert.Equal(2, pool.GetEvent("first").audio_clips_count);
+		Assert.True(pool.GetEvent("last").loop);
+		Assert.Equal("clip_c", pool.GetEvent("last").audio_clips_names[0]);
+	}
+
+	[Fact]
+	public void ALevelLoadSwapsTheSceneBankAndItsAmbiencePlaysUntilTheLevelGoes()
+	{
+		AG_AudioEngine engine = AG_AudioEngineSingleton.GetInstance();
+		LoadLevel("Field_Woods");
+		AudioSource woods = Playing("amb_field_woods").Single();
+		Assert.True(woods.loop);
+		Assert.Equal("amb_field_woods", woods.clip.name);
+		UnityHost.RunFrames(120);
+		Assert.Equal(0.6f, woods.volume, 4);
+
+		LoadLevel("Field_Arena");
+		Assert.Null(engine.audioevent_pool.GetEvent("amb_field_woods").audio_clips[0]);
+		Assert.NotNull(engine.audioevent_pool.GetEvent("sfx_menu_back").audio_clips[0]);
+		Assert.Single(Playing("amb_field_arena"));
+		UnityHost.RunFrames(100);
+		Assert.True(woods == null);
+	}
+
+	[Fact]
+	public void AnEventWaitsForItsSceneBankThenPlaysUntilStoppedByName()
+	{
+		AG_Source source = new GameObject("Ambience").AddComponent<AG_Source>();
+		source.template_audiosource = (GameObject)Resources.Load("Audio/PrefabAudio/AudioSourceTemplate");
+		source.transform.position = new Vector3(5f, 0f, 0f);
+		Object.DontDestroyOnLoad(source);
+		UnityHost.RunFrame();
+
+		source.play_audio_event("amb_field_ruins");
+		UnityHost.RunFrames(2);
+		Assert.Empty(Playing("amb_field_ruins"));
+
+		LoadLevel("Field_Ruins");
+		AudioSource ambience = Playing("amb_field_ruins").Single(s => s.transform.position == source.transform.position);
+		UnityHost.RunFrames(120);
+		Assert.True(ambience.isPlaying);
+
+		source.stop_audio_event("amb_field_ruins");
+		UnityHost.RunFrames(30);
+		Assert.True(ambience != null);
+		UnityHost.RunFrames(70);
+		Assert.True(ambience == null);
+	}
+
+	[Fact]
+	public void TheEngineBootsInALevelWhoseNameHasOneUnderscoreAndLinksItsBank()
+	{
+		LoadLevel("Field_Woods");
+
+		Assert.Single(Playing("amb_field_woods"));
+		Assert.NotNull(AG_AudioEngineSingleton.GetInstance().audioevent_pool.GetEvent("sfx_menu_back").audio_clips[0]);
+	}
+
+	[Fact]
+	public void ASourcesFractionalDelayIsKept()
+	{
+		AG_Source source = new GameObject("Delayed").AddComponent<AG_Source>();
+		source.template_audiosource = (GameObject)Resources.Load("Audio/PrefabAudio/AudioSourceTemplate");
+		source.default_event = "sfx_menu_startingbeep_low";
+		source.delay = 0.5f;
+		UnityHost.RunFrame();
+
+		source.play_source_event();
+		UnityHost.RunFrames(72);
+		Assert.Single(Playing("sfx_menu_startingbeep_low"));
+		UnityHost.RunFrames(30);
+		Assert.Empty(Playing("sfx_menu_startingbeep_low"));
+	}
+
+	[Fact]
+	public void MuteAndVolumesReachTheVoicesThroughTheMixerBuses()
+	{
+		AG_AudioEngine engine = AG_AudioEngineSingleton.GetInstance();
+		engine.play_event_source("sfx_menu_startingbeep_high", 1f);
+		UnityHost.RunFrame();
+		AudioSource beep = Playing("sfx_menu_startingbeep_high").Single();
+
+		engine.setBusVolume(AG_Mixer.MENU_BUS, AGp_Bus.GainType.GlobalUserGain, 1f, 0.5f);
+		UnityHost.RunFrame();
+		Assert.Equal(0.5f, beep.volume, 4);
+
+		engine.getMixer().cutAllSound(true);
+		UnityHost.RunFrame();
+		Assert.Equal(0f, beep.volume);
+	}
+
+	[Fact]
+	public void ThePauseMutesAndTheResumeKeepsTheUsersMute()
+	{
+		AG_Mixer mixer = AG_AudioEngineSingleton.GetInstance().getMixer();
+		UnityHost.RunFrame();
+
+		UnityHost.SendApplicationPause(true);
+		Assert.False(mixer.isSoundOn());
+		UnityHost.SendApplicationPause(false);
+		Assert.True(mixer.isSoundOn());
+
+		mixer.cutAllSound(true);
+		UnityHost.SendApplicationPause(true);
+		UnityHost.SendApplicationPause(false);
+		Assert.False(mixer.isSoundOn());
+	}
+}
+
+// The sounds of the menu scene and of a match, logged in as a guest.
+public class GameSoundTests : ServerTest
+{
+	public GameSoundTests() : base(false)
+	{
+		Program.CreateMenuScene();
+		WaitFor<ChoicePopup>().SendMessage("Guest");
+		WaitForLoad(1);
+		UnityHost.RunFrame(); // floor 0, shown when the intro ends, starts
+	}
+
+	[Fact]
+	public void TheCarouselsMoveSoundPlaysOnTheDefaultSourceForItsClipsLength()
+	{
+		Program.Deliver("items MoveUp");
+		UnityHost.RunFrame();
+		AudioSource back = AudioTests.Playing("sfx_menu_back").Single();
+		Assert.Equal("sfx_menu_back", back.clip.name);
+		Assert.Equal(0.8f * 0.25f, back.volume, 4);
+
+		UnityHost.RunFrames(65);
+		Assert.True(back == null);
+	}
+
+	[Fact]
+	public void TheCompetitionsRoundsPlayTheCountdownTheRoundEndAndTheLoseMusic()
+	{
+		PhotonNetwork.offlineMode = true;
+		PhotonNetwork.CreateRoom("Match", true, true, 2);
+		Competition competition = ((GameObject)Object.Instantiate(Resources.Load("GM_Competition"))).GetComponent<Competition>();
+		UnityHost.RunFrame();
+
+		competition.StartInitPlayers();
+		UnityHost.RunFrame();
+		Assert.Single(AudioTests.Playing("sfx_round_countdown"));
+		Assert.True(UnityHost.RunUntil(() => AudioTests.Playing("sfx_round_go").Length == 1, 200));
+		Assert.True(UnityHost.RunUntil(() => AudioTests.Playing("sfx_round_end").Length == 1, 400, 0.5f));
+		Assert.True(UnityHost.RunUntil(() => AudioTests.Playing("music_lose").Length == 1, 2000, 0.5f));
+		Assert.Empty(AudioTests.Playing("music_win"));
+	}
+}
