@@ -158,4 +158,40 @@ public class LobbyTests : ServerTest, IDisposable
 		UnityHost.RunFrame();
 		Assert.Equal(new object[] { "hello" }, PhotonRelay.Decode(other.Expect("RPC")[7]));
 	}
+
+	[Fact]
+	public void APrivateGameIsRefusedWithAWrongPasswordAndJoinedWithTheRightOne()
+	{
+		using Relay.Peer other = relay.Join("Bob");
+		other.Send("CREATE", "Bob", "1", "1", "4", PhotonRelay.EncodeTable(new PhotonHashtable { { "Password", "secret" }, { "Map", "Woods" }, { "FieldId", 1 }, { "GameType", "2" } }), "Password,Map,FieldId,GameType", "Bob", "");
+		other.Expect("CREATED");
+		OpenMultiplayer();
+		Program.Deliver("MultiplayerIndex OnMenuShown");
+		Program.Deliver("MultiplayerIndex OnPrivateButtonPressed");
+		Assert.True(UnityHost.RunUntil(() => GameObject.Find("PrivateGames/Panel") != null, 600));
+		Assert.Equal("Competition", GameObject.Find("PrivateGames/Panel/GameTypes").GetComponent<UIPopupList>().selection);
+		Assert.True(UnityHost.RunUntil(() => PhotonNetwork.insideLobby, 60));
+
+		Program.Deliver("RoomName OnInput Bob");
+		Program.Deliver("RoomPassword OnInput secre");
+		Program.Deliver("PrivateGames Join");
+		Assert.Equal("Please enter a correct password.", WaitFor<ValidationPopup>().message.text);
+		Program.Deliver("RoomPassword OnInput t");
+		Program.Deliver("PrivateGames Join");
+		WaitForScene(GameData.GetInstance().datas.GetFieldById(1).scene);
+		Assert.Equal("Bob", PhotonNetwork.room.name);
+	}
+
+	[Fact]
+	public void TheOldestIndexConnectsAndItsQueueShowsTheServersAwaitingTime()
+	{
+		OpenMultiplayer();
+		Program.Deliver("OldMultiplayerIndex OnMenuShown");
+		Assert.True(UnityHost.RunUntil(() => PhotonNetwork.insideLobby, 60));
+		Program.Deliver("MultiplayerQueue OnMenuShown");
+		Assert.True(UnityHost.RunUntil(() => PhotonNetwork.room != null, 60));
+		Assert.Equal("Matchmaking", PhotonNetwork.room.customProperties["FieldType"]);
+		Assert.True(UnityHost.RunUntil(() => Label("MultiplayerQueue/AwaitingTime") != null, 60));
+		Assert.Equal("[999999]<icone class=\"clock\"> Estimated time: 30 s", Label("MultiplayerQueue/AwaitingTime"));
+	}
 }
