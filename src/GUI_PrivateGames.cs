@@ -264,17 +264,14 @@ public class GUI_PrivateGames : MonoBehaviour
 
     private Loader.LoadingTypes GetLoadingType( GameTypeData gameTypeData )
     {
-        if ( gameTypeData.name == "Deathmatch" )
-        {
-            return Loader.LoadingTypes.Deathmatch;
-        }
-        else if ( gameTypeData.name == "Competition" )
+        if ( gameTypeData.name == "Competition" )
         {
             return Loader.LoadingTypes.Competition;
         }
         else
         {
-            return Loader.LoadingTypes.Menu;
+            // Deathmatch, TeamDeathmatch, KingOfTheHill and DeathmatchReal load as PBD_DeathmatchManager loads them
+            return Loader.LoadingTypes.Deathmatch;
         }
     }
 }

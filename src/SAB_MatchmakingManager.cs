@@ -430,7 +430,8 @@ public class SAB_MatchmakingManager : MonoBehaviour
 	{
 		DB_Debug.AddLog(this.GetType().Name + " - " + state + " - SendPlayersIntoGames: " + playerList.Count);
 		bool switchLocalPlayer = false;
-		string roomToJoin = PhotonNetwork.time.ToString() + PhotonNetwork.player.name;
+		// One name per group: the groups of one dispatch share the time, not their first player
+		string roomToJoin = PhotonNetwork.time.ToString() + playerList[0].name;
 		for (int i = 0 ; i < playerList.Count ; i++)
 		{
 			PhotonPlayer p = playerList[i];
