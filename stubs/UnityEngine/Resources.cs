@@ -13,7 +13,7 @@
 //   <field>[] = <value>            appends to an array or List field;  <field>[2] = <value> sets element 2
 //   <field>.<member> = <value>     sets a member of a [Serializable] class or struct field (made when null); <field>[0].<member> too
 // Values: ints, floats, true/false, enum names ("A, B" for flags), strings as they stand up to the line end ("quoted" keeps
-//   outer spaces, with \n \t \" \\), numbers separated by spaces for Vector2 "x y", Vector3 "x y z", Vector4 and Quaternion
+//   outer spaces, with \n \t \" \\), a LayerMask as layer names "Default, Target", numbers separated by spaces for Vector2 "x y", Vector3 "x y z", Vector4 and Quaternion
 //   "x y z w", Color "r g b [a]" (0..1), Color32 "r g b [a]" (0..255), Rect "x y w h"; null;
 //   @ the root, @Body/Head the object at that path below the root (a GameObject field gets the object, a Transform or
 //   component field gets that component of it); res:Path/To/Asset = Resources.Load("Path/To/Asset", field's type).
@@ -381,6 +381,7 @@ namespace UnityEngine
 				}
 				throw new ArgumentException("a reference is written @path or res:path");
 			}
+			if (t == typeof(LayerMask)) return (LayerMask)LayerMask.GetMask(value.Split(new char[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries));
 			if (t == typeof(bool)) return value == "1" || value.Equals("true", StringComparison.OrdinalIgnoreCase);
 			if (t.IsEnum) return Enum.Parse(t, value.Replace('|', ','), true);
 			if (t.IsPrimitive || t == typeof(decimal)) return Convert.ChangeType(value.TrimEnd('f'), t, CultureInfo.InvariantCulture);
