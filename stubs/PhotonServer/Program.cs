@@ -1,6 +1,6 @@
 /*
  * Plain stand-in for the Photon Cloud, the server the game's Photon clients share: a relay on
- * 127.0.0.1 (port from the first argument, default 5055) that keeps the rooms, their players,
+ * 127.0.0.1 (port from the first argument, default 5055; 0 lets the system choose) that keeps the rooms, their players,
  * custom properties, master client and buffered messages, and passes messages between the players
  * of a room. The PhotonNetwork stand-in (stubs/Plugins/PhotonNetwork.cs) talks to it, one line a
  * message, each word escaped as a URI component; property values stay in the client's encoding.
@@ -78,7 +78,7 @@ static class Program
 		int port = args.Length > 0 ? int.Parse(args[0]) : 5055;
 		TcpListener listener = new TcpListener(IPAddress.Loopback, port);
 		listener.Start();
-		Console.WriteLine("Photon relay listening on 127.0.0.1:" + port);
+		Console.WriteLine("Photon relay listening on 127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
 		while (true)
 		{
 			TcpClient client = listener.AcceptTcpClient();

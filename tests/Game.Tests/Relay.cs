@@ -10,11 +10,12 @@ using System.Threading;
 public sealed class Relay : IDisposable
 {
 	readonly Process process;
-	readonly int port = new Random().Next(40001, 60000);
+	readonly int port;
 
 	public Relay()
 	{
-		process = Webservice.Start("PhotonServer", port.ToString());
+		process = Webservice.Start("PhotonServer", "0", out string banner); // a port the system chooses
+		port = int.Parse(banner.Substring(banner.LastIndexOf(':') + 1));
 		Environment.SetEnvironmentVariable("PHOTON_SERVER", "127.0.0.1:" + port);
 	}
 
@@ -41,7 +42,7 @@ public sealed class Relay : IDisposable
 			client = new TcpClient("127.0.0.1", port);
 			writer = new StreamWriter(client.GetStream()) { AutoFlush = true };
 			StreamReader reader = new StreamReader(client.GetStream());
-			new Thread(() => { try { string line; while ((line = reader.ReadLine()) != null) received.Add(PhotonRelay.Words(line)); } catch (IOException) { } }) { IsBackground = true }.Start();
+			new Thread(() => { try { string line; while ((line = reader.ReadLine()) != null) received.Add(PhotonRelay.Words(line)); } catch (Exception) { } }) { IsBackground = true }.Start();
 			Send("HELLO", name);
 			Expect("WELCOME");
 		}

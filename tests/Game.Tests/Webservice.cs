@@ -11,12 +11,12 @@ public sealed class Webservice : IDisposable
 	public Webservice(bool maintenance = false, string settings = "")
 	{
 		int port = new Random().Next(20000, 40000);
-		process = Start("Webservice", port + (maintenance ? " --maintenance" : "") + " " + settings);
+		process = Start("Webservice", port + (maintenance ? " --maintenance" : "") + " " + settings, out _);
 		Environment.SetEnvironmentVariable("WEBSERVICE_URL", "http://127.0.0.1:" + port + "/");
 	}
 
-	// Starts a stand-in server of stubs/ and waits for its first line ("listening on ...").
-	public static Process Start(string name, string arguments)
+	// Starts a stand-in server of stubs/ and waits for its first line ("listening on ..."), given back.
+	public static Process Start(string name, string arguments, out string banner)
 	{
 		string config = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
 		string dll = Path.Combine(EngineTest.Root, "stubs", name, "bin", config, "net10.0", name + ".dll");
@@ -25,7 +25,7 @@ public sealed class Webservice : IDisposable
 			RedirectStandardOutput = true,
 			UseShellExecute = false,
 		});
-		process.StandardOutput.ReadLine();
+		banner = process.StandardOutput.ReadLine();
 		new System.Threading.Thread(() => process.StandardOutput.ReadToEnd()) { IsBackground = true }.Start();
 		return process;
 	}
