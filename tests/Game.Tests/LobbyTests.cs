@@ -150,6 +150,7 @@ public class LobbyTests : ServerTest, IDisposable
 		WaitForScene("Photon_Urban_Carparc");
 		Assert.Equal("Arena", PhotonNetwork.room.name);
 		other.Send("RPC", "903", "AddChatEntry", "All", "0", "0", PhotonRelay.Encode(new object[] { "hi" }));
+		other.Flush();
 		Assert.True(UnityHost.RunUntil(() => PhotonChat.Instance.GetChatEntries().Count == 1, 60));
 		Assert.Equal("[FF9900]Bob: hi[-]", PhotonChat.Instance.GetChatEntries()[0]);
 		Program.Deliver("GUI = hello");

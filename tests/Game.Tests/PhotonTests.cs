@@ -32,6 +32,7 @@ public class PhotonTests : EngineTest
 		PhotonChat.Instance.SendChatMessage("welcome");
 		Assert.Equal(new object[] { "welcome" }, PhotonRelay.Decode(other.Expect("RPC")[7]));
 		other.Send("RPC", view.ToString(), "AddChatEntry", "All", "0", "0", PhotonRelay.Encode(new object[] { "hi" }));
+		other.Flush();
 
 		Assert.True(UnityHost.RunUntil(() => PhotonChat.Instance.GetChatEntries().Count == 3, 10));
 		Assert.Equal("Bob: hi", PhotonChat.Instance.GetChatEntries()[2]);
@@ -80,8 +81,7 @@ public class PhotonTests : EngineTest
 		Assert.Equal(new[] { "PLAYERPROPS", "2", "killcount=i0" }, host.Expect("PLAYERPROPS"));
 		Assert.Equal(new[] { "PLAYERPROPS", "2", "killcount=i2" }, host.Expect("PLAYERPROPS"));
 		host.Send("ROOMPROPS", PhotonRelay.EncodeTable(new PhotonHashtable { { "starttime", 12.5 }, { "GameType", null } }));
-		host.Send("SYNC");
-		host.Expect("SYNC");
+		host.Flush();
 		Assert.True(UnityHost.RunUntil(() => PhotonNetwork.room.customProperties.ContainsKey("starttime"), 10));
 		Assert.Equal(12.5, PhotonPropertiesManager.GetRoomProperty<double>("starttime"));
 		Assert.False(PhotonPropertiesManager.RoomPropertyExists("GameType"));
@@ -90,5 +90,34 @@ public class PhotonTests : EngineTest
 		host.Dispose();
 		Assert.True(UnityHost.RunUntil(() => PhotonNetwork.room.playerCount == 1, 100));
 		Assert.True(PhotonNetwork.isMasterClient);
+	}
+
+	[Fact]
+	public void TheOtherPlayersStreamReachesItsCopyHereInOrder()
+	{
+		using Relay relay = new Relay();
+		using Relay.Peer other = relay.Join("Bob");
+		other.Send("CREATE", "Field", "1", "1", "4", "", "", "Bob", "");
+		other.Expect("CREATED");
+		PhotonNetwork.ConnectToMaster("app-eu.exitgamescloud.com", 5055, "app", "1.0");
+		Assert.True(UnityHost.RunUntil(() => PhotonNetwork.insideLobby, 10));
+		PhotonNetwork.JoinRoom("Field");
+		Assert.True(UnityHost.RunUntil(() => PhotonNetwork.room != null, 10));
+		GameObject copy = new GameObject("Bob");
+		copy.AddComponent<PhotonView>().viewID = 1001; // a view of actor 1, Bob
+		FPS_Animator animator = copy.AddComponent<FPS_Animator>();
+		RemotePlayer remote = copy.AddComponent<RemotePlayer>();
+		remote._viewParent = remote._HeadBones = new GameObject("Head").transform;
+
+		// as LocalPlayer writes them: place, animation state, view
+		object[] values = { new Vector3(4, 0, 2), Quaternion.identity, 0.5f, 0f, true, false, false, false, 3, false, false, false, false, 0f, 0f, 1f, 1.6f, false, false, false, false, Quaternion.identity };
+		other.Send("SER", "1001", PhotonRelay.Encode(values));
+		values[8] = 4;
+		other.Send("SER", "1001", PhotonRelay.Encode(values));
+		other.Flush();
+		Assert.True(UnityHost.RunUntil(() => animator.actualState == 4, 10));
+		Assert.True(animator.running);
+		UnityHost.RunFrames(120);
+		Assert.Equal(4f, copy.transform.position.x, 1);
 	}
 }

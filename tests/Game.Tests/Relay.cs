@@ -52,6 +52,13 @@ public sealed class Relay : IDisposable
 			writer.Write(PhotonRelay.Line(words));
 		}
 
+		// Waits until the relay has passed on all this player sent.
+		public void Flush()
+		{
+			Send("SYNC");
+			Expect("SYNC");
+		}
+
 		// Whether a message of that kind came (while the test runs this process's frames).
 		public bool Has(string kind)
 		{
