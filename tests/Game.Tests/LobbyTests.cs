@@ -92,6 +92,19 @@ public class LobbyTests : ServerTest, IDisposable
 	}
 
 	[Fact]
+	public void TheBackButtonLeavesTheCompetitionQueueForTheIndex()
+	{
+		OpenMultiplayer();
+		Program.Deliver("Competition OnClick");
+		Assert.True(UnityHost.RunUntil(() => PhotonNetwork.room != null, 600));
+		UnityHost.RunFrames(120);
+		Assert.Null(GameObject.Find("Floor2_MultiIndex"));
+		Program.Deliver("Back OnClick");
+		Assert.True(UnityHost.RunUntil(() => PhotonNetwork.connectionState == ConnectionState.Disconnected, 60));
+		Assert.True(UnityHost.RunUntil(() => GameObject.Find("Floor2_MultiIndex") != null, 120));
+	}
+
+	[Fact]
 	public void QuickPlayJoinsTheOpenRoomOfAnotherPlayer()
 	{
 		using Relay.Peer other = relay.Join("Bob");
