@@ -40,6 +40,7 @@ public class EquipmentManager : MonoBehaviour
 	void Awake()
 	{
 		equipedBalls = GameData.GetInstance().datas.GetEquippedBalls();
+		RefreshEquipedItems();
 	}
 
 	public BallData GetCurrentBalls()

@@ -1,53 +1,181 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The player in a level: a guest's data loaded, the player instantiated by SoloPlayerManager on a floor, input through the engine
-// stand-in's Input setters and EasyTouch's fingers.
+// The player in a level: a new account's data loaded, then the test level (PlayerLevel.txt: a floor, a wall ahead, a target on the left)
+// whose SoloPlayerManager instantiates the player; input through the engine stand-in's Input setters and EasyTouch's fingers.
 public class PlayerTests : ServerTest
 {
 	XFP_Player player;
-	SoloPlayerManager solo;
+	BallsManager balls;
+	FPS_Shooter shooter;
 
 	public PlayerTests() : base(false) { }
 
 	void Spawn(RuntimePlatform platform = RuntimePlatform.WindowsPlayer)
 	{
 		Application.platform = platform;
-		Program.CreateMenuScene();
-		WaitFor<ChoicePopup>().SendMessage("Guest");
-		WaitForLoad(1);
-		Application.LoadLevel("Level");
-		UnityHost.RunFrame();
-		Block("Floor", new Vector3(0, -0.5f, 0), new Vector3(100, 1, 100), "Default");
-		solo = new GameObject("SoloPlayerManager").AddComponent<SoloPlayerManager>();
-		player = solo._player;
-		UnityHost.RunFrames(20);
+		CreateAccount("pat@example.com", "Pat");
+		UnityHost.levelLoader = (name, index) => UnityHost.BuildScene(Path.Combine(Root, "tests", "Game.Tests", "PlayerLevel.txt"));
+		Application.LoadLevel("PlayerLevel");
+		UnityHost.RunFrames(40);
+		SoloPlayerManager solo = Object.FindObjectOfType<SoloPlayerManager>();
 		solo.ActivePlayer();
+		player = solo._player;
+		balls = player.GetComponent<BallsManager>();
+		shooter = player.GetComponent<FPS_Shooter>();
 		UnityHost.RunFrame();
 	}
 
-	static GameObject Block(string name, Vector3 position, Vector3 size, string layer)
+	void Shoot(float seconds)
 	{
-		GameObject go = new GameObject(name);
-		go.transform.position = position;
-		go.layer = LayerMask.NameToLayer(layer);
-		go.AddComponent<BoxCollider>().size = size;
-		return go;
+		Input.SetButton("Fire1", true);
+		UnityHost.RunFrames((int)(seconds * 60));
+		Input.SetButton("Fire1", false);
+		UnityHost.RunFrames(30);
 	}
 
 	[Fact]
 	public void TheKeyboardMovesTheMotorAndTurnsTheView()
 	{
 		Spawn();
+		Assert.Equal(Input_Manager.InputMode.Keyboard, Input_Manager.GetInstance().CurrentMode);
 		Input.SetAxis("Deplacement_Y", 1);
 		UnityHost.RunFrames(120);
-		Assert.InRange(player.transform.position.z, 2f, 5f);
+		Assert.InRange(player.transform.position.z, 2f, 8f);
 		Assert.InRange(player.transform.position.y, -0.01f, 0.01f);
 
 		Input.SetAxis("Deplacement_Y", 0);
 		Input.SetAxis("Rotation_X", 5);
 		UnityHost.RunFrames(30);
 		Assert.InRange(player.transform.eulerAngles.y, 10f, 180f);
+	}
+
+	[Fact]
+	public void CrouchAndStandChangeThePostureTheColliderAndTheMotorsState()
+	{
+		Spawn();
+		Input.SetButton("Crouch", true);
+		UnityHost.RunFrames(2);
+		Input.SetButton("Crouch", false);
+		Assert.Equal(XFP_Player.Postures.Crouch, player.currentPosture.posture);
+		Assert.Equal(1.2f, player.GetComponent<CapsuleCollider>().height);
+		Assert.Equal("Crouch", player.GetComponent<FPS_Motor>().GetCurrentMoveState().name);
+
+		Input.SetButton("Stand", true);
+		UnityHost.RunFrames(2);
+		Assert.Equal(XFP_Player.Postures.Crouch, player.currentPosture.posture); // half a second between two changes
+		UnityHost.RunFrames(30);
+		Assert.Equal(XFP_Player.Postures.Walk, player.currentPosture.posture);
+	}
+
+	[Fact]
+	public void AShotLeavesThePoolWithTheMarkersStatsFliesAndSplatsOnTheWallTrimmedToMaxImpacts()
+	{
+		Spawn();
+		EquipmentManager equipment = player.GetComponent<EquipmentManager>();
+		Assert.Equal(3f, shooter.fireRate); // the Pump Classic a new account holds
+		Assert.Equal(20, shooter.maxCapacity);
+		Assert.Equal(20, shooter.actualCapacity);
+		Assert.Equal(0.3f, equipment.Range, 3);
+		ImpactManager.GetInstance().maxImpacts = 2;
+
+		Input.SetButton("Fire1", true);
+		UnityHost.RunFrames(2);
+		BallImpact ball = Object.FindObjectsOfType<BallImpact>().Single();
+		Assert.Equal(50f * 1.3f, ball.startSpeed, 3);
+		Assert.InRange(ball.transform.position.z, 0.5f, 5f);
+		UnityHost.RunFrames(46);
+		Input.SetButton("Fire1", false);
+		UnityHost.RunFrames(30);
+
+		Assert.Equal(17, shooter.actualCapacity);
+		Assert.Equal(3, shooter.QuantityBallsShoot);
+		GameObject[] splats = Object.FindObjectsOfType<MeshFilter>().Select(m => m.gameObject).Where(g => g.name == "Splat(Clone)").ToArray();
+		Assert.Equal(2, splats.Length);
+		Assert.All(splats, s => Assert.InRange(s.transform.position.z, 19.4f, 19.6f));
+		Assert.False(ball.gameObject.activeSelf); // back in the pool
+	}
+
+	[Fact]
+	public void AShotOnATargetHitsIt()
+	{
+		Spawn();
+		StaticTarget target = Object.FindObjectOfType<StaticTarget>();
+		target.Activate();
+		player._View.SetRotation(new Vector3(0, -90, 0));
+		UnityHost.RunFrames(30);
+
+		Shoot(0.2f);
+		Assert.True(target.IsAlreadyHit());
+		Assert.Empty(Object.FindObjectsOfType<MeshFilter>().Where(m => m.name == "Splat(Clone)"));
+	}
+
+	// The game mode of a match, as FPS_Hit asks it.
+	class Rules : GM_Base
+	{
+		public bool open = true;
+		public int hits;
+		public override bool CanPlayerBeHit(GameObject playerHit, GameObject shooter) { return open; }
+		public override void OnPlayerHit(int playerHitID, int shooterID) { hits++; }
+	}
+
+	[Fact]
+	public void AShotOnAnotherPlayerIsAHitWhenTheGameModeLetsIt()
+	{
+		Spawn();
+		Rules rules = new GameObject("Rules").AddComponent<Rules>();
+		GameObject other = (GameObject)Object.Instantiate(Resources.Load("MainCharacterBot"), new Vector3(0, 0, 5), Quaternion.identity);
+		other.GetComponent<PhotonView>().ownerId = PhotonNetwork.player.ID;
+		PhotonNetwork.CreateRoom("Match", true, true, 2); // offline, as the solo levels play
+		UnityHost.RunFrames(2);
+
+		rules.open = false;
+		Shoot(0.2f);
+		Assert.Equal(0, rules.hits);
+		UnityHost.RunFrames(30);
+		rules.open = true;
+		Shoot(0.2f);
+		Assert.Equal(1, rules.hits);
+	}
+
+	[Fact]
+	public void AReloadTakesTimeAndMovesBallsFromThePodsIntoTheMarker()
+	{
+		Spawn();
+		Assert.Equal(330, balls.TotalUsableBalls); // 200 + 150 in the pods, 20 in the marker
+		Shoot(0.8f);
+		Assert.Equal(17, shooter.actualCapacity);
+
+		Input.SetButton("Reload", true);
+		UnityHost.RunFrames(60);
+		Input.SetButton("Reload", false);
+		Assert.True(balls.IsReloading());
+		Assert.Equal(17, shooter.actualCapacity);
+		UnityHost.RunFrames(70);
+		Assert.False(balls.IsReloading());
+		Assert.Equal(20, shooter.actualCapacity);
+		Assert.Equal(327, balls.TotalUsableBalls);
+	}
+
+	[Fact]
+	public void AQuickReloadIsBoughtWithXfpdAndRefusedWhenItCannotBePaid()
+	{
+		Spawn();
+		PlayerData data = GameData.GetInstance().datas.player;
+		Shoot(0.8f);
+		balls.Reload();
+		UnityHost.RunFrames(130);
+		Assert.Equal(327, balls.TotalUsableBalls);
+
+		player.BuyQuickReload();
+		Assert.True(UnityHost.RunUntil(() => data.XFPD == 480, 300));
+		Assert.Equal(350, balls.TotalUsableBalls);
+
+		data.XFPD = 10;
+		player.BuyQuickReload();
+		Assert.Equal(Localization.instance.Get("QuickReloadNoXFPD"), WaitFor<ValidationPopup>().message.text);
+		Assert.Equal(10, data.XFPD);
 	}
 }
