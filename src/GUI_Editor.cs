@@ -26,7 +26,6 @@ public class GUI_Editor : MonoBehaviour
 	void Start ()
 	{
 		_GUI = GUI_Manager.GetInstance();
-		InitEditableComponents();
 	}
 	
 	private void InitEditableComponents()
@@ -57,6 +56,7 @@ public class GUI_Editor : MonoBehaviour
 	public void ActivateGUIPlacement()
 	{
 		guiPlacementMode = true;
+		InitEditableComponents();
 		EasyTouch.On_TouchDown += ManuallyPlaceShootButton;
 		EasyTouch.On_TouchUp += FingerUp;
 		

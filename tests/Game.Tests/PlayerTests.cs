@@ -21,6 +21,7 @@ public class PlayerTests : ServerTest
 		Application.LoadLevel("PlayerLevel");
 		UnityHost.RunFrames(40);
 		SoloPlayerManager solo = Object.FindObjectOfType<SoloPlayerManager>();
+		solo.ActivePlayerView(); // as the solo modes start
 		solo.ActivePlayer();
 		player = solo._player;
 		balls = player.GetComponent<BallsManager>();
@@ -177,5 +178,102 @@ public class PlayerTests : ServerTest
 		player.BuyQuickReload();
 		Assert.Equal(Localization.instance.Get("QuickReloadNoXFPD"), WaitFor<ValidationPopup>().message.text);
 		Assert.Equal(10, data.XFPD);
+	}
+
+	[Fact]
+	public void TheEquippedItemsAndColoursAreDressedOnThePlayer()
+	{
+		Spawn();
+		EquipmentBuilder builder = player.GetComponent<EquipmentBuilder>();
+		Transform weapon = builder.weaponTransform.Cast<Transform>().Single();
+		Assert.Equal("Marker_Pump(Clone)", weapon.name);
+		Assert.Equal("Marker_Pump_MAT_Black", weapon.GetComponent<WeaponElements>().marker.renderer.sharedMaterial.name, ignoreCase: true);
+		Assert.Equal("Canon_MAT_Black", weapon.GetComponent<WeaponElements>().canon.renderer.sharedMaterial.name, ignoreCase: true);
+		Transform mask = builder.maskTransform.Cast<Transform>().Single();
+		Assert.Equal("Goggle_Basic(Clone)", mask.name);
+		Assert.Equal("Goggle_Glass_MAT_Black", mask.GetChild(0).renderer.sharedMaterial.name, ignoreCase: true);
+		Assert.Equal("Jersey_Plain_MAT_White", builder.jerseyRendererBot.sharedMaterial.name, ignoreCase: true);
+		Assert.Equal("Jersey_Plain_MAT_White", builder.jerseyRendererFPS.sharedMaterials[1].name, ignoreCase: true);
+		Assert.Equal("Pant_Plain_MAT_Black", builder.pantRendererFPS.sharedMaterial.name, ignoreCase: true);
+		Assert.Equal(builder.podsParent.FindChild("Pods_1-1").position, builder.actualPods.Single().transform.position);
+		Assert.Equal("Harness_Basic", balls.podPrefab.name);
+	}
+
+	[Fact]
+	public void ThePauseLocksTheInputAndTheResumeUnlocksIt()
+	{
+		Spawn();
+		Input.SetAxis("Deplacement_Y", 1);
+		UnityHost.RunFrames(30);
+		Input.SetButton("Pause", true);
+		UnityHost.RunFrame();
+		Input.SetButton("Pause", false);
+		Assert.True(Input_Manager.GetInstance().IsLocked());
+		UnityHost.RunFrames(2);
+		Assert.Equal(Vector2.zero, player.GetComponent<FPS_Motor>().MoveDirection);
+		UnityHost.RunFrames(240);
+		float stopped = player.transform.position.z;
+		UnityHost.RunFrames(30);
+		Assert.InRange(player.transform.position.z - stopped, 0f, 0.05f);
+
+		Input.SetButton("Pause", true);
+		UnityHost.RunFrame();
+		Assert.False(Input_Manager.GetInstance().IsLocked());
+		UnityHost.RunFrames(30);
+		Assert.True(player.transform.position.z > stopped + 0.1f);
+	}
+
+	[Fact]
+	public void OnAPhoneWithNoMogaPadTheTouchControlsMoveTurnShootAndCrouch()
+	{
+		Spawn(RuntimePlatform.Android);
+		Assert.False(MogaControllerManager.isControllerConnected());
+		Assert.Equal(Input_Manager.InputMode.Tactil, Input_Manager.GetInstance().CurrentMode);
+
+		EasyTouch.FeedTouch(0, new Vector2(200, 200), true); // the joystick, pushed up
+		EasyTouch.FeedTouch(0, new Vector2(200, 300), true);
+		UnityHost.RunFrames(60);
+		EasyTouch.FeedTouch(0, new Vector2(200, 300), false);
+		Assert.InRange(player.transform.position.z, 0.5f, 5f);
+
+		EasyTouch.FeedTouch(1, new Vector2(800, 300), true); // the view area: turns, and shoots at once (moving shoot button)
+		for (int i = 0; i < 10; i++)
+		{
+			EasyTouch.FeedTouch(1, new Vector2(800 + 10 * (i + 1), 300), true);
+			UnityHost.RunFrame();
+		}
+		EasyTouch.FeedTouch(1, new Vector2(900, 300), false);
+		UnityHost.RunFrames(30);
+		Assert.InRange(player.transform.eulerAngles.y, 5f, 180f);
+		Assert.Equal(19, shooter.actualCapacity);
+
+		EasyTouch.FeedTouch(2, new Vector2(200, 600), true); // the posture control, swiped down
+		EasyTouch.FeedTouch(2, new Vector2(200, 540), true);
+		UnityHost.RunFrames(2);
+		EasyTouch.FeedTouch(2, new Vector2(200, 540), false);
+		Assert.Equal(XFP_Player.Postures.Crouch, player.currentPosture.posture);
+	}
+
+	[Fact]
+	public void TheHudEditorMovesTheTouchedControlWhereTheFingerGoesAndKeepsItsPlace()
+	{
+		Spawn(RuntimePlatform.Android);
+		GUI_Manager gui = GUI_Manager.GetInstance();
+		GameObject shoot = gui.onlyInGame.shoot.gameObject;
+		gui.onlyInGame.ShowShootButton();
+		gui.editor.ActivateGUIPlacement();
+		Assert.True(gui.editor.editorGUI.activeSelf);
+
+		shoot.SendMessage("OnPress", true); // as NGUI delivers the touch on the button
+		EasyTouch.FeedTouch(0, new Vector2(640, 360), true);
+		Vector3 moved = gui.nguiCamera.camera.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, 0));
+		Assert.Equal(moved, shoot.transform.position);
+		EasyTouch.FeedTouch(0, new Vector2(640, 360), false);
+		EasyTouch.FeedTouch(0, new Vector2(100, 100), true);
+		EasyTouch.FeedTouch(0, new Vector2(100, 100), false);
+		Assert.Equal(moved, shoot.transform.position);
+
+		gui.editor.DeactivateGUIPlacement();
+		Assert.Equal(moved.x + "/" + moved.y + "/" + moved.z, PlayerPrefs.GetString("GUI_Shoot"));
 	}
 }
