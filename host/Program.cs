@@ -19,6 +19,8 @@ public static class Program
 	{
 		int frames = args.Length > 0 ? int.Parse(args[0]) : -1;
 		UnityHost.Init(Path.Combine(Root, "Resources"), Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS"));
+		if (Environment.GetEnvironmentVariable("UNITY_PLATFORM") != null) // the player's input: touch on Android (the default), keyboard on a desktop
+			Application.platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), Environment.GetEnvironmentVariable("UNITY_PLATFORM"));
 
 		CreateMenuScene();
 
@@ -143,6 +145,10 @@ public static class Program
 				return;
 			case "Button":
 				Input.SetButton(words[1], words.Length > 2 && words[2].Trim() == "1");
+				return;
+			case "Touch":
+				string[] touch = command.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+				EasyTouch.FeedTouch(int.Parse(touch[1]), new Vector2(float.Parse(touch[2]), float.Parse(touch[3])), touch[4] == "1");
 				return;
 			case "LoadMap":
 				string[] args = command.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);

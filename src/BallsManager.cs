@@ -38,6 +38,8 @@ public class BallsManager : MonoBehaviour
 		_Shooter = GetComponent<FPS_Shooter>();
 		_Equipment = GetComponent<EquipmentManager>();
 		_Animator = GetComponent<FPS_Animator>();
+		if (_Shooter != null) // the shop's avatar has no marker to shoot with
+			_Shooter.OnLocalShoot += UpdateLabels;
 	}
 
 	// Takes the stock's size from the equipment.
