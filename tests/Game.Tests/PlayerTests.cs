@@ -276,4 +276,32 @@ public class PlayerTests : ServerTest
 		gui.editor.DeactivateGUIPlacement();
 		Assert.Equal(moved.x + "/" + moved.y + "/" + moved.z, PlayerPrefs.GetString("GUI_Shoot"));
 	}
+
+	static void Serialize(MonoBehaviour observed, PhotonStream stream)
+	{
+		observed.GetType().GetMethod("OnPhotonSerializeView", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(observed, new object[] { stream, null });
+	}
+
+	[Fact]
+	public void ARemoteCopyReadsWhatTheLocalPlayerStreamsInTheSameOrder()
+	{
+		Spawn();
+		player.transform.position = new Vector3(3, 0, 4);
+		FPS_Animator local = player.GetComponent<FPS_Animator>();
+		local.ChangeStateTo(2, 0.5f);
+		local.inclinaison = 0.25f;
+		local.isOut = true;
+		PhotonStream written = new PhotonStream(true, null);
+		Serialize(player.GetComponent<LocalPlayer>(), written);
+
+		GameObject copy = (GameObject)Object.Instantiate(Resources.Load("MainCharacterBot"));
+		Serialize(copy.GetComponent<RemotePlayer>(), new PhotonStream(false, written.ToArray()));
+		FPS_Animator remote = copy.GetComponent<FPS_Animator>();
+		Assert.Equal(2, remote.actualState);
+		Assert.Equal(0.5f, remote.curStateTransiton);
+		Assert.Equal(0.25f, remote.inclinaison);
+		Assert.True(remote.isOut);
+		UnityHost.RunFrames(60);
+		Assert.True(Vector3.Distance(new Vector3(3, 0, 4), copy.transform.position) < 0.1f);
+	}
 }
