@@ -74,6 +74,8 @@ public class ShopTests : ServerTest
 		Assert.False(Shown("Floor1_ShopInterior/Panel/Gauges/Accuracy"));
 		UnityHost.RunFrames(60);
 		Assert.Equal("250 <icone class=\"xfps\">", Text("Floor1_ShopInterior/Panel/Price"));
+		Assert.InRange(GameObject.Find("ShopStage/EquipmentCamera").transform.position.z, -3.9f, -2f); // on its way to the chest
+		Assert.NotEqual(Quaternion.identity, GameObject.Find("ShopStage/Avatar").transform.localRotation); // turning
 		Assert.Equal(2, GameObject.Find("Floor1_ShopInterior/Panel/Colors").transform.childCount);
 	}
 
@@ -97,6 +99,7 @@ public class ShopTests : ServerTest
 		Confirm();
 		Until(() => Text("Topbar/XFPD") == "225");
 		Assert.True(Shown("Floor1_ShopInterior/Panel/Buttons/EquipButton"));
+		Assert.False(Shown("Floor1_ShopInterior/Panel/Colors/ColorPrefab(Clone)/locked")); // both colours owned
 
 		Send("Floor1_ShopInterior EquipButton");
 		Until(() => Shown("Floor1_ShopInterior/Panel/Buttons/EquippedButton"));
@@ -216,7 +219,7 @@ public class ShopTests : ServerTest
 	}
 
 	[Fact]
-	public void AGuestIsSentToTheNoMoreGuestPopupAtTheBankAndTheShop()
+	public void AGuestIsSentToTheNoMoreGuestPopupAtTheBankAndTheShopAndTheAccountMadeThereIsFollowed()
 	{
 		Guest();
 		Send("Bank OpenAir");
@@ -228,6 +231,18 @@ public class ShopTests : ServerTest
 		Send("Tab_Jerseys OnClick");
 		Send("Floor1_ShopInterior BuyButton");
 		Assert.Equal(Localization.instance.Get("NoMoreGuest"), WaitFor<YesNoPopup>().message.text);
+
+		WaitFor<YesNoPopup>().SendMessage("Validate");
+		WaitFor<ChoicePopup>().SendMessage("Cancel");
+		WaitFor<AccountPopup>();
+		foreach (string[] field in new[] { new[] { "Email", "noa@example.com" }, new[] { "Login", "Noa" }, new[] { "Password", "secret1" }, new[] { "PasswordCheck", "secret1" } })
+			Type(field[0], field[1]);
+		Program.Deliver("AccountPopup(Clone) Validate");
+		WaitForLoad(2);
+		Send("MainMenu UpgradeBalls");
+		Until(() => Text("Topbar/XFPD") == "350");
+		Assert.Equal("2", Text("Topbar/Balls"));
+		Assert.Equal(3, Object.FindObjectOfType<BankMenu>().paintballsTable.transform.childCount);
 	}
 
 	[Fact]
