@@ -61,6 +61,17 @@ public class Competition : GameMode
 	#region Players
 	public override void StartInitPlayers()
 	{
+		InitPlayers();
+		if (PhotonNetwork.isMasterClient)
+			NextRound();
+	}
+
+	// Once: the players' teams and labels, the match's screens. The master's first round can come before this
+	// client's own start countdown is over.
+	private void InitPlayers()
+	{
+		if (myPlayer != null)
+			return;
 		gameStartTime = PhotonNetwork.time;
 		foreach (PhotonPlayer player in PhotonNetwork.playerList)
 		{
@@ -91,8 +102,6 @@ public class Competition : GameMode
 		_GUI.ShowInGameAndOutUI();
 		_GUI.ShowOnlyInGameUI();
 		_GUI.inGameAndOut.ShowJoinTeamMessage(GetTeamOfPlayer(PhotonNetwork.player.ID));
-		if (PhotonNetwork.isMasterClient)
-			NextRound();
 	}
 
 	public override GameObject GetPlayerGameObject(int playerID)
@@ -162,6 +171,7 @@ public class Competition : GameMode
 	[RPC]
 	private void StartRound(int _round)
 	{
+		InitPlayers();
 		round = _round;
 		outPlayers.Clear();
 		roundCountdown = roundCountdownLength;
