@@ -58,7 +58,8 @@ public class IG_SAB_GUI : IG_Base
 
     public void InitBluePlayers(int _nbr)
     {
-        blueTeamIndex = 0;
+        // The last shown icon is the next to go when a player of the team is out
+        blueTeamIndex = _nbr - 1;
 
         for (int j = 0; j < 5; j++)
         {
@@ -68,10 +69,6 @@ public class IG_SAB_GUI : IG_Base
             }
             else
             {
-                if (blueTeamIndex == 0)
-                {
-                    blueTeamIndex = j - 1;
-                }
                 bluePlayersSprites[j].SetActive(false);
             }
         }
@@ -79,7 +76,8 @@ public class IG_SAB_GUI : IG_Base
 
     public void InitRedPlayers(int _nbr)
     {
-        redTeamIndex = 0;
+        // The last shown icon is the next to go when a player of the team is out
+        redTeamIndex = _nbr - 1;
 
         for (int j = 0; j < 5; j++)
         {
@@ -89,10 +87,6 @@ public class IG_SAB_GUI : IG_Base
             }
             else
             {
-                if (redTeamIndex == 0)
-                {
-                    redTeamIndex = j - 1;
-                }
                 redPlayersSprites[j].SetActive(false);
             }
         }

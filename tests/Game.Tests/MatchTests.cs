@@ -76,6 +76,7 @@ public class MatchTests : ServerTest, System.IDisposable
 			Assert.True(UnityHost.RunUntil(() => competition.CanPlayerBeHit(bobCharacter, ann), 2400, 0.1f));
 			bobCharacter.GetComponent<FPS_Hit>().GetHit(ann);
 			Assert.True(UnityHost.RunUntil(() => competition.GetRedScore() == round - 1, 600));
+			Assert.False(Shown("InGameGUI/InGameAndOut/SabGUI/BluePlayersSprites1"));
 		}
 		Assert.True(UnityHost.RunUntil(() => competition.CanPlayerBeHit(bobCharacter, ann), 2400, 0.1f));
 		ann.transform.position = GameObject.Find("Buzzers/BuzzerBlue").transform.position;
