@@ -93,6 +93,12 @@ public class MatchTests : ServerTest, System.IDisposable
 		Assert.True(UnityHost.RunUntil(() => GameData.GetInstance().datas.player.victoryNbr == 1, 600), "the win never reached the server");
 		Program.Deliver("InGameGUI SwitchToRewardsPanel");
 		Assert.Contains("Congratulations", GameObject.Find("InGameGUI/EndGameRewards/Title").GetComponent<UILabel>().text);
+
+		// Play again: the competition's matchmaking from the field, its countdown once however often the screen shows
+		Program.Deliver("InGameGUI PlayAgain");
+		Assert.True(UnityHost.RunUntil(() => Shown("InGameGUI/MatchmakingReplay"), 600));
+		GUI_Manager.GetInstance().matchmakingReplay.Show();
+		Assert.Single(SAB_MatchmakingManager.Instance.OnTimerUpdated.GetInvocationList());
 	}
 
 	// Bob's character in Ann's field, with its starting properties, as its GM_Deathmatch makes it
