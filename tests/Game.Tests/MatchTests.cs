@@ -182,6 +182,8 @@ public class MatchTests : ServerTest, System.IDisposable
 		Program.Deliver("PbdGUI PauseGame");
 		Assert.Equal(new[] { "Ann", "Bob" }, GameObject.Find("InGameGUI/PauseMenuDeathmatch/ScoreGrid").GetComponentsInChildren<UIPlayerScore>().OrderBy(r => r.name).Select(r => r.transform.Find("PlayerName").GetComponent<UILabel>().text));
 		Program.Deliver("PauseMenuDeathmatch Resume");
+		GUI_Manager.GetInstance().inGameAndOut.pbdGUI.SetRemainingTime(119.6f);
+		Assert.Equal("01:59", Text("InGameGUI/InGameAndOut/PbdGUI/RemainingTime"));
 
 		// Time is up: the scores, then the rewards, sent to the server, with Ann's first level-up
 		Assert.True(UnityHost.RunUntil(() => Shown("InGameGUI/EndGameScoresDeathmatch"), 400, 1f), "the match never ended");
