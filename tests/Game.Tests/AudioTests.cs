@@ -150,6 +150,29 @@ public class AudioTests : EngineTest
 	}
 
 	[Fact]
+	public void APropsImpactFollowsTheCollisionSpeedAndWaitsItsRetriggerTime()
+	{
+		Ag_Source_Impact crate = new GameObject("Crate").AddComponent<Ag_Source_Impact>();
+		crate.template_audiosource = (GameObject)Resources.Load("Audio/PrefabAudio/AudioSourceTemplate");
+		crate.default_event = "sfx_impact_wood";
+		crate.collisionSpeedFactor = 0.1f;
+		crate.collisionRetriggerTime = 0.5f;
+		UnityHost.RunFrame();
+
+		Collision hit = new Collision { relativeVelocity = new Vector3(0f, -5f, 0f) };
+		crate.SendMessage("OnCollisionEnter", hit);
+		UnityHost.RunFrames(10);
+		crate.SendMessage("OnCollisionEnter", hit);
+		UnityHost.RunFrames(30);
+		AudioSource impact = Playing("sfx_impact_wood").Single();
+		Assert.InRange(impact.volume, 0.5f, 0.65f);
+
+		crate.SendMessage("OnCollisionEnter", hit);
+		UnityHost.RunFrame();
+		Assert.Equal(2, Playing("sfx_impact_wood").Length);
+	}
+
+	[Fact]
 	public void MuteAndVolumesReachTheVoicesThroughTheMixerBuses()
 	{
 		AG_AudioEngine engine = AG_AudioEngineSingleton.GetInstance();
