@@ -220,6 +220,8 @@ public class GameSoundTests : ServerTest
 	[Fact]
 	public void TheCarouselsMoveSoundPlaysOnTheDefaultSourceForItsClipsLength()
 	{
+		Assert.True(UnityHost.RunUntil(() => GameObject.Find("items") != null, 300));
+		UnityHost.RunFrame();
 		Program.Deliver("items MoveUp");
 		UnityHost.RunFrame();
 		AudioSource back = AudioTests.Playing("sfx_menu_back").Single();
