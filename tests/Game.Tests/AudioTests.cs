@@ -249,3 +249,102 @@ public class GameSoundTests : ServerTest
 		Assert.Empty(AudioTests.Playing("music_win"));
 	}
 }
+
+// The player's sounds: a guest's player instantiated by SoloPlayerManager on a floor, as in the player tests.
+public class PlayerSoundTests : ServerTest
+{
+	XFP_Player player;
+
+	public PlayerSoundTests() : base(false)
+	{
+		Application.platform = RuntimePlatform.WindowsPlayer;
+		Program.CreateMenuScene();
+		WaitFor<ChoicePopup>().SendMessage("Guest");
+		WaitForLoad(1);
+		Application.LoadLevel("Level");
+		UnityHost.RunFrame();
+		GameObject floor = new GameObject("Floor");
+		floor.transform.position = new Vector3(0f, -0.5f, 0f);
+		floor.AddComponent<BoxCollider>().size = new Vector3(100f, 1f, 100f);
+		SoloPlayerManager solo = new GameObject("SoloPlayerManager").AddComponent<SoloPlayerManager>();
+		player = solo._player;
+		UnityHost.RunFrames(20);
+		solo.ActivePlayer();
+		UnityHost.RunFrame();
+	}
+
+	static void Press(string button, int frames)
+	{
+		Input.SetButton(button, true);
+		UnityHost.RunFrames(frames);
+		Input.SetButton(button, false);
+		UnityHost.RunFrame();
+	}
+
+	[Fact]
+	public void AShotADryFireAndAReloadPlayTheMarkersSounds()
+	{
+		FPS_Shooter shooter = player.GetComponent<FPS_Shooter>();
+		Press("Fire1", 1);
+		Assert.NotEmpty(AudioTests.Playing("sfx_gun_shot_1st"));
+
+		shooter.actualCapacity = 0;
+		UnityHost.RunFrames(60);
+		Press("Fire1", 1);
+		Assert.Single(AudioTests.Playing("sfx_gun_dryfire_1st"));
+
+		Press("Reload", 1);
+		AudioSource reload = AudioTests.Playing("sfx_gun_reload").Single();
+		Assert.Equal(GameObject.Find("GunReload").transform.position, reload.transform.position);
+	}
+
+	[Fact]
+	public void ABallOnAWoodenWallPlaysTheWoodImpact()
+	{
+		GameObject wall = new GameObject("Wall");
+		wall.tag = "Module_Wood";
+		wall.layer = LayerMask.NameToLayer("BallImpact");
+		wall.transform.position = player.transform.position + player.transform.forward * 10f + Vector3.up * 1.6f;
+		wall.AddComponent<BoxCollider>().size = new Vector3(20f, 20f, 1f);
+
+		Input.SetButton("Fire1", true);
+		Assert.True(UnityHost.RunUntil(() => AudioTests.Playing("sfx_impact_wood").Length > 0, 120));
+		Input.SetButton("Fire1", false);
+	}
+
+	[Fact]
+	public void APostureChangeAndTheWalksAnimationEventsPlayTheFoley()
+	{
+		Press("Crouch", 2);
+		Assert.Single(AudioTests.Playing("sfx_posture_crouch"));
+
+		Animator model = player.transform.Find("Model").GetComponent<Animator>();
+		model.SetFloat("Speed", 1f);
+		model.SendMessage("PlayGenericFootstep", 1);
+		model.SendMessage("PlayFrictionEvent", 1);
+		UnityHost.RunFrame();
+		Assert.Single(AudioTests.Playing("sfx_step"));
+		Assert.Single(AudioTests.Playing("sfx_cloth_walk"));
+	}
+
+	[Fact]
+	public void AHitTakenAndTheMystsBreathPlayTheBarks()
+	{
+		PhotonNetwork.CreateRoom("Match", true, true, 2);
+		Object.Instantiate(Resources.Load("GM_Competition"));
+		UnityHost.RunFrame();
+		PhotonView view = player.GetComponent<PhotonView>();
+		view.ownerId = PhotonNetwork.player.ID; // as PhotonNetwork.Instantiate gives it in a match
+		view.RPC("ReceiveHit", PhotonTargets.All, 2, false);
+		UnityHost.RunFrame();
+		Assert.Single(AudioTests.Playing("sfx_hit_me"));
+
+		FPS_MystManager myst = GUI_Manager.GetInstance().onlyInGame.buee;
+		myst.ForceMyst(30f);
+		UnityHost.RunFrames(40);
+		Assert.Equal(30f / 200f, AudioTests.Playing("sfx_breath_slow").Single().volume, 3);
+		myst.ForceMyst(0f);
+		UnityHost.RunFrames(40);
+		Assert.Empty(AudioTests.Playing("sfx_breath_slow"));
+	}
+}
