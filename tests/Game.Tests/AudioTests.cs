@@ -286,7 +286,7 @@ public class PlayerSoundTests : ServerTest
 	{
 		FPS_Shooter shooter = player.GetComponent<FPS_Shooter>();
 		Press("Fire1", 1);
-		Assert.NotEmpty(AudioTests.Playing("sfx_gun_shot_1st"));
+		Assert.Single(AudioTests.Playing("sfx_gun_shot_1st"));
 
 		shooter.actualCapacity = 0;
 		UnityHost.RunFrames(60);
