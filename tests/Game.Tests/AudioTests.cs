@@ -310,11 +310,18 @@ public class PlayerSoundTests : ServerTest
 		Assert.Single(AudioTests.Playing("sfx_cloth_walk"));
 	}
 
+	// The game mode of a match, as FPS_Hit tells it each hit.
+	class Rules : GM_Base
+	{
+		public override bool CanPlayerBeHit(GameObject playerHit, GameObject shooter) { return true; }
+		public override void OnPlayerHit(int playerHitID, int shooterID) { }
+	}
+
 	[Fact]
 	public void AHitTakenAndTheMystsBreathPlayTheBarks()
 	{
 		PhotonNetwork.CreateRoom("Match", true, true, 2);
-		Object.Instantiate(Resources.Load("GM_Competition"));
+		new GameObject("Rules").AddComponent<Rules>();
 		UnityHost.RunFrame();
 		PhotonView view = player.GetComponent<PhotonView>();
 		view.ownerId = PhotonNetwork.player.ID; // as PhotonNetwork.Instantiate gives it in a match
@@ -329,5 +336,25 @@ public class PlayerSoundTests : ServerTest
 		myst.ForceMyst(0f);
 		UnityHost.RunFrames(40);
 		Assert.Empty(AudioTests.Playing("sfx_breath_slow"));
+	}
+
+	[Fact]
+	public void TheOptionsMuteAndVolumesReachTheMixerBusesAndAreKept()
+	{
+		GUI_Manager.GetInstance().ShowOptions();
+		SettingsMenu options = GUI_Manager.GetInstance().optionMenu;
+		options.SendMessage("DisableSound");
+		options.OnVolumeFxChange(0.4f);
+		options.OnVolumeMusicChange(0.7f);
+		options.Save();
+		UnityHost.RunFrame();
+
+		AG_Mixer mixer = AG_AudioEngineSingleton.GetInstance().getMixer();
+		Assert.False(mixer.isSoundOn());
+		Assert.Equal(0.4f, mixer.GetBus(AG_Mixer.SFX_3D_BUS).user_gain);
+		Assert.Equal(0.7f, mixer.GetBus(AG_Mixer.MUSIC_INGAME_BUS).user_gain);
+		Assert.Equal("False", PlayerPrefs.GetString("SoundState"));
+		Assert.Equal(0.4f, PlayerPrefs.GetFloat("VolumeFxs"));
+		Assert.Equal(0.7f, PlayerPrefs.GetFloat("VolumeMusic"));
 	}
 }
