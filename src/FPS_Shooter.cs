@@ -221,6 +221,9 @@ public class FPS_Shooter : MonoBehaviour {
 		ball.transform.position = _position;
 		ball.transform.LookAt(lookAt, Vector3.up);
 		ball.SetActive(true);
+		if (!_isLocal && OnNetShootThird != null) {
+			OnNetShootThird();
+		}
 	}
 
 	public void ResetQuantityBallsShoot() {

@@ -310,6 +310,19 @@ public class PlayerSoundTests : ServerTest
 		Assert.Single(AudioTests.Playing("sfx_cloth_walk"));
 	}
 
+	[Fact]
+	public void AnotherPlayersShotIsHeardInTheThirdPerson()
+	{
+		GameObject other = (GameObject)Object.Instantiate(Resources.Load("MainCharacterBot"), new Vector3(0f, 0f, 5f), Quaternion.identity);
+		UnityHost.RunFrames(2);
+		other.GetComponent<PhotonView>().ownerId = 2;
+
+		other.GetComponent<FPS_Shooter>().FakeShoot(other.transform.position, Vector3.zero, 0f, false); // as its RemotePlayer's Fire does
+		UnityHost.RunFrame();
+		Assert.Equal(other.transform.position, AudioTests.Playing("sfx_gun_shot_3rd").Single().transform.position);
+		Assert.Empty(AudioTests.Playing("sfx_gun_shot_1st"));
+	}
+
 	// The game mode of a match, as FPS_Hit tells it each hit.
 	class Rules : GM_Base
 	{
