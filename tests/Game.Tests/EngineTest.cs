@@ -18,6 +18,7 @@ public abstract class EngineTest
 		UnityHost.rethrowExceptions = true;
 		UnityHost.Init(Path.Combine(Root, "Resources"), PlayerPrefsPath);
 		PlayerPrefs.DeleteAll();
+		UnityEngine.Random.seed = 1; // the same spread and picks on every run
 	}
 
 	static string FindRoot()
