@@ -723,7 +723,9 @@ namespace UnityEngine
 		{
 			if (m_destroyed) return;
 			foreach (Transform t in m_transform.m_children.ToArray()) t.m_gameObject.DestroyTree();
-			foreach (Component c in m_components.ToArray()) if (!(c is Transform)) c.DestroyComponent();
+			// Each behaviour's OnDestroy still finds the object's other components, as in Unity
+			foreach (Component c in m_components.ToArray()) if (c is MonoBehaviour && !c.m_destroyed) ((MonoBehaviour)c).Shutdown();
+			foreach (Component c in m_components.ToArray()) if (!(c is Transform)) { c.m_destroyed = true; UnityHost.s_dirty = true; }
 			if (m_transform.m_parent != null) m_transform.m_parent.m_children.Remove(m_transform);
 			m_transform.m_parent = null;
 			m_transform.m_destroyed = true;
