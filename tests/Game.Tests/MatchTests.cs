@@ -218,6 +218,10 @@ public class MatchTests : ServerTest, System.IDisposable
 		UnityHost.RunFrames(10);
 		Assert.Equal(0, gm.GetScoreOfTeam(PlayerParams.Team.Red));
 		Assert.Equal("2", Text("InGameGUI/InGameAndOut/PbdGUI/BlueGaugeValue"));
+		Program.Deliver("PbdGUI PauseGame");
+		Assert.Equal("Ann", Text("InGameGUI/PauseMenuTeamDeathmatch/LocalPlayerTeamGrid/01/PlayerName"));
+		Assert.Equal("Bob", Text("InGameGUI/PauseMenuTeamDeathmatch/EnemyTeamGrid/02/PlayerName"));
+		Program.Deliver("PauseMenuTeamDeathmatch Resume");
 
 		Assert.True(UnityHost.RunUntil(() => Shown("InGameGUI/EndGameScoresTeamDeathmatch"), 400, 1f), "the match never ended");
 		Assert.True(gm.winner);
