@@ -49,18 +49,32 @@ public class MatchTests : ServerTest, System.IDisposable
 		return GameObject.Find(name) != null;
 	}
 
-	[Fact]
-	public void ACompetitionsRoundsGoToTheTeamThatPutsTheOtherOutOrBuzzesUntilOneWinsThree()
+	// Bob's client: its character, then its registration with the master (Ann), who starts the match when the room is full
+	Competition StartCompetition()
 	{
 		LoadField(1, Loader.LoadingTypes.Competition);
-		Competition competition = (Competition)GameMode.Instance;
-		int wins = 0, losses = 0;
-		competition.OnWinGame += () => wins++;
-		competition.OnLoseGame += () => losses++;
-		// Bob's client: its character, then its registration with the master (Ann), who starts the match when the room is full
 		BobRpc(147, "GenerateOtherPlayer", "OthersBuffered", 2001);
 		BobRpc(147, "RegisterPlayer", "MasterClient", 1, 1000);
 		Assert.True(UnityHost.RunUntil(() => Shown("InGameGUI/AttenteConnexion/BlueTable/WaitingDragPanel(Clone)"), 600));
+		return (Competition)GameMode.Instance;
+	}
+
+	[Fact]
+	public void ACompetitionRoundOutOfTimeWithTheTeamsEvenIsADraw()
+	{
+		Competition competition = StartCompetition();
+		Assert.True(UnityHost.RunUntil(() => competition.GetRound() == 1 && Shown("InGameGUI/InGameAndOut/SabGUI"), 2400, 0.1f));
+		Assert.True(UnityHost.RunUntil(() => competition.GetRound() == 2, 400, 1f), "the round never ran out of time");
+		Assert.Equal((0, 0), (competition.GetBlueScore(), competition.GetRedScore()));
+	}
+
+	[Fact]
+	public void ACompetitionsRoundsGoToTheTeamThatPutsTheOtherOutOrBuzzesUntilOneWinsThree()
+	{
+		Competition competition = StartCompetition();
+		int wins = 0, losses = 0;
+		competition.OnWinGame += () => wins++;
+		competition.OnLoseGame += () => losses++;
 		GameObject ann = competition.GetPlayerGameObject(PhotonNetwork.player.ID);
 		GameObject bobCharacter = competition.GetPlayerGameObject(bobID);
 
