@@ -7,6 +7,8 @@ public class AG_Source_Posture : AG_Source {
 
 	public override void OnEnable(){
 		base.OnEnable ();
+		// Once, however often the character is shown again (a match's respawns)
+		XFP_Player.OnChangePosture -= onChangePosture;
 		XFP_Player.OnChangePosture += onChangePosture;
 	}
 

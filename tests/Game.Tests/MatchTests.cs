@@ -17,6 +17,7 @@ public class MatchTests : ServerTest, System.IDisposable
 	public new void Dispose()
 	{
 		PromoManager.promoAccepted = false;
+		PhotonNetwork.Disconnect();
 		relay.Dispose();
 		base.Dispose();
 	}
