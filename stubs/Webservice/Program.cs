@@ -5,7 +5,8 @@
  * read (values as JSON strings). The catalogue and the starting balances come from catalogue.json
  * beside the program; accounts live in memory while it runs. `--maintenance` puts it in
  * maintenance for the run, and `key=value` sets a value of the catalogue's "server" entry (such as
- * gameVersion=1.15). The bundles listed there are served at GET /bundles/<name>, on this port.
+ * gameVersion=1.15), or of its "newAccount" entry (xp=4000: level 20). The bundles listed there
+ * are served at GET /bundles/<name>, on this port.
  * Purchases through the store are only acknowledged, never credited.
  * Every success body is free of the word the client takes for an error; failures answer
  * {"error":"..."}. One line per request is printed on the console.
@@ -83,7 +84,7 @@ static class Program
 		cat = JsonNode.Parse(File.ReadAllText(path)).AsObject();
 		server = cat["server"].AsObject();
 		foreach (KeyValuePair<string, string> setting in overrides)
-			server[setting.Key] = setting.Value;
+			(cat["newAccount"][setting.Key] != null ? cat["newAccount"].AsObject() : server)[setting.Key] = setting.Value;
 		// the bundles are served here, on this port
 		server["bundlesParentURL"] = "http://127.0.0.1:" + port + "/bundles/";
 		cat["infosData"][0]["bundlesParentURL"] = S(server, "bundlesParentURL");
@@ -305,7 +306,7 @@ static class Program
 			Id = accounts.Count + 1, Mail = _mail, Pseudo = _pseudo, Password = _password,
 			Xfpd = I(start, "xfpd"), Gold = I(start, "gold"), Air = I(start, "airActual"),
 			TankId = I(start, "currentTankId"), BallId = I(start, "currentBallId"), RankId = I(start, "currentRankId"),
-			Level = I(start, "level"), Elo = I(start, "elo"), K = I(start, "k"),
+			Level = I(start, "level"), Xp = I(start, "xp"), Elo = I(start, "elo"), K = I(start, "k"),
 			Inscription = DateTime.Now, LastConnection = DateTime.Now, AirStamp = DateTime.Now
 		};
 		foreach (JsonNode id in start["equipment"].AsArray())
