@@ -558,6 +558,7 @@ public class SAB_MatchmakingManager : MonoBehaviour
 			DisconnectFromPhoton();
 			break;
 		case States.Connecting:
+			_Controller = FindObjectOfType<MainController>(); // kept across loads, this outlives the menu scene found in Start
 			_Controller.ScreenQuickchallengeFromMulti();
 			state = States.JoiningWaitingRoom;
 			JoinWaitingRoom();

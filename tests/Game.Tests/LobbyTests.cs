@@ -105,6 +105,21 @@ public class LobbyTests : ServerTest, IDisposable
 	}
 
 	[Fact]
+	public void CompetitionReachesTheWaitingRoomAgainOnceAMatchHasLoadedTheMenuAgain()
+	{
+		OpenMultiplayer();
+		MainController first = UnityEngine.Object.FindObjectOfType<MainController>();
+		Program.Deliver("LoadMap MainMenu Menu 0 - true");
+		Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<MainController>() is MainController c && c != first, 600));
+		UnityHost.RunFrames(120);
+		Program.Deliver("MainController ScreenMultiFromMainMenu");
+		UnityHost.RunFrames(120);
+		Program.Deliver("Competition OnClick");
+		Assert.True(UnityHost.RunUntil(() => PhotonNetwork.room != null, 600));
+		Assert.Equal("WaitingRoom-0", PhotonNetwork.room.name);
+	}
+
+	[Fact]
 	public void QuickPlayJoinsTheOpenRoomOfAnotherPlayer()
 	{
 		using Relay.Peer other = relay.Join("Bob");
