@@ -199,6 +199,7 @@ public static class Program
 			if (top == null)
 				return "No active object named " + name + "\n";
 			Describe(top.transform, 0, text);
+			text.Append("at " + top.transform.position + ", rotation " + top.transform.eulerAngles + "\n");
 		}
 		else
 			foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
