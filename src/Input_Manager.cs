@@ -69,8 +69,6 @@ public class Input_Manager : MonoBehaviour
 	public void Lock()
 	{
 		locked = true;
-		for (int i = 0; i < inputs.Count; i++)
-			inputs[i].Reset();
 	}
 
 	public void Unlock()

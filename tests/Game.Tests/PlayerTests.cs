@@ -206,7 +206,7 @@ public class PlayerTests : ServerTest
 		Input.SetAxis("Deplacement_Y", 1);
 		UnityHost.RunFrames(30);
 		Input.SetButton("Pause", true);
-		UnityHost.RunFrame();
+		UnityHost.RunFrames(5); // a key held a few frames pauses once
 		Input.SetButton("Pause", false);
 		Assert.True(Input_Manager.GetInstance().IsLocked());
 		UnityHost.RunFrames(2);
