@@ -265,10 +265,11 @@ public class PlayerTests : ServerTest
 		Assert.True(gui.editor.editorGUI.activeSelf);
 
 		shoot.SendMessage("OnPress", true); // as NGUI delivers the touch on the button
-		EasyTouch.FeedTouch(0, new Vector2(640, 360), true);
-		Vector3 moved = gui.nguiCamera.camera.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, 0));
+		EasyTouch.FeedTouch(0, new Vector2(960, 540), true);
+		Vector3 moved = gui.nguiCamera.camera.ViewportToWorldPoint(new Vector3(0.75f, 0.75f, 0));
+		Assert.NotEqual(gui.nguiCamera.camera.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, 0)), moved);
 		Assert.Equal(moved, shoot.transform.position);
-		EasyTouch.FeedTouch(0, new Vector2(640, 360), false);
+		EasyTouch.FeedTouch(0, new Vector2(960, 540), false);
 		EasyTouch.FeedTouch(0, new Vector2(100, 100), true);
 		EasyTouch.FeedTouch(0, new Vector2(100, 100), false);
 		Assert.Equal(moved, shoot.transform.position);
