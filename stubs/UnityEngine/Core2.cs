@@ -94,8 +94,8 @@ namespace UnityEngine
 				Time.s_deltaTime = Time.fixedDeltaTime;
 				s_fixedSteps++;
 				CallAll(all, "FixedUpdate");
-				Physics.Step();
 				if (s_afterFixedStep != null) s_afterFixedStep();
+				Physics.TriggerStep();
 				ResumeCoroutines(Phase.FixedUpdate);
 			}
 			Time.s_deltaTime = frameDelta;
@@ -111,6 +111,7 @@ namespace UnityEngine
 			CallAll(all, "LateUpdate");
 			GUI.BeginPass();
 			CallAll(all, "OnGUI");
+			RunDestroys(); // as in Unity, objects destroyed this frame are gone before the end-of-frame coroutines
 			s_phase = Phase.EndOfFrame;
 			ResumeCoroutines(Phase.EndOfFrame);
 			s_phase = Phase.Destroy;
