@@ -110,6 +110,7 @@ public static class Program
 	// "?" or "? Name": what the screen shows. "GUI label" clicks an IMGUI button, "GUI = text" types in its text field.
 	// "Key KeyCode" presses a key for a frame; "Axis name value" and "Button name 1|0" hold what Input answers.
 	// "LoadMap scene [Menu|Competition|Deathmatch] [int] [string|-] [true|false]" loads a scene through the Loader.
+	// "Platform WindowsPlayer" makes the device a computer, whose player reads the keyboard (before a level loads).
 	// Else "ObjectName Method [argument]" is sent to the active object of that name ("ObjectName#n": the n-th one).
 	public static void Deliver(string command)
 	{
@@ -143,6 +144,9 @@ public static class Program
 				return;
 			case "Button":
 				Input.SetButton(words[1], words.Length > 2 && words[2].Trim() == "1");
+				return;
+			case "Platform":
+				Application.platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), words[1], true);
 				return;
 			case "LoadMap":
 				string[] args = command.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -182,7 +186,7 @@ public static class Program
 		return text;
 	}
 
-	// The active objects under the named one (or all roots), each with its label's text and the clip its AudioSource
+	// The active objects under the named one (or all roots), each with its label's text, its sprite and the clip its AudioSource
 	// plays, then the IMGUI buttons drawn in the last pass.
 	public static string Show(string name)
 	{
@@ -210,6 +214,9 @@ public static class Program
 		UILabel label = t.GetComponent<UILabel>();
 		if (label != null && !string.IsNullOrEmpty(label.text))
 			text.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
+		UISprite sprite = t.GetComponent<UISprite>();
+		if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
+			text.Append(" [").Append(sprite.spriteName).Append(']');
 		AudioSource source = t.GetComponent<AudioSource>();
 		if (source != null && source.isPlaying && source.clip != null)
 			text.Append(" (playing ").Append(source.clip.name).Append(')');
