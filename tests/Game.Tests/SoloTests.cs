@@ -2,10 +2,43 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The solo lands and levels: the menu's pages, the stars saved on the server, the levels' rules.
+// The solo lands and levels: the menu's solo floor, the four modes' levels played from it with the keyboard, the stars
+// saved on the server, and the tutorial.
 public class SoloTests : ServerTest
 {
 	public SoloTests() : base(false) { }
+
+	// A new account on the menu's solo floor (its stars first, as the server keeps them), on a computer: the keyboard plays.
+	GameData SoloFloor(string _name, params int[] _landLevelStars)
+	{
+		GameData data = CreateAccount(_name.ToLower() + "@example.com", _name);
+		for (int i = 0; i < _landLevelStars.Length; i += 3)
+			data.SendSoloProgression(_landLevelStars[i], _landLevelStars[i + 1], _landLevelStars[i + 2]);
+		Assert.True(UnityHost.RunUntil(() => data.datas.GetPlayerTotalStars() == Enumerable.Range(0, _landLevelStars.Length / 3).Sum(i => _landLevelStars[i * 3 + 2]), 300));
+		Application.platform = RuntimePlatform.WindowsPlayer;
+		Program.Deliver("MainController ScreenSoloFromMainMenu");
+		Assert.True(UnityHost.RunUntil(() => GameObject.Find("1_LandTableElement") != null, 600));
+		return data;
+	}
+
+	// The level's Play on its land's page, the question validated, then the level's rules once it is loaded.
+	static Mode_Base Play(int _land, int _level, string _state = "New")
+	{
+		Program.Deliver(_land + "_LandTableElement/Unlocked/Levels/" + _level + "_Level/" + _state + "/Play OnClick");
+		WaitFor<YesNoPopup>().SendMessage("Validate");
+		WaitFor<ObjectifsPopup>().SendMessage("Validate");
+		return Mode_Base.Instance;
+	}
+
+	static bool Shows(string _name, string _text)
+	{
+		return Program.Show(_name).Contains(_text);
+	}
+
+	static void Shoot(bool _pressed)
+	{
+		Input.SetButton("Fire1", _pressed);
+	}
 
 	static SoloMenuLand LandPage(int _id)
 	{
@@ -55,5 +88,149 @@ public class SoloTests : ServerTest
 		SoloLandsData camp = GameData.GetInstance().datas.GetSoloLandByID(1);
 		Assert.Equal("Solo_Exploration", camp.GetNextLevel(camp.GetLevelWithID(1)).sceneName);
 		Assert.Null(camp.GetNextLevel(camp.GetLevelWithID(3)));
+	}
+
+	[Fact]
+	public void AShootLevelFromItsLandCountsItsHitsAndItsStarsComeBackToTheMenu()
+	{
+		GameData data = SoloFloor("Sam");
+		Assert.IsType<Mode_Shoot>(Play(1, 1));
+		Assert.Equal(9, data.datas.player.AirActual);
+		Shoot(true);
+		Assert.True(UnityHost.RunUntil(() => Shows("ShootGUI", "HitTargets \"4\""), 600));
+		Shoot(false);
+		Assert.True(UnityHost.RunUntil(() => data.datas.GetPlayerTotalStars() == 3, 2400), "the 30 s, then the server's answer");
+		UnityHost.RunFrames(400);
+		string results = Program.Show("EndGameExploration");
+		Assert.Contains("TargetsHitCompteur \"4\"", results);
+		Assert.Contains("Star3", results);
+
+		Program.Deliver("EndGameExploration/ContinueGrpButton/Continue OnClick");
+		UnityHost.RunFrames(120);
+		Assert.True(Shows("EndGameSoloReward", "XfpEarnedCompteur \"30\""));
+		Assert.Equal(530, data.datas.player.XFPD);
+		Program.Deliver("EndGameSoloReward/Quit OnClick");
+		Assert.True(UnityHost.RunUntil(() => Application.loadedLevelName == "MainMenu", 600));
+		UnityHost.RunFrames(300);
+		Program.Deliver("MainController ScreenSoloFromMainMenu");
+		Assert.True(UnityHost.RunUntil(() => GameObject.Find("1_LandTableElement") != null, 600));
+		Assert.True(Shows("1_LandTableElement/Unlocked/Levels/1_Level", "[ui_ico_lvl_3s]"));
+		Assert.NotNull(GameObject.Find("1_LandTableElement/Unlocked/Levels/2_Level/New/Play"));
+	}
+
+	[Fact]
+	public void AnExplorationLevelEndsWithItsLastTargetRestartsAndGoesOnToTheNextLevel()
+	{
+		GameData data = SoloFloor("Ida", 1, 1, 2);
+		Assert.IsType<Mode_Exploration>(Play(1, 2));
+		Shoot(true);
+		Assert.True(UnityHost.RunUntil(() => data.datas.GetSoloLandByID(1).GetLevelWithID(2).starsCollected == 3, 1200));
+		Shoot(false);
+		UnityHost.RunFrames(400);
+		Assert.True(Shows("EndGameExploration", "TargetsTotal \"4\""));
+
+		Program.Deliver("EndGameExploration/NextGrpButtons/Retry OnClick");
+		WaitFor<ObjectifsPopup>().SendMessage("Validate");
+		UnityHost.RunFrame();
+		Assert.NotNull(GameObject.Find("Targets/Target1/Visual"));
+		Assert.True(Shows("ExplorationGUI", "HitTargets \"0\""));
+		Shoot(true);
+		Assert.True(UnityHost.RunUntil(() => GameObject.Find("EndGameExploration") != null, 1200));
+		Shoot(false);
+
+		Program.Deliver("EndGameExploration/NextGrpButtons/NextLevel OnClick");
+		Assert.True(UnityHost.RunUntil(() => Application.loadedLevelName == "Solo_Parcours", 600));
+		Assert.Equal(8, data.datas.player.AirActual);
+	}
+
+	[Fact]
+	public void AParcoursLevelIsLostWhenTheTimeRunsOutAndWonAtTheEndLine()
+	{
+		GameData data = SoloFloor("Pat", 1, 1, 2, 1, 2, 2);
+		Assert.IsType<Mode_Parcours>(Play(1, 3));
+		Assert.True(UnityHost.RunUntil(() => GameObject.Find("EndGameExploration") != null, 2400));
+		UnityHost.RunFrames(400);
+		Program.Deliver("EndGameExploration/ContinueGrpButton/Continue OnClick");
+		UnityHost.RunFrames(60);
+		Assert.Null(GameObject.Find("EndGameSoloReward/NextLevel"));
+		Assert.Equal(0, data.datas.GetSoloLandByID(1).GetLevelWithID(3).starsCollected);
+		Assert.True(data.datas.GetSoloLandByID(1).GetLevelWithID(3).alreadyPlayed);
+
+		Program.Deliver("EndGameSoloReward/Retry OnClick");
+		WaitFor<ObjectifsPopup>().SendMessage("Validate");
+		Shoot(true);
+		Input.SetAxis("Deplacement_Y", 1);
+		Assert.True(UnityHost.RunUntil(() => data.datas.GetSoloLandByID(1).GetLevelWithID(3).starsCollected == 3, 1800), "the targets add time, the end line ends it");
+	}
+
+	[Fact]
+	public void TheVIPEscortedToTheEndLineKeepsItsLivesWhenTheTargetsOnItsWayAreShot()
+	{
+		GameData data = SoloFloor("Vic", 1, 1, 2, 1, 2, 2);
+		Assert.IsType<Mode_Escorte>(Play(2, 1));
+		Shoot(true);
+		Assert.True(UnityHost.RunUntil(() => Shows("EscortGUI", "HitTargets \"3\""), 900));
+		Shoot(false);
+		Assert.True(UnityHost.RunUntil(() => data.datas.GetSoloLandByID(2).GetLevelWithID(1).alreadyPlayed, 1800));
+		Assert.Equal(0, Object.FindObjectOfType<VIP>().VipImpacts);
+		Assert.Equal(3, data.datas.GetSoloLandByID(2).GetLevelWithID(1).starsCollected);
+
+		Program.Deliver("EndGameExploration/NextGrpButtons/Retry OnClick");
+		WaitFor<ObjectifsPopup>().SendMessage("Validate");
+		Assert.True(UnityHost.RunUntil(() => Shows("EscortGUI", "LifesLost \"0\""), 1800), "each target left standing costs a life");
+	}
+
+	[Fact]
+	public void ALevelNeedsAirAndALockedLandHasNoLevelToPlay()
+	{
+		GameData data = SoloFloor("Al");
+		Assert.Null(GameObject.Find("2_LandTableElement/Unlocked"));
+		Assert.True(Shows("2_LandTableElement", "4 more stars"));
+		data.datas.player.AirActual = 0;
+		Program.Deliver("1_LandTableElement/Unlocked/Levels/1_Level/New/Play OnClick");
+		Assert.Equal(Localization.instance.Get("CantPlaySolo"), WaitFor<AirWarningPopup>().title.text);
+		Assert.Null(Find<YesNoPopup>());
+	}
+
+	Tuto1 StartTutorial()
+	{
+		Program.CreateMenuScene();
+		WaitFor<ChoicePopup>().SendMessage("Guest");
+		WaitForLoad(1);
+		Application.platform = RuntimePlatform.WindowsPlayer;
+		Program.Deliver("MainMenu PlayTutorial");
+		Assert.True(UnityHost.RunUntil(() => GameObject.Find("TutoGUI(Clone)/Content/Layer_Tuto_Welcome/Ok") != null, 600));
+		return Object.FindObjectOfType<Tuto1>();
+	}
+
+	[Fact]
+	public void TheTutorialGoesFromItsWelcomeToItsVictoryAndIsMarkedDone()
+	{
+		Tuto1 tuto = StartTutorial();
+		Program.Deliver("TutoGUI(Clone)/Content/Layer_Tuto_Welcome/Ok OnClick");
+		Shoot(true);
+		Assert.True(UnityHost.RunUntil(() => tuto.currentState == Tuto1.Tuto1States.MoveCheckpoint0, 600));
+		Shoot(false);
+		Input.SetAxis("Deplacement_Y", 1);
+		Assert.True(UnityHost.RunUntil(() => tuto.currentState == Tuto1.Tuto1States.Run, 600));
+		Input.SetButton("Run", true);
+		Assert.True(UnityHost.RunUntil(() => tuto.currentState == Tuto1.Tuto1States.MoveCrawl10, 600));
+		Input.SetButton("Run", false);
+		Assert.True(UnityHost.RunUntil(() => GameObject.Find("TutoGUI(Clone)/Content/Layer_Tuto_Victory/Ok") != null, 900));
+		Input.SetAxis("Deplacement_Y", 0);
+
+		Program.Deliver("TutoGUI(Clone)/Content/Layer_Tuto_Victory/Ok OnClick");
+		Assert.Equal(1, PlayerPrefs.GetInt("TutoDone"));
+		Assert.True(UnityHost.RunUntil(() => Application.loadedLevelName == "MainMenu", 600));
+	}
+
+	[Fact]
+	public void TheTutorialSkippedAfterItsQuestionGoesBackToTheMenu()
+	{
+		StartTutorial();
+		Program.Deliver("Tuto WantToSkip");
+		WaitFor<YesNoPopup>().SendMessage("Validate");
+		Assert.Equal(1, PlayerPrefs.GetInt("TutoDone"));
+		Assert.True(UnityHost.RunUntil(() => Application.loadedLevelName == "MainMenu", 600));
 	}
 }
