@@ -119,7 +119,7 @@ public class SoloTests : ServerTest
 	}
 
 	[Fact]
-	public void AnExplorationLevelEndsWithItsLastTargetRestartsAndGoesOnToTheNextLevel()
+	public void AnExplorationLevelEndsWithItsLastTargetOpensTheNextLandRestartsAndGoesOnToTheNextLevel()
 	{
 		GameData data = SoloFloor("Ida", 1, 1, 2);
 		Assert.IsType<Mode_Exploration>(Play(1, 2));
@@ -128,8 +128,11 @@ public class SoloTests : ServerTest
 		Shoot(false);
 		UnityHost.RunFrames(400);
 		Assert.True(Shows("EndGameExploration", "TargetsTotal \"4\""));
+		Program.Deliver("EndGameExploration/ContinueGrpButton/Continue OnClick");
+		Assert.Contains("Old Quarry", WaitFor<UnlockLandPopup>().message.text); // 5 stars: the second land opens
+		Find<UnlockLandPopup>().SendMessage("Validate");
 
-		Program.Deliver("EndGameExploration/NextGrpButtons/Retry OnClick");
+		Program.Deliver("EndGameSoloReward/Retry OnClick");
 		WaitFor<ObjectifsPopup>().SendMessage("Validate");
 		UnityHost.RunFrame();
 		Assert.NotNull(GameObject.Find("Targets/Target1/Visual"));
@@ -178,6 +181,22 @@ public class SoloTests : ServerTest
 		Program.Deliver("EndGameExploration/NextGrpButtons/Retry OnClick");
 		WaitFor<ObjectifsPopup>().SendMessage("Validate");
 		Assert.True(UnityHost.RunUntil(() => Shows("EscortGUI", "LifesLost \"0\""), 1800), "each target left standing costs a life");
+	}
+
+	[Fact]
+	public void ThePauseMenuRestartsTheLevelOrQuitsItWithoutSavingStars()
+	{
+		GameData data = SoloFloor("Pam");
+		Play(1, 1);
+		UnityHost.RunFrames(30);
+		Program.Deliver("BtnPause OnClick");
+		Program.Deliver("PauseMenuExploration/Restart OnClick");
+		WaitFor<ObjectifsPopup>().SendMessage("Validate");
+		Program.Deliver("BtnPause OnClick");
+		Program.Deliver("PauseMenuExploration/Quit OnClick");
+		Assert.True(UnityHost.RunUntil(() => Application.loadedLevelName == "MainMenu", 600));
+		UnityHost.RunFrames(60);
+		Assert.False(data.datas.GetSoloLandByID(1).GetLevelWithID(1).alreadyPlayed);
 	}
 
 	[Fact]
