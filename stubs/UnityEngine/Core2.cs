@@ -94,8 +94,8 @@ namespace UnityEngine
 				Time.s_deltaTime = Time.fixedDeltaTime;
 				s_fixedSteps++;
 				CallAll(all, "FixedUpdate");
+				Physics.Step();
 				if (s_afterFixedStep != null) s_afterFixedStep();
-				Physics.TriggerStep();
 				ResumeCoroutines(Phase.FixedUpdate);
 			}
 			Time.s_deltaTime = frameDelta;
