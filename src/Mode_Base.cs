@@ -126,6 +126,7 @@ public abstract class Mode_Base : MonoBehaviour
 		wonStars = GetStarsNumber();
 		DB_Debug.AddLog("Solo - " + currentLand.name + " level " + currentMap.id + " completed with " + wonStars + " stars");
 		GameData.GetInstance().SendSoloProgression(currentLand.id, currentMap.id, wonStars);
+		_guiManager.endGameExploration.nextBtn.SetActive(GetNextLevel() != null);
 	}
 
 	protected virtual void OnTargetGetHit()

@@ -153,6 +153,7 @@ public class SoloTests : ServerTest
 		Assert.IsType<Mode_Parcours>(Play(1, 3));
 		Assert.True(UnityHost.RunUntil(() => GameObject.Find("EndGameExploration") != null, 2400));
 		UnityHost.RunFrames(400);
+		Assert.Null(GameObject.Find("EndGameExploration/NextGrpButtons/NextLevel"));
 		Program.Deliver("EndGameExploration/ContinueGrpButton/Continue OnClick");
 		UnityHost.RunFrames(60);
 		Assert.Null(GameObject.Find("EndGameSoloReward/NextLevel"));
