@@ -201,6 +201,21 @@ public class SoloTests : ServerTest
 	}
 
 	[Fact]
+	public void TheShortcutsAndArrowsCentreTheLands()
+	{
+		SoloFloor("Lou");
+		UICenterOnChild centre = GameObject.Find("SoloMenu/Lands/Table").GetComponent<UICenterOnChild>();
+		Assert.True(UnityHost.RunUntil(() => centre.centeredObject != null && centre.centeredObject.name == "1_LandTableElement", 300));
+		UnityHost.RunFrames(60); // the floor's first spring
+		Program.Deliver("2_LandShortcutElement/Button OnClick");
+		Assert.True(UnityHost.RunUntil(() => centre.centeredObject.name == "2_LandTableElement", 600));
+		Program.Deliver("SoloMenu/Previous OnClick");
+		Assert.True(UnityHost.RunUntil(() => centre.centeredObject.name == "1_LandTableElement", 600));
+		Program.Deliver("SoloMenu/Next OnClick");
+		Assert.True(UnityHost.RunUntil(() => centre.centeredObject.name == "2_LandTableElement", 600));
+	}
+
+	[Fact]
 	public void ALevelNeedsAirAndALockedLandHasNoLevelToPlay()
 	{
 		GameData data = SoloFloor("Al");
