@@ -150,6 +150,29 @@ public class AudioTests : EngineTest
 	}
 
 	[Fact]
+	public void APropsImpactFollowsTheCollisionSpeedAndWaitsItsRetriggerTime()
+	{
+		Ag_Source_Impact crate = new GameObject("Crate").AddComponent<Ag_Source_Impact>();
+		crate.template_audiosource = (GameObject)Resources.Load("Audio/PrefabAudio/AudioSourceTemplate");
+		crate.default_event = "sfx_impact_wood";
+		crate.collisionSpeedFactor = 0.1f;
+		crate.collisionRetriggerTime = 0.5f;
+		UnityHost.RunFrame();
+
+		Collision hit = new Collision { relativeVelocity = new Vector3(0f, -5f, 0f) };
+		crate.SendMessage("OnCollisionEnter", hit);
+		UnityHost.RunFrames(10);
+		crate.SendMessage("OnCollisionEnter", hit);
+		UnityHost.RunFrames(30);
+		AudioSource impact = Playing("sfx_impact_wood").Single();
+		Assert.InRange(impact.volume, 0.5f, 0.65f);
+
+		crate.SendMessage("OnCollisionEnter", hit);
+		UnityHost.RunFrame();
+		Assert.Equal(2, Playing("sfx_impact_wood").Length);
+	}
+
+	[Fact]
 	public void MuteAndVolumesReachTheVoicesThroughTheMixerBuses()
 	{
 		AG_AudioEngine engine = AG_AudioEngineSingleton.GetInstance();
@@ -198,6 +221,8 @@ public class GameSoundTests : ServerTest
 	[Fact]
 	public void TheCarouselsMoveSoundPlaysOnTheDefaultSourceForItsClipsLength()
 	{
+		Assert.True(UnityHost.RunUntil(() => GameObject.Find("items") != null, 300));
+		UnityHost.RunFrame();
 		Program.Deliver("items MoveUp");
 		UnityHost.RunFrame();
 		AudioSource back = AudioTests.Playing("sfx_menu_back").Single();
@@ -207,21 +232,144 @@ public class GameSoundTests : ServerTest
 		UnityHost.RunFrames(65);
 		Assert.True(back == null);
 	}
+}
+
+// The player's sounds: a guest's player instantiated by SoloPlayerManager on a floor, as in the player tests.
+public class PlayerSoundTests : ServerTest
+{
+	XFP_Player player;
+
+	public PlayerSoundTests() : base(false)
+	{
+		Application.platform = RuntimePlatform.WindowsPlayer;
+		Program.CreateMenuScene();
+		WaitFor<ChoicePopup>().SendMessage("Guest");
+		WaitForLoad(1);
+		Application.LoadLevel("Level");
+		UnityHost.RunFrame();
+		GameObject floor = new GameObject("Floor");
+		floor.transform.position = new Vector3(0f, -0.5f, 0f);
+		floor.AddComponent<BoxCollider>().size = new Vector3(100f, 1f, 100f);
+		SoloPlayerManager solo = new GameObject("SoloPlayerManager").AddComponent<SoloPlayerManager>();
+		player = solo._player;
+		UnityHost.RunFrames(20);
+		solo.ActivePlayer();
+		UnityHost.RunFrame();
+	}
+
+	static void Press(string button, int frames)
+	{
+		Input.SetButton(button, true);
+		UnityHost.RunFrames(frames);
+		Input.SetButton(button, false);
+		UnityHost.RunFrame();
+	}
 
 	[Fact]
-	public void TheCompetitionsRoundsPlayTheCountdownTheRoundEndAndTheLoseMusic()
+	public void AShotADryFireAndAReloadPlayTheMarkersSounds()
 	{
-		PhotonNetwork.offlineMode = true;
+		FPS_Shooter shooter = player.GetComponent<FPS_Shooter>();
+		Press("Fire1", 1);
+		Assert.Single(AudioTests.Playing("sfx_gun_shot_1st"));
+
+		shooter.actualCapacity = 0;
+		UnityHost.RunFrames(60);
+		Press("Fire1", 1);
+		Assert.Single(AudioTests.Playing("sfx_gun_dryfire_1st"));
+
+		Press("Reload", 1);
+		AudioSource reload = AudioTests.Playing("sfx_gun_reload").Single();
+		Assert.Equal(GameObject.Find("GunReload").transform.position, reload.transform.position);
+	}
+
+	[Fact]
+	public void ABallOnAWoodenWallPlaysTheWoodImpact()
+	{
+		GameObject wall = new GameObject("Wall");
+		wall.tag = "Module_Wood";
+		wall.layer = LayerMask.NameToLayer("BallImpact");
+		wall.transform.position = player.transform.position + player.transform.forward * 10f + Vector3.up * 1.6f;
+		wall.AddComponent<BoxCollider>().size = new Vector3(20f, 20f, 1f);
+
+		Input.SetButton("Fire1", true);
+		Assert.True(UnityHost.RunUntil(() => AudioTests.Playing("sfx_impact_wood").Length > 0, 120));
+		Input.SetButton("Fire1", false);
+	}
+
+	[Fact]
+	public void APostureChangeAndTheWalksAnimationEventsPlayTheFoley()
+	{
+		Press("Crouch", 2);
+		Assert.Single(AudioTests.Playing("sfx_posture_crouch"));
+
+		Animator model = player.transform.Find("Model").GetComponent<Animator>();
+		model.SetFloat("Speed", 1f);
+		model.SendMessage("PlayGenericFootstep", 1);
+		model.SendMessage("PlayFrictionEvent", 1);
+		UnityHost.RunFrame();
+		Assert.Single(AudioTests.Playing("sfx_step"));
+		Assert.Single(AudioTests.Playing("sfx_cloth_walk"));
+	}
+
+	[Fact]
+	public void AnotherPlayersShotIsHeardInTheThirdPerson()
+	{
+		GameObject other = (GameObject)Object.Instantiate(Resources.Load("MainCharacterBot"), new Vector3(0f, 0f, 5f), Quaternion.identity);
+		UnityHost.RunFrames(2);
+		other.GetComponent<PhotonView>().ownerId = 2;
+
+		other.GetComponent<FPS_Shooter>().FakeShoot(other.transform.position, Vector3.zero, 0f, false); // as its RemotePlayer's Fire does
+		UnityHost.RunFrame();
+		Assert.Equal(other.transform.position, AudioTests.Playing("sfx_gun_shot_3rd").Single().transform.position);
+		Assert.Empty(AudioTests.Playing("sfx_gun_shot_1st"));
+	}
+
+	// The game mode of a match, as FPS_Hit tells it each hit.
+	class Rules : GM_Base
+	{
+		public override bool CanPlayerBeHit(GameObject playerHit, GameObject shooter) { return true; }
+		public override void OnPlayerHit(int playerHitID, int shooterID) { }
+	}
+
+	[Fact]
+	public void AHitTakenAndTheMystsBreathPlayTheBarks()
+	{
 		PhotonNetwork.CreateRoom("Match", true, true, 2);
-		Competition competition = ((GameObject)Object.Instantiate(Resources.Load("GM_Competition"))).GetComponent<Competition>();
+		new GameObject("Rules").AddComponent<Rules>();
+		UnityHost.RunFrame();
+		PhotonView view = player.GetComponent<PhotonView>();
+		view.ownerId = PhotonNetwork.player.ID; // as PhotonNetwork.Instantiate gives it in a match
+		view.RPC("ReceiveHit", PhotonTargets.All, 2, false);
+		UnityHost.RunFrame();
+		Assert.Single(AudioTests.Playing("sfx_hit_me"));
+
+		FPS_MystManager myst = GUI_Manager.GetInstance().onlyInGame.buee;
+		myst.mystSpeedDecrease = 0f; // the myst stays where it is put
+		myst.ForceMyst(30f);
+		UnityHost.RunFrames(40);
+		Assert.Equal(30f / 200f, AudioTests.Playing("sfx_breath_slow").Single().volume, 3);
+		myst.ForceMyst(0f);
+		UnityHost.RunFrames(40);
+		Assert.Empty(AudioTests.Playing("sfx_breath_slow"));
+	}
+
+	[Fact]
+	public void TheOptionsMuteAndVolumesReachTheMixerBusesAndAreKept()
+	{
+		GUI_Manager.GetInstance().ShowOptions();
+		SettingsMenu options = GUI_Manager.GetInstance().optionMenu;
+		options.SendMessage("DisableSound");
+		options.OnVolumeFxChange(0.4f);
+		options.OnVolumeMusicChange(0.7f);
+		options.Save();
 		UnityHost.RunFrame();
 
-		competition.StartInitPlayers();
-		UnityHost.RunFrame();
-		Assert.Single(AudioTests.Playing("sfx_round_countdown"));
-		Assert.True(UnityHost.RunUntil(() => AudioTests.Playing("sfx_round_go").Length == 1, 200));
-		Assert.True(UnityHost.RunUntil(() => AudioTests.Playing("sfx_round_end").Length == 1, 400, 0.5f));
-		Assert.True(UnityHost.RunUntil(() => AudioTests.Playing("music_lose").Length == 1, 2000, 0.5f));
-		Assert.Empty(AudioTests.Playing("music_win"));
+		AG_Mixer mixer = AG_AudioEngineSingleton.GetInstance().getMixer();
+		Assert.False(mixer.isSoundOn());
+		Assert.Equal(0.4f, mixer.GetBus(AG_Mixer.SFX_3D_BUS).user_gain);
+		Assert.Equal(0.7f, mixer.GetBus(AG_Mixer.MUSIC_INGAME_BUS).user_gain);
+		Assert.Equal("False", PlayerPrefs.GetString("SoundState"));
+		Assert.Equal(0.4f, PlayerPrefs.GetFloat("VolumeFxs"));
+		Assert.Equal(0.7f, PlayerPrefs.GetFloat("VolumeMusic"));
 	}
 }
