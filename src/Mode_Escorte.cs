@@ -81,7 +81,7 @@ public class Mode_Escorte : Mode_Base {
 	{
 		base.CompleteLevel();
 		
-		GA.API.Design.NewEvent("Solo:Mode:" + this.currentMode + "Map:" + Application.loadedLevelName + ":VIPLifes", this.vipLifesLost);
+		GA.API.Design.NewEvent("Solo:Mode:" + this.currentMode + ":Map:" + Application.loadedLevelName + ":VIPLifes", this.vipLifesLost);
 		
 		StartCoroutine(this.ShowEndGameUI());
 	}

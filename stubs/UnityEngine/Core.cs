@@ -723,7 +723,10 @@ namespace UnityEngine
 		{
 			if (m_destroyed) return;
 			foreach (Transform t in m_transform.m_children.ToArray()) t.m_gameObject.DestroyTree();
-			foreach (Component c in m_components.ToArray()) if (!(c is Transform)) c.DestroyComponent();
+			// as in Unity, each script hears OnDisable and OnDestroy while the object's other components are still there
+			Component[] own = m_components.ToArray();
+			foreach (Component c in own) if (c is MonoBehaviour) ((MonoBehaviour)c).Shutdown();
+			foreach (Component c in own) if (!(c is Transform)) c.m_destroyed = true;
 			if (m_transform.m_parent != null) m_transform.m_parent.m_children.Remove(m_transform);
 			m_transform.m_parent = null;
 			m_transform.m_destroyed = true;
