@@ -134,6 +134,9 @@ public class MenuTests : ServerTest
 		Assert.Null(GameObject.Find("MiniProfile/NewsLabel"));
 		Assert.Equal("The Ruins field is open for Deathmatch and King of the Hill.", Label("News/Table/0_actuElement/Message"));
 		Assert.Equal("Welcome[-]\n2014-05-01 10:00:00", Label("News/Table/1_actuElement/Title"));
+		Program.Deliver("News/Close ShowMenu");
+		Assert.Null(GameObject.Find("News"));
+		Assert.NotNull(GameObject.Find("Floor0"));
 
 		NextStart();
 		WaitForLoad(2);
