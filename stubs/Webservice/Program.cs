@@ -126,6 +126,7 @@ static class Program
 			{
 				ctx.Response.ContentType = answer.StartsWith("{") || answer.StartsWith("[") ? "application/json" : "text/plain";
 				ctx.Response.ContentLength64 = bytes.Length;
+				ctx.Response.KeepAlive = false; // a connection a request: none is left idle for the listener to drop under the game
 				ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
 				ctx.Response.Close();
 			}
