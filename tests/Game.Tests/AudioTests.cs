@@ -232,6 +232,17 @@ public class GameSoundTests : ServerTest
 		UnityHost.RunFrames(65);
 		Assert.True(back == null);
 	}
+
+	[Fact]
+	public void AShotInTheExplorationLevelPlaysItsBallsImpactOnTheWall()
+	{
+		Program.Deliver("LoadMap Solo_Exploration Menu 1");
+		Assert.True(UnityHost.RunUntil(() => GameObject.Find("ObjectifsSoloPopup(Clone)") != null, 1200));
+		Program.Deliver("ObjectifsSoloPopup(Clone) Validate");
+		UnityHost.RunFrame();
+		Program.Deliver("Touch 1 1000 360 1");
+		Assert.True(UnityHost.RunUntil(() => AudioTests.Playing("sfx_impact_dirt").Length > 0, 120));
+	}
 }
 
 // The player's sounds: a guest's player instantiated by SoloPlayerManager on a floor, as in the player tests.
