@@ -241,6 +241,8 @@ public class GameSoundTests : ServerTest
 		Program.Deliver("ObjectifsSoloPopup(Clone) Validate");
 		UnityHost.RunFrame();
 		Program.Deliver("Touch 1 1000 360 1");
+		Assert.True(UnityHost.RunUntil(() => AudioTests.Playing("sfx_gun_shot_1st").Length > 0, 60));
+		Program.Deliver("Touch 1 1000 360 0");
 		Assert.True(UnityHost.RunUntil(() => AudioTests.Playing("sfx_impact_dirt").Length > 0, 120));
 	}
 }
