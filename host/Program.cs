@@ -189,7 +189,7 @@ public static class Program
 	}
 
 	// The active objects under the named one (or all roots), each with its label's text and the clip its AudioSource
-	// plays, then the IMGUI buttons drawn in the last pass.
+	// plays at what volume, then the IMGUI buttons drawn in the last pass.
 	public static string Show(string name)
 	{
 		System.Text.StringBuilder text = new System.Text.StringBuilder();
@@ -218,7 +218,7 @@ public static class Program
 			text.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
 		AudioSource source = t.GetComponent<AudioSource>();
 		if (source != null && source.isPlaying && source.clip != null)
-			text.Append(" (playing ").Append(source.clip.name).Append(')');
+			text.Append(" (playing ").Append(source.clip.name).Append(", volume ").Append(source.volume.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture)).Append(')');
 		text.Append('\n');
 		foreach (Transform child in t)
 			if (child.gameObject.activeSelf)
