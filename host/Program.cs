@@ -112,6 +112,7 @@ public static class Program
 	// "?" or "? Name": what the screen shows. "GUI label" clicks an IMGUI button, "GUI = text" types in its text field.
 	// "Key KeyCode" presses a key for a frame; "Axis name value" and "Button name 1|0" hold what Input answers.
 	// "LoadMap scene [Menu|Competition|Deathmatch] [int] [string|-] [true|false]" loads a scene through the Loader.
+	// "Pause 1|0" sends the app to the background (OnApplicationPause) and back.
 	// Else "ObjectName Method [argument]" is sent to the active object of that name ("ObjectName#n": the n-th one).
 	public static void Deliver(string command)
 	{
@@ -149,6 +150,9 @@ public static class Program
 			case "Touch":
 				string[] touch = command.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 				EasyTouch.FeedTouch(int.Parse(touch[1]), new Vector2(float.Parse(touch[2]), float.Parse(touch[3])), touch[4] == "1");
+				return;
+			case "Pause":
+				UnityHost.SendApplicationPause(words[1] == "1");
 				return;
 			case "LoadMap":
 				string[] args = command.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
