@@ -113,6 +113,7 @@ public static class Program
 	// "Key KeyCode" presses a key for a frame; "Axis name value" and "Button name 1|0" hold what Input answers.
 	// "LoadMap scene [Menu|Competition|Deathmatch] [int] [string|-] [true|false]" loads a scene through the Loader.
 	// "Platform WindowsPlayer" makes the device a computer, whose player reads the keyboard (before a level loads).
+	// "Pause 1|0" sends the app to the background (OnApplicationPause) and back.
 	// Else "ObjectName Method [argument]" is sent to the active object of that name ("ObjectName#n": the n-th one).
 	public static void Deliver(string command)
 	{
@@ -154,6 +155,9 @@ public static class Program
 				string[] touch = command.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 				EasyTouch.FeedTouch(int.Parse(touch[1]), new Vector2(float.Parse(touch[2]), float.Parse(touch[3])), touch[4] == "1");
 				return;
+			case "Pause":
+				UnityHost.SendApplicationPause(words[1] == "1");
+				return;
 			case "LoadMap":
 				string[] args = command.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 				Loader.GetInstance().LoadMap(args[1], args[1], string.Empty,
@@ -193,7 +197,7 @@ public static class Program
 	}
 
 	// The active objects under the named one (or all roots), each with its label's text, its sprite and the clip its AudioSource
-	// plays, then the IMGUI buttons drawn in the last pass.
+	// plays at what volume, then the IMGUI buttons drawn in the last pass.
 	public static string Show(string name)
 	{
 		System.Text.StringBuilder text = new System.Text.StringBuilder();
@@ -226,7 +230,7 @@ public static class Program
 			text.Append(" [").Append(sprite.spriteName).Append(']');
 		AudioSource source = t.GetComponent<AudioSource>();
 		if (source != null && source.isPlaying && source.clip != null)
-			text.Append(" (playing ").Append(source.clip.name).Append(')');
+			text.Append(" (playing ").Append(source.clip.name).Append(", volume ").Append(source.volume.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture)).Append(')');
 		text.Append('\n');
 		foreach (Transform child in t)
 			if (child.gameObject.activeSelf)
