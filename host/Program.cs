@@ -112,6 +112,8 @@ public static class Program
 	// "?" or "? Name": what the screen shows. "GUI label" clicks an IMGUI button, "GUI = text" types in its text field.
 	// "Key KeyCode" presses a key for a frame; "Axis name value" and "Button name 1|0" hold what Input answers.
 	// "LoadMap scene [Menu|Competition|Deathmatch] [int] [string|-] [true|false]" loads a scene through the Loader.
+	// "Platform WindowsPlayer" makes the device a computer, whose player reads the keyboard (before a level loads).
+	// "Pause 1|0" sends the app to the background (OnApplicationPause) and back.
 	// Else "ObjectName Method [argument]" is sent to the active object of that name ("ObjectName#n": the n-th one).
 	public static void Deliver(string command)
 	{
@@ -146,9 +148,15 @@ public static class Program
 			case "Button":
 				Input.SetButton(words[1], words.Length > 2 && words[2].Trim() == "1");
 				return;
+			case "Platform":
+				Application.platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), words[1], true);
+				return;
 			case "Touch":
 				string[] touch = command.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 				EasyTouch.FeedTouch(int.Parse(touch[1]), new Vector2(float.Parse(touch[2]), float.Parse(touch[3])), touch[4] == "1");
+				return;
+			case "Pause":
+				UnityHost.SendApplicationPause(words[1] == "1");
 				return;
 			case "LoadMap":
 				string[] args = command.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -188,8 +196,8 @@ public static class Program
 		return text;
 	}
 
-	// The active objects under the named one (or all roots), each with its label's text and the clip its AudioSource
-	// plays, then the IMGUI buttons drawn in the last pass.
+	// The active objects under the named one (or all roots), each with its label's text, its sprite and the clip its AudioSource
+	// plays at what volume, then the IMGUI buttons drawn in the last pass.
 	public static string Show(string name)
 	{
 		System.Text.StringBuilder text = new System.Text.StringBuilder();
@@ -199,6 +207,7 @@ public static class Program
 			if (top == null)
 				return "No active object named " + name + "\n";
 			Describe(top.transform, 0, text);
+			text.Append("at " + top.transform.position + ", rotation " + top.transform.eulerAngles + "\n");
 		}
 		else
 			foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
@@ -216,9 +225,12 @@ public static class Program
 		UILabel label = t.GetComponent<UILabel>();
 		if (label != null && !string.IsNullOrEmpty(label.text))
 			text.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
+		UISprite sprite = t.GetComponent<UISprite>();
+		if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
+			text.Append(" [").Append(sprite.spriteName).Append(']');
 		AudioSource source = t.GetComponent<AudioSource>();
 		if (source != null && source.isPlaying && source.clip != null)
-			text.Append(" (playing ").Append(source.clip.name).Append(')');
+			text.Append(" (playing ").Append(source.clip.name).Append(", volume ").Append(source.volume.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture)).Append(')');
 		text.Append('\n');
 		foreach (Transform child in t)
 			if (child.gameObject.activeSelf)

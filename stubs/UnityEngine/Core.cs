@@ -723,9 +723,10 @@ namespace UnityEngine
 		{
 			if (m_destroyed) return;
 			foreach (Transform t in m_transform.m_children.ToArray()) t.m_gameObject.DestroyTree();
-			// Each behaviour's OnDestroy still finds the object's other components, as in Unity
-			foreach (Component c in m_components.ToArray()) if (c is MonoBehaviour && !c.m_destroyed) ((MonoBehaviour)c).Shutdown();
-			foreach (Component c in m_components.ToArray()) if (!(c is Transform)) { c.m_destroyed = true; UnityHost.s_dirty = true; }
+			// as in Unity, each script hears OnDisable and OnDestroy while the object's other components are still there
+			Component[] own = m_components.ToArray();
+			foreach (Component c in own) if (c is MonoBehaviour) ((MonoBehaviour)c).Shutdown();
+			foreach (Component c in own) if (!(c is Transform)) c.m_destroyed = true;
 			if (m_transform.m_parent != null) m_transform.m_parent.m_children.Remove(m_transform);
 			m_transform.m_parent = null;
 			m_transform.m_destroyed = true;
