@@ -203,6 +203,7 @@ public class MatchTests : ServerTest, System.IDisposable
 		// Time is up: the scores, then the rewards, sent to the server, with Ann's first level-up
 		Assert.True(UnityHost.RunUntil(() => Shown("InGameGUI/EndGameScoresDeathmatch"), 400, 1f), "the match never ended");
 		Assert.True(gm.winner);
+		UnityHost.RunFrame(); // the respawns' charge, sent as the scores show, answered before the player goes on
 		Program.Deliver("EndGameScoresDeathmatch OnNextButtonPressed");
 		Assert.Equal(2, GameData.GetInstance().datas.player.level);
 		GameObject.Find("InGameGUI/EndGameRewardsDeathmatch/UI Msgbox InGame Reward(Clone)").SendMessage("HidePanel");
