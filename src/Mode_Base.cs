@@ -168,6 +168,12 @@ public abstract class Mode_Base : MonoBehaviour
 		playing = false;
 		_guiManager.HideEndGameExplorationUI();
 		_guiManager.HideSoloRewardsUI();
+		StopAllCoroutines();	// the results still showing
+		foreach (ShowStars stars in _guiManager.endGameExploration.GetComponentsInChildren<ShowStars>(true))
+		{
+			stars.CancelInvoke();
+			stars.InitStars();
+		}
 
 		for (int i = 0; i < targetManagers.Length; i++)
 		{

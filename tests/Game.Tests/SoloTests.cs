@@ -182,6 +182,9 @@ public class SoloTests : ServerTest
 		Program.Deliver("EndGameExploration/NextGrpButtons/Retry OnClick");
 		WaitFor<ObjectifsPopup>().SendMessage("Validate");
 		Assert.True(UnityHost.RunUntil(() => Shows("EscortGUI", "LifesLost \"0\""), 1800), "each target left standing costs a life");
+		Assert.True(UnityHost.RunUntil(() => GameObject.Find("EndGameExploration") != null, 1800));
+		UnityHost.RunFrames(400);
+		Assert.DoesNotContain("Star1", Program.Show("EndGameExploration")); // the win's stars are not shown again
 	}
 
 	[Fact]
