@@ -204,6 +204,14 @@ public abstract class Mode_Base : MonoBehaviour
 			Quit();
 			return;
 		}
+		PlayerData player = GameData.GetInstance().datas.player;
+		if (player.AirActual <= 0 && !player.currentTank.unlimited)
+		{
+			// as the solo floor's Play: the time until the air comes back
+			float delay = GameData.GetInstance().datas.gameInfos.airUpdateDelayMin * 60 - (float)DateTime.Now.Subtract(player.lastPlayerAirUpdate).TotalSeconds;
+			PopupBuilder.GetInstance().CreateAirWarningPopup().Init(_Loc.Get("CantPlaySolo"), string.Format(_Loc.Get("NotEnoughAir"), (int)(delay / 60), (int)delay % 60));
+			return;
+		}
 
 		GameData.GetInstance().SendJoinGame();
 		Loader.GetInstance().LoadMap(next.sceneName, currentLand.name + " " + _Loc.Get("level") + " " + next.id, string.Empty, Loader.LoadingTypes.Menu, currentLand.id, string.Empty, false);

@@ -141,6 +141,11 @@ public class SoloTests : ServerTest
 		Assert.True(UnityHost.RunUntil(() => GameObject.Find("EndGameExploration") != null, 1200));
 		Shoot(false);
 
+		data.datas.player.AirActual = 0;
+		Program.Deliver("EndGameExploration/NextGrpButtons/NextLevel OnClick");
+		Assert.Equal(Localization.instance.Get("CantPlaySolo"), WaitFor<AirWarningPopup>().title.text);
+		Assert.Equal("Solo_Exploration", Application.loadedLevelName);
+		data.datas.player.AirActual = 9;
 		Program.Deliver("EndGameExploration/NextGrpButtons/NextLevel OnClick");
 		Assert.True(UnityHost.RunUntil(() => Application.loadedLevelName == "Solo_Parcours", 600));
 		Assert.Equal(8, data.datas.player.AirActual);
