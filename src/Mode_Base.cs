@@ -168,6 +168,12 @@ public abstract class Mode_Base : MonoBehaviour
 		playing = false;
 		_guiManager.HideEndGameExplorationUI();
 		_guiManager.HideSoloRewardsUI();
+		StopAllCoroutines();	// the results still showing
+		foreach (ShowStars stars in _guiManager.endGameExploration.GetComponentsInChildren<ShowStars>(true))
+		{
+			stars.CancelInvoke();
+			stars.InitStars();
+		}
 
 		for (int i = 0; i < targetManagers.Length; i++)
 		{
@@ -196,6 +202,14 @@ public abstract class Mode_Base : MonoBehaviour
 		if (next == null)
 		{
 			Quit();
+			return;
+		}
+		PlayerData player = GameData.GetInstance().datas.player;
+		if (player.AirActual <= 0 && !player.currentTank.unlimited)
+		{
+			// as the solo floor's Play: the time until the air comes back
+			float delay = GameData.GetInstance().datas.gameInfos.airUpdateDelayMin * 60 - (float)DateTime.Now.Subtract(player.lastPlayerAirUpdate).TotalSeconds;
+			PopupBuilder.GetInstance().CreateAirWarningPopup().Init(_Loc.Get("CantPlaySolo"), string.Format(_Loc.Get("NotEnoughAir"), (int)(delay / 60), (int)delay % 60));
 			return;
 		}
 
