@@ -79,8 +79,8 @@ public class BallsManager : MonoBehaviour
 			OnStartReload();
 	}
 
-	// Fills the marker at once, and the pods first when asked.
-	public void InstantReload(bool _fillPods = false)
+	// Fills the marker at once, and the pods first unless asked not to: a match's revive (XFP_Player.ReinitPlayer) starts each life with full pods.
+	public void InstantReload(bool _fillPods = true)
 	{
 		if (_fillPods)
 			InitTotalUsableBalls();

@@ -673,13 +673,18 @@ namespace UnityEngine
 		}
 
 		// Awake for every behaviour live in this tree at first, as Unity's load queue of a copy: an earlier Awake that hides
-		// an object doesn't keep that object's behaviours asleep
+		// an object doesn't keep that object's behaviours asleep; one that an earlier Awake destroys doesn't wake
 		internal void AwakeTree()
 		{
 			List<MonoBehaviour> live = new List<MonoBehaviour>();
 			CollectLive(live);
 			foreach (MonoBehaviour mb in live)
-				if (!mb.m_awoken && !mb.m_destroyed) { mb.m_awoken = true; Callbacks.Call(mb, "Awake"); }
+				if (!mb.m_awoken && !mb.m_destroyed && !Doomed(mb)) { mb.m_awoken = true; Callbacks.Call(mb, "Awake"); }
+		}
+
+		static bool Doomed(MonoBehaviour mb)
+		{
+			return !mb.m_awoken && UnityHost.s_pendingDestroys.Exists(p => p.Key == mb && p.Value <= Time.time);
 		}
 
 		void CollectLive(List<MonoBehaviour> live)
@@ -698,7 +703,7 @@ namespace UnityEngine
 			foreach (Component c in m_components.ToArray())
 			{
 				MonoBehaviour mb = c as MonoBehaviour;
-				if (mb == null || mb.m_destroyed || !IsLive) continue;
+				if (mb == null || mb.m_destroyed || !IsLive || Doomed(mb)) continue;
 				if (!mb.m_awoken) { mb.m_awoken = true; Callbacks.Call(mb, "Awake"); }
 				mb.RefreshEnabledState();
 			}

@@ -164,12 +164,25 @@ public class MatchTests : ServerTest, System.IDisposable
 	[Fact]
 	public void ADeathmatchCountsHitsLivesAndOutsOnBothSidesThenEndsOnTimeWithScoresRewardsAndALevelUp()
 	{
+		Application.platform = RuntimePlatform.WindowsPlayer;
 		LoadField(2, Loader.LoadingTypes.Deathmatch);
 		GM_Deathmatch gm = (GM_Deathmatch)GM_Base.Instance;
 		GameObject bobCharacter = BobJoinsTheDeathmatch(gm);
 		GameObject ann = gm.GetPlayersCharacter(PhotonNetwork.player);
 		Assert.Contains(ann.transform.position, GameObject.Find("SpawnPoints").GetComponentsInChildren<Transform>().Skip(1).Select(t => t.position));
 		Assert.Equal("Bob", Text("InGameGUI/InGameAndOut/LabelsParent/PlayerLabel(Clone)/Pseudo"));
+
+		// Bob ten metres to Ann's right: she turns to him and shoots, and a ball of her marker hits him (her revive loaded the
+		// marker, and his character's arrival left her input free)
+		BobRpc(2001, "SetPosition", "All", ann.transform.position + ann.transform.right * 10);
+		FPS_View view = ann.GetComponent<FPS_View>();
+		float aim = view.rotation.x + 90;
+		Input.SetAxis("Rotation_X", 0.3f);
+		Assert.True(UnityHost.RunUntil(() => view.rotation.x >= aim, 900), "Ann never turned");
+		Input.SetAxis("Rotation_X", 0);
+		Input.SetButton("Fire1", true);
+		Assert.Equal(PhotonNetwork.player.ID, ExpectRpc("ReceiveHit")[0]);
+		Input.SetButton("Fire1", false);
 
 		// Ann puts Bob out twice: her kills count, his label shows "OUT" on the way
 		AnnPutsBobOut(bobCharacter, 1);
@@ -181,7 +194,10 @@ public class MatchTests : ServerTest, System.IDisposable
 		// Bob hits Ann three times: a life each, then she is out and watches the others until she pays to come back
 		for (int hit = 1; hit <= 3; hit++)
 		{
-			BobRpc(ann.GetComponent<PhotonView>().viewID, "ReceiveHit", "All", bobID, false);
+			if (hit == 1) // a ball of Bob's marker, as his client shoots it, meets Ann's body
+				BobRpc(2001, "Fire", "All", bobCharacter.transform.position + Vector3.up * 1.4f, ann.transform.position + Vector3.up);
+			else
+				BobRpc(ann.GetComponent<PhotonView>().viewID, "ReceiveHit", "All", bobID, false);
 			Assert.True(UnityHost.RunUntil(() => PhotonPropertiesManager.GetPlayerProperty<int>("lives", PhotonNetwork.player) == 3 - hit, 600));
 			ExpectRpc("OnPlayerTouched");
 		}
