@@ -196,8 +196,8 @@ public static class Program
 		return text;
 	}
 
-	// The active objects under the named one (or all roots), each with its label's text, its sprite and the clip its AudioSource
-	// plays at what volume, then the IMGUI buttons drawn in the last pass.
+	// The active objects under the named one (or all roots), each with its label's text, its sprite (and how full a gauge is) and
+	// the clip its AudioSource plays at what volume, then the IMGUI buttons drawn in the last pass.
 	public static string Show(string name)
 	{
 		System.Text.StringBuilder text = new System.Text.StringBuilder();
@@ -228,6 +228,8 @@ public static class Program
 		UISprite sprite = t.GetComponent<UISprite>();
 		if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
 			text.Append(" [").Append(sprite.spriteName).Append(']');
+		if (sprite != null && sprite.fillAmount < 1)
+			text.Append(" (filled ").Append(sprite.fillAmount.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)).Append(')');
 		AudioSource source = t.GetComponent<AudioSource>();
 		if (source != null && source.isPlaying && source.clip != null)
 			text.Append(" (playing ").Append(source.clip.name).Append(", volume ").Append(source.volume.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture)).Append(')');

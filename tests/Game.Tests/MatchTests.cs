@@ -222,7 +222,7 @@ public class MatchTests : ServerTest, System.IDisposable
 		UnityHost.RunFrame(); // the respawns' charge, sent as the scores show, answered before the player goes on
 		Program.Deliver("EndGameScoresDeathmatch OnNextButtonPressed");
 		Assert.Equal(2, GameData.GetInstance().datas.player.level);
-		GameObject.Find("InGameGUI/EndGameRewardsDeathmatch/UI Msgbox InGame Reward(Clone)").SendMessage("HidePanel");
+		Program.Deliver("Ok OnClick"); // the level-up panel closed by its button
 		UnityHost.RunFrame();
 		Assert.Contains("Congratulations", Text("InGameGUI/EndGameRewardsDeathmatch/Title"));
 		Assert.True(UnityHost.RunUntil(() => GameData.GetInstance().datas.player.XFPD == 495 + 10 + 2 * 3 + 20, 600), "the rewards never reached the server");
