@@ -120,13 +120,14 @@ public class MatchTests : ServerTest, System.IDisposable
 	GameObject BobJoinsTheDeathmatch(GM_Deathmatch gm)
 	{
 		Assert.True(UnityHost.RunUntil(() => gm.GetPlayersCharacter(PhotonNetwork.player) != null, 1200), "Ann's character never came");
-		ExpectRpc("InstantiateProxyCharacter");
+		Vector3 announced = (Vector3)ExpectRpc("InstantiateProxyCharacter")[1];
 		BobProps(new Hashtable { { "killcount", 0 }, { "deathcount", 0 }, { "level", 1 }, { "lives", 3 } });
 		BobRpc(990, "InstantiateProxyCharacter", "OthersBuffered", 2001, new Vector3(30f, 0f, 30f));
 		BobRpc(2001, "InitWeapon", "OthersBuffered", 1, new int[0], 1);
 		BobProps(new Hashtable { { "dead", 0 } });
 		PhotonPlayer bobPlayer = PhotonPlayer.Find(bobID);
 		Assert.True(UnityHost.RunUntil(() => gm.GetPlayersCharacter(bobPlayer) != null && PhotonPropertiesManager.GetPlayerProperty<int>("lives", bobPlayer) == 3, 600));
+		Assert.Equal(announced, gm.GetPlayersCharacter(PhotonNetwork.player).transform.position); // her revive kept the spawn point Bob's client placed her at
 		return gm.GetPlayersCharacter(bobPlayer);
 	}
 
