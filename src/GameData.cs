@@ -520,6 +520,7 @@ public class GameData : MonoBehaviour
 		}
 
 		DB_Debug.AddLog("GameData - end of loading: " + datas.player.pseudo + (isGuest ? " (guest)" : string.Empty));
+		InAppFunctions.GetInstance().RequestProductData();
 		if (OnEndLoadDatas != null)
 			OnEndLoadDatas();
 	}

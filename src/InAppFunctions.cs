@@ -1,11 +1,13 @@
 /*
  * Store purchases in real money, through the Prime31 store plug-in. One persistent instance, found
  * or created like the other managers. purchaseAProduct buys a product by its store id and tells
- * the web service how the purchase ended (UpdateAchatState). productList holds the price text of
- * each product the store listed, by product id.
+ * the web service how the purchase ended (UpdateAchatState). RequestProductData asks the store for
+ * the promotions' products once the data are loaded: productList holds the price text of each product
+ * the store listed, by product id, and each promotion gets its product.
  */
 using UnityEngine;
 using System.Collections.Generic;
+using System.Linq;
 using Prime31;
 
 public class InAppFunctions : MonoBehaviour
@@ -44,6 +46,22 @@ public class InAppFunctions : MonoBehaviour
 	void Awake()
 	{
 		DontDestroyOnLoad(gameObject);
+	}
+
+	public void RequestProductData()
+	{
+		SaveDataContainer _datas = GameData.GetInstance().datas;
+		string[] _skus = _datas.listPromos.Select(p => p.sku).ToArray();
+		IAP.requestProductData(_skus, _skus, delegate(List<IAPProduct> _products)
+		{
+			foreach (IAPProduct _product in _products)
+			{
+				productList[_product.productId] = _product.price;
+				PromoData _promo = _datas.GetPromoBySku(_product.productId);
+				if (_promo != null)
+					_promo.SetStoreProduct(_product);
+			}
+		});
 	}
 
 	public void purchaseAProduct(string _sku, string _payload)

@@ -4,8 +4,8 @@
  * FacebookManager, Prime31.Facebook) and the store (IAP, IAPProduct). No device service is
  * rebuilt: push registration fails as on a device without the service, the Facebook session is
  * never open (every login, request or post answers cancelled / not logged in), and the store lists
- * no product and answers every purchase as failed, unpaid. Answers come on a later frame, as the native plug-ins send them. Own code, written from
- * the callers in src/.
+ * each product asked for, unpriced ("n/a"), and answers every purchase as failed, unpaid. Answers
+ * come on a later frame, as the native plug-ins send them. Own code, written from the callers in src/.
  */
 using System;
 using System.Collections;
@@ -131,7 +131,7 @@ namespace Prime31
 		}
 	}
 
-	/// <summary>The store: it lists no product, restores nothing and every purchase fails, unpaid.</summary>
+	/// <summary>The store: it lists each product asked for, with no price, restores nothing and every purchase fails, unpaid.</summary>
 	public static class IAP
 	{
 		public static void init(string androidPublicKey)
@@ -141,7 +141,12 @@ namespace Prime31
 		public static void requestProductData(string[] iosProductIdentifiers, string[] androidSkus, Action<List<IAPProduct>> completionHandler)
 		{
 			if (completionHandler != null)
-				PluginAnswers.Later(delegate { completionHandler(new List<IAPProduct>()); });
+			{
+				List<IAPProduct> products = new List<IAPProduct>();
+				foreach (string id in androidSkus)
+					products.Add(new IAPProduct { productId = id, title = id, price = "n/a", description = string.Empty, currencyCode = string.Empty });
+				PluginAnswers.Later(delegate { completionHandler(products); });
+			}
 		}
 
 		public static void purchaseConsumableProduct(string productId, Action<bool, string> completionHandler)
@@ -280,7 +285,7 @@ public static class FacebookManager
 	}
 }
 
-/// <summary>A store product (the store stand-in lists none).</summary>
+/// <summary>A store product, as the store stand-in lists it.</summary>
 public class IAPProduct
 {
 	public string productId;

@@ -287,7 +287,7 @@ public class MatchTests : ServerTest, System.IDisposable
 	}
 
 	[Fact]
-	public void APromotionOfferedAfterAMatchIsTriedInTheNextOneThroughPlayAgain()
+	public void APromotionOfferedAfterAMatchIsTriedInTheNextOneThenRefused()
 	{
 		LoadField(2, Loader.LoadingTypes.Deathmatch);
 		GM_Deathmatch first = PlayDeathmatchToItsRewards();
@@ -299,5 +299,15 @@ public class MatchTests : ServerTest, System.IDisposable
 		GM_Deathmatch second = (GM_Deathmatch)GM_Base.Instance;
 		Assert.True(UnityHost.RunUntil(() => second.GetPlayersCharacter(PhotonNetwork.player) != null && second.GetPlayersCharacter(PhotonNetwork.player).GetComponent<EquipmentBuilder>().equipedWeapon != null, 1200));
 		Assert.Equal("Volt Two", second.GetPlayersCharacter(PhotonNetwork.player).GetComponent<EquipmentBuilder>().equipedWeapon.name);
+
+		// After it, the own marker back and the offer to buy at the store's price, refused
+		PlayDeathmatchToItsRewards();
+		BuyPromoPopup offer = WaitFor<BuyPromoPopup>();
+		Assert.Contains(offer.GetComponentsInChildren<UILabel>(), l => l.text == "Buy it! (n/a)");
+		Assert.False(GameData.GetInstance().datas.GetEquipmentById(2).equiped);
+		offer.Cancel();
+		UnityHost.RunFrames(30);
+		Assert.Null(Object.FindObjectOfType<BuyPromoPopup>());
+		Assert.Null(Object.FindObjectOfType<TryPromoPopup>());
 	}
 }
