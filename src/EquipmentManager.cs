@@ -65,7 +65,8 @@ public class EquipmentManager : MonoBehaviour
 
 	public List<int> GetEquipedItemsColorID()
 	{
-		return GameData.GetInstance().datas.GetEquipedItems().ConvertAll((e) => e.GetCurrentColor().id);
+		// A promotion's marker on trial is worn unowned, in its default colour
+		return GameData.GetInstance().datas.GetEquipedItems().ConvertAll((e) => e.GetActualCurrentColor() != null ? e.GetCurrentColor().id : e.GetDefaultColor().id);
 	}
 
 	// Sums the equipped items' characteristics and the balls' bonuses, then tells the player.

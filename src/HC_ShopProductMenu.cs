@@ -1535,6 +1535,8 @@ public class HC_ShopProductMenu : MonoBehaviour {
 	void SelectBallsQuantity(int _quantity, GameObject _button)
     {
         currentBallsQuantity = _quantity;
+        if (selectedBall == null)
+            return; // balls bought outside the balls tab (the menu's upgrade): no ball shown here
         BallData currentBall = _Data.datas.player.CurrentBall;
         bool equipped = selectedBall.id == currentBall.id;
         bool lower = !equipped && selectedBall.level < currentBall.level;

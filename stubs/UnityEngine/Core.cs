@@ -478,7 +478,7 @@ namespace UnityEngine
 				if (MonoBehaviour.IsNull(m_owner)) { Finish(); return; }
 				bool more;
 				try { more = m_routine.MoveNext(); }
-				catch (Exception e) { Debug.LogException(Callbacks.Unwrap(e)); more = false; }
+				catch (Exception e) { if (UnityHost.rethrowExceptions) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(Callbacks.Unwrap(e)).Throw(); Debug.LogException(Callbacks.Unwrap(e)); more = false; }
 				if (m_done) return;	// stopped from inside
 				if (!more) { Finish(); return; }
 				object y = m_routine.Current;
