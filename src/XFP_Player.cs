@@ -119,7 +119,8 @@ public class XFP_Player : MonoBehaviour
         _paramsPlayer = GetComponent<PlayerParams>();
         _BallsManager = GetComponent<BallsManager>();
 
-        DesactivatePlayer();
+        if (m_localPlayer != null) // another player's copy (PlayerBase) leaves the shared input and its own body alone
+            DesactivatePlayer();
 
     }
 
