@@ -228,6 +228,8 @@ public static class Program
 		UISprite sprite = t.GetComponent<UISprite>();
 		if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
 			text.Append(" [").Append(sprite.spriteName).Append(']');
+		if (sprite != null && sprite.fillAmount < 1) // a gauge: the life left over a player, a score's share of the goal
+			text.Append(" (filled ").Append(sprite.fillAmount.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)).Append(')');
 		AudioSource source = t.GetComponent<AudioSource>();
 		if (source != null && source.isPlaying && source.clip != null)
 			text.Append(" (playing ").Append(source.clip.name).Append(", volume ").Append(source.volume.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture)).Append(')');
