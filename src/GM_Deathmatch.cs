@@ -426,6 +426,7 @@ public class GM_Deathmatch : GM_Base
 		
 		totalGameTime = (float)elapsedTime;
 		DetermineIfWinner();
+		gameData.SendUsedInstantRespawn(instantRespawnUsed * instantRespawnXFPDCost); // here for every mode: Team Deathmatch and King of the Hill have their own End
 		
 		Invoke("End", 4);
 	}
@@ -434,8 +435,6 @@ public class GM_Deathmatch : GM_Base
 	{
 		guiManager.HideAll();
 		guiManager.ShowEndGameScoresDeathmatchUI();
-		
-		gameData.SendUsedInstantRespawn(instantRespawnUsed * instantRespawnXFPDCost);
 	}
 	#endregion
 

@@ -258,11 +258,13 @@ public class MatchTests : ServerTest, System.IDisposable
 		Assert.Equal("Ann", Text("InGameGUI/PauseMenuTeamDeathmatch/LocalPlayerTeamGrid/01/PlayerName"));
 		Assert.Equal("Bob", Text("InGameGUI/PauseMenuTeamDeathmatch/EnemyTeamGrid/02/PlayerName"));
 		Program.Deliver("PauseMenuTeamDeathmatch Resume");
+		gm.BuyInstantRespawn();
 
 		Assert.True(UnityHost.RunUntil(() => Shown("InGameGUI/EndGameScoresTeamDeathmatch"), 400, 1f), "the match never ended");
 		Assert.True(gm.winner);
 		Program.Deliver("EndGameScoresTeamDeathmatch OnNextButtonPressed");
 		Assert.Contains("Congratulations", Text("InGameGUI/EndGameRewardsTeamDeathmatch/Title"));
+		Assert.True(UnityHost.RunUntil(() => GameData.GetInstance().datas.player.XFPD == 500 - 5 + 10 + 25 + 2 * 3, 600), "the respawn's charge or the rewards never reached the server");
 	}
 
 	[Fact]
