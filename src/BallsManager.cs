@@ -42,11 +42,11 @@ public class BallsManager : MonoBehaviour
 			_Shooter.OnLocalShoot += UpdateLabels;
 	}
 
-	// Takes the stock's size from the equipment, the pods full: a match's player (XFP_Player.InitEquipment) starts with them.
+	// Takes the stock's size from the equipment.
 	public void Init()
 	{
 		maxUsableBalls = (int)_Equipment.totalCapacity;
-		totalUsableBalls = maxUsableBalls;
+		totalUsableBalls = Mathf.Min(totalUsableBalls, maxUsableBalls);
 		GUI_Manager.GetInstance().onlyInGame.SetNbrBillesPodsMax(maxUsableBalls);
 		GUI_Manager.GetInstance().onlyInGame.SetNbrBillesChargeurMax(_Shooter.maxCapacity);
 		UpdateLabels();

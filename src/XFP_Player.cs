@@ -119,8 +119,7 @@ public class XFP_Player : MonoBehaviour
         _paramsPlayer = GetComponent<PlayerParams>();
         _BallsManager = GetComponent<BallsManager>();
 
-        if (m_localPlayer != null) // another player's copy (PlayerBase) leaves the shared input and its own body alone
-            DesactivatePlayer();
+        DesactivatePlayer();
 
     }
 

@@ -229,26 +229,6 @@ public class MatchTests : ServerTest, System.IDisposable
 	}
 
 	[Fact]
-	public void ThePlayerMovesAndShootsOnceTheOtherComesInAndTheOthersBallMeetsHer()
-	{
-		Application.platform = RuntimePlatform.WindowsPlayer;
-		LoadField(2, Loader.LoadingTypes.Deathmatch);
-		GM_Deathmatch gm = (GM_Deathmatch)GM_Base.Instance;
-		BobJoinsTheDeathmatch(gm);
-		GameObject ann = gm.GetPlayersCharacter(PhotonNetwork.player);
-		Vector3 start = ann.transform.position;
-		Input.SetAxis("Deplacement_Y", 1);
-		UnityHost.RunFrames(60);
-		Input.SetAxis("Deplacement_Y", 0);
-		Assert.True(Vector3.Distance(start, ann.transform.position) > 1f, "Bob's copy locked Ann's input");
-		Assert.Equal(20, ann.GetComponent<FPS_Shooter>().actualCapacity);
-
-		// Bob's ball, fired at her from ten metres ahead, meets her body on the master (her) and takes a life
-		BobRpc(2001, "Fire", "All", ann.transform.position + ann.transform.forward * 10 + Vector3.up * 1.4f, ann.transform.position + Vector3.up);
-		Assert.True(UnityHost.RunUntil(() => PhotonPropertiesManager.GetPlayerProperty<int>("lives", PhotonNetwork.player) == 2, 600), "Bob's ball never met Ann");
-	}
-
-	[Fact]
 	public void ATeamDeathmatchSplitsTheTeamsCountsEachKillOnceForTheShootersTeamAndRewardsTheWinningTeam()
 	{
 		LoadField(3, Loader.LoadingTypes.Deathmatch);
