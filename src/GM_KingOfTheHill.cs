@@ -116,7 +116,7 @@ public class GM_KingOfTheHill : GM_Deathmatch
         int killScore = GetKillOfPlayer(player);
         int deathScore = GetDeathOfPlayer(player);
 
-        return Mathf.FloorToInt((((captureScore * 2) + ((killScore - deathScore) / 4)) * 100));
+        return Mathf.FloorToInt((((captureScore * 2) + ((killScore - deathScore) / 4f)) * 100));
 	}
 
     public int GetCaptureScoreOfPlayer(PhotonPlayer player)

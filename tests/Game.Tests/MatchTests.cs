@@ -274,10 +274,11 @@ public class MatchTests : ServerTest, System.IDisposable
 		ExpectRpc("ChangeHill");
 		Transform hills = GameObject.Find("Hills").transform;
 
-		// Bob holds a hill: his score shows in the red gauge
-		BobProps(new Hashtable { { "cs", 1 } });
+		// Bob holds a hill: his score shows in the red gauge; with an out of Ann's, a quarter of a capture more in his performance
+		BobProps(new Hashtable { { "cs", 1 }, { "killcount", 1 } });
 		Assert.True(UnityHost.RunUntil(() => Text("InGameGUI/InGameAndOut/PbdGUI/RedGaugeValue") == "1", 600));
 		ExpectRpc("ChangeHill");
+		Assert.Equal(225, gm.GetScoreOfPlayer(PhotonPlayer.Find(bobID)));
 
 		// Ann away from the hill scores nothing; on it for its capture time, she takes it, and another hill comes
 		UnityHost.RunFrames(600);
