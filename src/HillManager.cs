@@ -3,7 +3,8 @@ using UnityEngine;
 // The hills of King of the Hill: the children of this object, one shown at a time. The master client draws the
 // next hill (ActivateRandomHill) and GM_KingOfTheHill hands it to the others (OnHillChanged, then ChangeHill and
 // ActivateHillByID). A local player who stays alive within radius of the hill for captureTime seconds takes it,
-// and scores (GM_KingOfTheHill.IncreasePlayerScore); leaving the hill or going out starts the count again.
+// and scores (GM_KingOfTheHill.IncreasePlayerScore); leaving the hill or going out starts the count again. Once the match
+// is over (its manager disabled) no one scores.
 public class HillManager : MonoBehaviour
 {
 	public static HillManager instance;
@@ -47,7 +48,7 @@ public class HillManager : MonoBehaviour
 	private void Update()
 	{
 		GM_KingOfTheHill gm = GM_Base.Instance as GM_KingOfTheHill;
-		if (gm == null || currentHill < 0)
+		if (gm == null || !gm.enabled || currentHill < 0)
 			return;
 		GameObject character = gm.GetPlayersCharacter(PhotonNetwork.player);
 		if (character == null || !character.activeInHierarchy || PhotonPropertiesManager.GetPlayerProperty<int>("lives", PhotonNetwork.player) <= 0

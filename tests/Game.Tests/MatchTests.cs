@@ -293,6 +293,10 @@ public class MatchTests : ServerTest, System.IDisposable
 		}
 		Assert.True(UnityHost.RunUntil(() => Shown("InGameGUI/EndGameScoresKingOfTheHill"), 600, 0.1f), "the match never ended");
 		Assert.True(gm.winner);
+		// Over: the hill shown scores no more (each capture ended the match again, its scores listed once more)
+		ann.transform.position = hills.Cast<Transform>().Single(h => h.gameObject.activeSelf).position;
+		UnityHost.RunFrames(400);
+		Assert.Equal(3, gm.GetCaptureScoreOfPlayer(PhotonNetwork.player));
 	}
 
 	// Ann alone in the Deathmatch until its time is up, then on its rewards
