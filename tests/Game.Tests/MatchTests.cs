@@ -120,13 +120,14 @@ public class MatchTests : ServerTest, System.IDisposable
 	GameObject BobJoinsTheDeathmatch(GM_Deathmatch gm)
 	{
 		Assert.True(UnityHost.RunUntil(() => gm.GetPlayersCharacter(PhotonNetwork.player) != null, 1200), "Ann's character never came");
-		ExpectRpc("InstantiateProxyCharacter");
+		Vector3 announced = (Vector3)ExpectRpc("InstantiateProxyCharacter")[1];
 		BobProps(new Hashtable { { "killcount", 0 }, { "deathcount", 0 }, { "level", 1 }, { "lives", 3 } });
 		BobRpc(990, "InstantiateProxyCharacter", "OthersBuffered", 2001, new Vector3(30f, 0f, 30f));
 		BobRpc(2001, "InitWeapon", "OthersBuffered", 1, new int[0], 1);
 		BobProps(new Hashtable { { "dead", 0 } });
 		PhotonPlayer bobPlayer = PhotonPlayer.Find(bobID);
 		Assert.True(UnityHost.RunUntil(() => gm.GetPlayersCharacter(bobPlayer) != null && PhotonPropertiesManager.GetPlayerProperty<int>("lives", bobPlayer) == 3, 600));
+		Assert.Equal(announced, gm.GetPlayersCharacter(PhotonNetwork.player).transform.position); // her revive kept the spawn point Bob's client placed her at
 		return gm.GetPlayersCharacter(bobPlayer);
 	}
 
@@ -219,10 +220,10 @@ public class MatchTests : ServerTest, System.IDisposable
 		// Time is up: the scores, then the rewards, sent to the server, with Ann's first level-up
 		Assert.True(UnityHost.RunUntil(() => Shown("InGameGUI/EndGameScoresDeathmatch"), 400, 1f), "the match never ended");
 		Assert.True(gm.winner);
-		UnityHost.RunFrame(); // the respawns' charge, sent as the scores show, answered before the player goes on
+		UnityHost.RunFrame(); // the respawns' charge, sent as the match ended, answered before the player goes on
 		Program.Deliver("EndGameScoresDeathmatch OnNextButtonPressed");
 		Assert.Equal(2, GameData.GetInstance().datas.player.level);
-		GameObject.Find("InGameGUI/EndGameRewardsDeathmatch/UI Msgbox InGame Reward(Clone)").SendMessage("HidePanel");
+		Program.Deliver("Ok OnClick"); // the level-up panel closed by its button
 		UnityHost.RunFrame();
 		Assert.Contains("Congratulations", Text("InGameGUI/EndGameRewardsDeathmatch/Title"));
 		Assert.True(UnityHost.RunUntil(() => GameData.GetInstance().datas.player.XFPD == 495 + 10 + 2 * 3 + 20, 600), "the rewards never reached the server");
