@@ -220,7 +220,7 @@ public class MatchTests : ServerTest, System.IDisposable
 		// Time is up: the scores, then the rewards, sent to the server, with Ann's first level-up
 		Assert.True(UnityHost.RunUntil(() => Shown("InGameGUI/EndGameScoresDeathmatch"), 400, 1f), "the match never ended");
 		Assert.True(gm.winner);
-		UnityHost.RunFrame(); // the respawns' charge, sent as the scores show, answered before the player goes on
+		UnityHost.RunFrame(); // the respawns' charge, sent as the match ended, answered before the player goes on
 		Program.Deliver("EndGameScoresDeathmatch OnNextButtonPressed");
 		Assert.Equal(2, GameData.GetInstance().datas.player.level);
 		Program.Deliver("Ok OnClick"); // the level-up panel closed by its button
@@ -255,11 +255,13 @@ public class MatchTests : ServerTest, System.IDisposable
 		Assert.Equal("Ann", Text("InGameGUI/PauseMenuTeamDeathmatch/LocalPlayerTeamGrid/01/PlayerName"));
 		Assert.Equal("Bob", Text("InGameGUI/PauseMenuTeamDeathmatch/EnemyTeamGrid/02/PlayerName"));
 		Program.Deliver("PauseMenuTeamDeathmatch Resume");
+		gm.BuyInstantRespawn();
 
 		Assert.True(UnityHost.RunUntil(() => Shown("InGameGUI/EndGameScoresTeamDeathmatch"), 400, 1f), "the match never ended");
 		Assert.True(gm.winner);
 		Program.Deliver("EndGameScoresTeamDeathmatch OnNextButtonPressed");
 		Assert.Contains("Congratulations", Text("InGameGUI/EndGameRewardsTeamDeathmatch/Title"));
+		Assert.True(UnityHost.RunUntil(() => GameData.GetInstance().datas.player.XFPD == 500 - 5 + 10 + 25 + 2 * 3, 600), "the respawn's charge or the rewards never reached the server");
 	}
 
 	[Fact]
@@ -273,10 +275,11 @@ public class MatchTests : ServerTest, System.IDisposable
 		ExpectRpc("ChangeHill");
 		Transform hills = GameObject.Find("Hills").transform;
 
-		// Bob holds a hill: his score shows in the red gauge
-		BobProps(new Hashtable { { "cs", 1 } });
+		// Bob holds a hill: his score shows in the red gauge; with an out of Ann's, a quarter of a capture more in his performance
+		BobProps(new Hashtable { { "cs", 1 }, { "killcount", 1 } });
 		Assert.True(UnityHost.RunUntil(() => Text("InGameGUI/InGameAndOut/PbdGUI/RedGaugeValue") == "1", 600));
 		ExpectRpc("ChangeHill");
+		Assert.Equal(225, gm.GetScoreOfPlayer(PhotonPlayer.Find(bobID)));
 
 		// Ann away from the hill scores nothing; on it for its capture time, she takes it, and another hill comes
 		UnityHost.RunFrames(600);
@@ -291,6 +294,10 @@ public class MatchTests : ServerTest, System.IDisposable
 		}
 		Assert.True(UnityHost.RunUntil(() => Shown("InGameGUI/EndGameScoresKingOfTheHill"), 600, 0.1f), "the match never ended");
 		Assert.True(gm.winner);
+		// Over: the hill shown scores no more (each capture ended the match again, its scores listed once more)
+		ann.transform.position = hills.Cast<Transform>().Single(h => h.gameObject.activeSelf).position;
+		UnityHost.RunFrames(400);
+		Assert.Equal(3, gm.GetCaptureScoreOfPlayer(PhotonNetwork.player));
 	}
 
 	// Ann alone in the Deathmatch until its time is up, then on its rewards
