@@ -70,7 +70,7 @@ public class Competition : GameMode
 	// client's own start countdown is over.
 	private void InitPlayers()
 	{
-		if (myPlayer != null)
+		if (myPlayer != null || GetPlayerGameObject(PhotonNetwork.player.ID) == null)
 			return;
 		gameStartTime = PhotonNetwork.time;
 		foreach (PhotonPlayer player in PhotonNetwork.playerList)
@@ -163,19 +163,22 @@ public class Competition : GameMode
 	#endregion
 
 	#region Rounds
+	// One spawn point drawn for the round: each player takes the one after the player before, so no two share one
 	private void NextRound()
 	{
-		m_PhotonView.RPC("StartRound", PhotonTargets.All, round + 1);
+		m_PhotonView.RPC("StartRound", PhotonTargets.All, round + 1, Random.Range(0, SpawnPointManager.instance.transform.childCount));
 	}
 
 	[RPC]
-	private void StartRound(int _round)
+	private void StartRound(int _round, int _firstSpawnPoint)
 	{
 		InitPlayers();
 		round = _round;
+		if (myPlayer == null) // this client's own character isn't made yet: it plays from the next round
+			return;
 		outPlayers.Clear();
 		roundCountdown = roundCountdownLength;
-		// Everyone back in, the local player at a safe spawn point, held until the countdown's end
+		// Everyone back in, the local player at its spawn point, held until the countdown's end
 		foreach (int playerID in teams.Keys)
 		{
 			GameObject character = GetPlayerGameObject(playerID);
@@ -189,7 +192,8 @@ public class Competition : GameMode
 				_GUI.inGameAndOut.EnablePlayerLabel(PhotonPlayer.Find(playerID).name);
 			}
 		}
-		Transform spawnPoint = SpawnPointManager.instance.GetRandomSafeSpawnPoint();
+		Transform spawnPoints = SpawnPointManager.instance.transform;
+		Transform spawnPoint = spawnPoints.GetChild((_firstSpawnPoint + PhotonNetwork.playerList.Count(p => p.ID < PhotonNetwork.player.ID)) % spawnPoints.childCount);
 		myPlayer.GetComponent<PhotonView>().RPC("SetPosition", PhotonTargets.All, spawnPoint.position);
 		myPlayer._View.SetRotation(spawnPoint.rotation.eulerAngles);
 		myPlayer.ReinitPlayer();

@@ -430,7 +430,7 @@ public class SaveDataContainer
 
     public FieldData GetFieldByName(string _name)
     {
-        return listFields.Where(f => f.name == _name).First();
+        return listFields.Where(f => f.name == _name).FirstOrDefault();
     }
 
     public List<FieldData> GetFieldsWithGameModeId(int _gameModeId)

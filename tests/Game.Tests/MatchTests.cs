@@ -81,6 +81,8 @@ public class MatchTests : ServerTest, System.IDisposable
 
 		// Round 1: Bob puts Ann out (Red), so Blue wins it; rounds 2 and 3: Ann puts Bob out; round 4: Ann presses Blue's buzzer
 		Assert.True(UnityHost.RunUntil(() => competition.CanPlayerBeHit(ann, bobCharacter), 2400, 0.1f), "the first round never started");
+		// Ann, before Bob in the room, at the round's drawn spawn point; Bob at the next one
+		Assert.Equal(GameObject.Find("SpawnPoints").transform.GetChild((int)ExpectRpc("StartRound")[1]).position, ann.transform.position);
 		Assert.Equal(PlayerParams.Team.Red, competition.GetTeamOfPlayer(PhotonNetwork.player.ID));
 		Assert.False(competition.CanPlayerBeHit(ann, ann));
 		BobRpc(ann.GetComponent<PhotonView>().viewID, "ReceiveHit", "All", bobID, false);
