@@ -81,6 +81,7 @@ public class MatchTests : ServerTest, System.IDisposable
 
 		// Round 1: Bob puts Ann out (Red), so Blue wins it; rounds 2 and 3: Ann puts Bob out; round 4: Ann presses Blue's buzzer
 		Assert.True(UnityHost.RunUntil(() => competition.CanPlayerBeHit(ann, bobCharacter), 2400, 0.1f), "the first round never started");
+		Assert.True(ann.GetComponent<BallsManager>().TotalUsableBalls > 0, "no balls in the pods to shoot with");
 		// Ann, before Bob in the room, at the round's drawn spawn point; Bob at the next one
 		Assert.Equal(GameObject.Find("SpawnPoints").transform.GetChild((int)ExpectRpc("StartRound")[1]).position, ann.transform.position);
 		Assert.Equal(PlayerParams.Team.Red, competition.GetTeamOfPlayer(PhotonNetwork.player.ID));
@@ -116,6 +117,7 @@ public class MatchTests : ServerTest, System.IDisposable
 		Assert.True(UnityHost.RunUntil(() => Shown("InGameGUI/MatchmakingReplay"), 600));
 		GUI_Manager.GetInstance().matchmakingReplay.Show();
 		Assert.Single(SAB_MatchmakingManager.Instance.OnTimerUpdated.GetInvocationList());
+		Assert.NotNull(SAB_MatchMakingValidation.Instance); // kept with the matchmaker, which goes on to it from the field
 	}
 
 	// Bob's character in Ann's field, with its starting properties, as its GM_Deathmatch makes it
