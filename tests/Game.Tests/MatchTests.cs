@@ -82,6 +82,7 @@ public class MatchTests : ServerTest, System.IDisposable
 		// Round 1: Bob puts Ann out (Red), so Blue wins it; rounds 2 and 3: Ann puts Bob out; round 4: Ann presses Blue's buzzer
 		Assert.True(UnityHost.RunUntil(() => competition.CanPlayerBeHit(ann, bobCharacter), 2400, 0.1f), "the first round never started");
 		Assert.True(ann.GetComponent<BallsManager>().TotalUsableBalls > 0, "no balls in the pods to shoot with");
+		Assert.True(bobCharacter.transform.Find("Model/Body").gameObject.activeInHierarchy, "Bob's body, which Ann's balls meet, is hidden");
 		// Ann, before Bob in the room, at the round's drawn spawn point; Bob at the next one
 		Assert.Equal(GameObject.Find("SpawnPoints").transform.GetChild((int)ExpectRpc("StartRound")[1]).position, ann.transform.position);
 		Assert.Equal(PlayerParams.Team.Red, competition.GetTeamOfPlayer(PhotonNetwork.player.ID));
