@@ -87,7 +87,8 @@ public class MatchTests : ServerTest, System.IDisposable
 		Assert.Equal(GameObject.Find("SpawnPoints").transform.GetChild((int)ExpectRpc("StartRound")[1]).position, ann.transform.position);
 		Assert.Equal(PlayerParams.Team.Red, competition.GetTeamOfPlayer(PhotonNetwork.player.ID));
 		Assert.False(competition.CanPlayerBeHit(ann, ann));
-		BobRpc(ann.GetComponent<PhotonView>().viewID, "ReceiveHit", "All", bobID, false);
+		Vector3 annsBody = ann.transform.position + Vector3.up; // Bob's ball, shot at her from 3 m, meets it here on the master
+		BobRpc(bobCharacter.GetComponent<PhotonView>().viewID, "Fire", "Others", annsBody + ann.transform.forward * 3f, annsBody);
 		Assert.True(UnityHost.RunUntil(() => competition.GetBlueScore() == 1, 600));
 		Assert.True(Shown("InGameGUI/InGameAndOut/RoundVictoryBlue"));
 		for (int round = 2; round <= 3; round++)
