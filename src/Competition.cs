@@ -197,7 +197,6 @@ public class Competition : GameMode
 		myPlayer.GetComponent<PhotonView>().RPC("SetPosition", PhotonTargets.All, spawnPoint.position);
 		myPlayer._View.SetRotation(spawnPoint.rotation.eulerAngles);
 		myPlayer.ReinitPlayer();
-		myPlayer.GetComponent<BallsManager>().InstantReload(true); // each round with full pods
 		myPlayer.DesactivatePlayer();
 		_GUI.onlyInGame.HideOutHit();
 		_GUI.inGameAndOut.HideRoundVictory();

@@ -33,13 +33,6 @@ public class RemotePlayer : MonoBehaviour
 		m_viewRotation = Quaternion.identity;
 	}
 
-	// The copy's body and equipment shown, for the others to see and their balls to meet: XFP_Player's Awake, before
-	// PlayerBase takes it off, hid them as for a player not yet in play
-	void Start()
-	{
-		GetComponent<EquipmentBuilder>().ShowVisual();
-	}
-
 	void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info)
 	{
 		if (stream.isWriting)

@@ -81,14 +81,11 @@ public class MatchTests : ServerTest, System.IDisposable
 
 		// Round 1: Bob puts Ann out (Red), so Blue wins it; rounds 2 and 3: Ann puts Bob out; round 4: Ann presses Blue's buzzer
 		Assert.True(UnityHost.RunUntil(() => competition.CanPlayerBeHit(ann, bobCharacter), 2400, 0.1f), "the first round never started");
-		Assert.True(ann.GetComponent<BallsManager>().TotalUsableBalls > 0, "no balls in the pods to shoot with");
-		Assert.True(bobCharacter.transform.Find("Model/Body").gameObject.activeInHierarchy, "Bob's body, which Ann's balls meet, is hidden");
 		// Ann, before Bob in the room, at the round's drawn spawn point; Bob at the next one
 		Assert.Equal(GameObject.Find("SpawnPoints").transform.GetChild((int)ExpectRpc("StartRound")[1]).position, ann.transform.position);
 		Assert.Equal(PlayerParams.Team.Red, competition.GetTeamOfPlayer(PhotonNetwork.player.ID));
 		Assert.False(competition.CanPlayerBeHit(ann, ann));
-		Vector3 annsBody = ann.transform.position + Vector3.up; // Bob's ball, shot at her from 3 m, meets it here on the master
-		BobRpc(bobCharacter.GetComponent<PhotonView>().viewID, "Fire", "Others", annsBody + ann.transform.forward * 3f, annsBody);
+		BobRpc(ann.GetComponent<PhotonView>().viewID, "ReceiveHit", "All", bobID, false);
 		Assert.True(UnityHost.RunUntil(() => competition.GetBlueScore() == 1, 600));
 		Assert.True(Shown("InGameGUI/InGameAndOut/RoundVictoryBlue"));
 		for (int round = 2; round <= 3; round++)

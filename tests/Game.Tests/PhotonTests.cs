@@ -105,7 +105,6 @@ public class PhotonTests : EngineTest
 		Assert.True(UnityHost.RunUntil(() => PhotonNetwork.room != null, 10));
 		GameObject copy = new GameObject("Bob");
 		copy.AddComponent<PhotonView>().viewID = 1001; // a view of actor 1, Bob
-		copy.AddComponent<EquipmentBuilder>();
 		FPS_Animator animator = copy.AddComponent<FPS_Animator>();
 		RemotePlayer remote = copy.AddComponent<RemotePlayer>();
 		remote._viewParent = remote._HeadBones = new GameObject("Head").transform;
