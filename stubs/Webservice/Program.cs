@@ -233,6 +233,13 @@ static class Program
 
 	/// The account a request speaks for: by mail (or email), else facebookKey, else the last
 	/// account seen on its deviceKey.
+	// The player's count in a posted JSON object of counts by pseudo
+	static int Mine(string _key, Account _a)
+	{
+		JsonNode count = Get(_key) == "" ? null : JsonNode.Parse(Get(_key))[_a.Pseudo];
+		return count == null ? 0 : (int)count;
+	}
+
 	static Account Find()
 	{
 		Account a = ByMail(Get("mail") != "" ? Get("mail") : Get("email")) ?? ByFacebook(Get("facebookKey"));
@@ -521,10 +528,18 @@ static class Program
 
 			case "EndGame":
 				a = Find();
-				if (Get("winner") == "True")
+				bool won = Get("winner") == "True";
+				if (won)
 					a.Victory++;
 				else
 					a.Defeat++;
+				// The game type's rates on the player's own hits and decisive actions (the lists by pseudo), and its victory
+				item = ById("gameType", GetInt("gameType"));
+				int hits = Mine("hit", a), actions = Mine("decisivesActions", a);
+				int[] earned = new[] { "xfpd", "gold", "xp" }.Select(c => I(item, c + "Base") + hits * I(item, c + "Hit") + actions * I(item, c + "Objective") + (won ? I(item, c + "Victory") : 0)).ToArray();
+				Earn(a, earned[0], earned[1], earned[2]);
+				a.Hit += hits;
+				a.Out += Mine("out", a);
 				return Answer("r", "1");
 
 			case "SetSoloProgression":

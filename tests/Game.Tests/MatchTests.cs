@@ -110,6 +110,8 @@ public class MatchTests : ServerTest, System.IDisposable
 		Assert.True(UnityHost.RunUntil(() => GameData.GetInstance().datas.player.victoryNbr == 1, 600), "the win never reached the server");
 		Program.Deliver("InGameGUI SwitchToRewardsPanel");
 		Assert.Contains("Congratulations", GameObject.Find("InGameGUI/EndGameRewards/Title").GetComponent<UILabel>().text);
+		UnityHost.RunFrames(90); // the counters' second
+		int xfpd = GameData.GetInstance().datas.player.XFPD + int.Parse(Text("InGameGUI/EndGameRewards/XfpEarned"));
 
 		// Play again: the competition's matchmaking from the field, its countdown once however often the screen shows
 		Program.Deliver("InGameGUI PlayAgain");
@@ -117,6 +119,11 @@ public class MatchTests : ServerTest, System.IDisposable
 		GUI_Manager.GetInstance().matchmakingReplay.Show();
 		Assert.Single(SAB_MatchmakingManager.Instance.OnTimerUpdated.GetInvocationList());
 		Assert.NotNull(SAB_MatchMakingValidation.Instance); // kept with the matchmaker, which goes on to it from the field
+
+		// The rewards shown, credited by the server from the hits and decisive actions sent: the next start loads them
+		NextStart();
+		WaitForLoad(2);
+		Assert.Equal(xfpd, GameData.GetInstance().datas.player.XFPD);
 	}
 
 	// Bob's character in Ann's field, with its starting properties, as its GM_Deathmatch makes it
