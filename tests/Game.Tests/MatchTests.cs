@@ -81,6 +81,8 @@ public class MatchTests : ServerTest, System.IDisposable
 
 		// Round 1: Bob puts Ann out (Red), so Blue wins it; rounds 2 and 3: Ann puts Bob out; round 4: Ann presses Blue's buzzer
 		Assert.True(UnityHost.RunUntil(() => competition.CanPlayerBeHit(ann, bobCharacter), 2400, 0.1f), "the first round never started");
+		// Ann, before Bob in the room, at the round's drawn spawn point; Bob at the next one
+		Assert.Equal(GameObject.Find("SpawnPoints").transform.GetChild((int)ExpectRpc("StartRound")[1]).position, ann.transform.position);
 		Assert.Equal(PlayerParams.Team.Red, competition.GetTeamOfPlayer(PhotonNetwork.player.ID));
 		Assert.False(competition.CanPlayerBeHit(ann, ann));
 		BobRpc(ann.GetComponent<PhotonView>().viewID, "ReceiveHit", "All", bobID, false);
@@ -108,12 +110,20 @@ public class MatchTests : ServerTest, System.IDisposable
 		Assert.True(UnityHost.RunUntil(() => GameData.GetInstance().datas.player.victoryNbr == 1, 600), "the win never reached the server");
 		Program.Deliver("InGameGUI SwitchToRewardsPanel");
 		Assert.Contains("Congratulations", GameObject.Find("InGameGUI/EndGameRewards/Title").GetComponent<UILabel>().text);
+		UnityHost.RunFrames(90); // the counters' second
+		int xfpd = GameData.GetInstance().datas.player.XFPD + int.Parse(Text("InGameGUI/EndGameRewards/XfpEarned"));
 
 		// Play again: the competition's matchmaking from the field, its countdown once however often the screen shows
 		Program.Deliver("InGameGUI PlayAgain");
 		Assert.True(UnityHost.RunUntil(() => Shown("InGameGUI/MatchmakingReplay"), 600));
 		GUI_Manager.GetInstance().matchmakingReplay.Show();
 		Assert.Single(SAB_MatchmakingManager.Instance.OnTimerUpdated.GetInvocationList());
+		Assert.NotNull(SAB_MatchMakingValidation.Instance); // kept with the matchmaker, which goes on to it from the field
+
+		// The rewards shown, credited by the server from the hits and decisive actions sent: the next start loads them
+		NextStart();
+		WaitForLoad(2);
+		Assert.Equal(xfpd, GameData.GetInstance().datas.player.XFPD);
 	}
 
 	// Bob's character in Ann's field, with its starting properties, as its GM_Deathmatch makes it
