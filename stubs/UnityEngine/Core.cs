@@ -478,7 +478,7 @@ namespace UnityEngine
 				if (MonoBehaviour.IsNull(m_owner)) { Finish(); return; }
 				bool more;
 				try { more = m_routine.MoveNext(); }
-				catch (Exception e) { if (UnityHost.rethrowExceptions) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(Callbacks.Unwrap(e)).Throw(); Debug.LogException(Callbacks.Unwrap(e)); more = false; }
+				catch (Exception e) { Callbacks.Report(e); more = false; }
 				if (m_done) return;	// stopped from inside
 				if (!more) { Finish(); return; }
 				object y = m_routine.Current;
@@ -600,10 +600,16 @@ namespace UnityEngine
 			}
 			catch (Exception e)
 			{
-				Exception x = Unwrap(e);
-				if (UnityHost.rethrowExceptions) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(x).Throw();
-				Debug.LogException(x);
+				Report(e);
 			}
+		}
+
+		// what a callback or a coroutine throws: logged, or thrown on where the tests ask for it
+		internal static void Report(Exception e)
+		{
+			Exception x = Unwrap(e);
+			if (UnityHost.rethrowExceptions) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(x).Throw();
+			Debug.LogException(x);
 		}
 
 		internal static bool Has(Type type, string name) { return Methods(type, name).Length > 0; }
