@@ -66,7 +66,7 @@ public class EquipmentManager : MonoBehaviour
 	public List<int> GetEquipedItemsColorID()
 	{
 		// A promotion's marker on trial is worn unowned, in its default colour
-		return GameData.GetInstance().datas.GetEquipedItems().ConvertAll((e) => e.GetActualCurrentColor() != null ? e.GetCurrentColor().id : e.GetDefaultColor().id);
+		return GameData.GetInstance().datas.GetEquipedItems().ConvertAll((e) => e.GetActualCurrentColor() is EquipedEquipmentColorData c ? c.equipmentColor.id : e.GetDefaultColor().id);
 	}
 
 	// Sums the equipped items' characteristics and the balls' bonuses, then tells the player.
