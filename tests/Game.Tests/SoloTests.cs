@@ -217,8 +217,10 @@ public class SoloTests : ServerTest
 		UnityHost.RunFrames(60); // the floor's first spring
 		Program.Deliver("2_LandShortcutElement/Button OnClick");
 		Assert.True(UnityHost.RunUntil(() => centre.centeredObject.name == "2_LandTableElement", 600));
+		Assert.True(Shows("2_LandShortcutElement", "[ui_solo_shortcut_on]"));
 		Program.Deliver("SoloMenu/Previous OnClick");
 		Assert.True(UnityHost.RunUntil(() => centre.centeredObject.name == "1_LandTableElement", 600));
+		Assert.True(Shows("1_LandShortcutElement", "[ui_solo_shortcut_on]"));
 		Program.Deliver("SoloMenu/Next OnClick");
 		Assert.True(UnityHost.RunUntil(() => centre.centeredObject.name == "2_LandTableElement", 600));
 	}
