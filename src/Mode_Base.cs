@@ -179,6 +179,10 @@ public abstract class Mode_Base : MonoBehaviour
 		{
 			targetManagers[i].Reinit();
 		}
+		foreach (PCB_Trigger trigger in FindObjectsOfType<PCB_Trigger>())
+		{
+			trigger.Reinit();	// an end line (OnEnterOneTime) ends the retry too
+		}
 		SoloPlayerManager.Instance.ReinitPlayer();
 
 		InitGUI();

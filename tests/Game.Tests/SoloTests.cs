@@ -170,6 +170,14 @@ public class SoloTests : ServerTest
 		Shoot(true);
 		Input.SetAxis("Deplacement_Y", 1);
 		Assert.True(UnityHost.RunUntil(() => data.datas.GetSoloLandByID(1).GetLevelWithID(3).starsCollected == 3, 1800), "the targets add time, the end line ends it");
+		UnityHost.RunFrames(400);
+		Program.Deliver("EndGameExploration/ContinueGrpButton/Continue OnClick");
+		UnityHost.RunFrames(60);
+		Assert.True(Shows("EndGameSoloReward", "XpEarnedCompteur \"30\"") && Shows("EndGameSoloReward", "XfpEarnedCompteur \"60\""));
+		Program.Deliver("EndGameSoloReward/Retry OnClick");
+		WaitFor<ObjectifsPopup>().SendMessage("Validate");
+		Assert.True(UnityHost.RunUntil(() => GameObject.Find("EndGameExploration") != null, 900), "the end line ends a retry too");
+		Assert.Equal(2, Debug.logLines.Count(l => l.Contains("level 3 completed with 3 stars")));
 	}
 
 	[Fact]
