@@ -261,6 +261,7 @@ public class PlayerTests : ServerTest
 		GUI_Manager gui = GUI_Manager.GetInstance();
 		GameObject shoot = gui.onlyInGame.shoot.gameObject;
 		gui.onlyInGame.ShowShootButton();
+		Assert.False(gui.editor.editorGUI.activeSelf);
 		gui.editor.ActivateGUIPlacement();
 		Assert.True(gui.editor.editorGUI.activeSelf);
 
