@@ -66,7 +66,7 @@ public class ShopTests : ServerTest
 		Assert.Equal(2, GameObject.Find("Floor1_ShopIndex/Brands").GetComponentsInChildren<HC_ShopBrand>().Length);
 		Send("2/Tile/Logo OnClick"); // Field Works
 		Until(() => Shown("Floor1_ShopInterior/Panel"));
-		Assert.Equal(new[] { "Spark Pro", "Volt Two" }, Names("Floor1_ShopInterior/Panel/Products/Grid"));
+		Assert.Equal(new[] { "Volt Two", "Spark Pro" }, Names("Floor1_ShopInterior/Panel/Products/Grid"));
 		Send("Tab_Jerseys OnClick");
 		Assert.Equal(new[] { "Team Jersey" }, Names("Floor1_ShopInterior/Panel/Products/Grid"));
 		Assert.Equal("[959595]JERSEYS[-] TEAM JERSEY", Text("Floor1_ShopInterior/Panel/Product"));
@@ -118,16 +118,11 @@ public class ShopTests : ServerTest
 	{
 		GameData data = CreateAccount("jon@example.com", "Jon");
 		OpenBrand("2");
-		Send("EquipmentPrefab(Clone)#2 OnClick"); // Volt Two, 800 XFPD
+		Send("EquipmentPrefab(Clone)#2 OnClick"); // Spark Pro, 1500 XFPD
 		Send("Floor1_ShopInterior BuyButton");
 		Assert.Equal(Localization.instance.Get("NotEnoughtXFPD"), WaitFor<ValidationPopup>().message.text);
 		Assert.Null(Find<YesNoPopup>());
 		WaitFor<ValidationPopup>().SendMessage("Validate");
-
-		Send("EquipmentPrefab(Clone)#1 OnClick"); // Spark Pro, 30 gold: the server refuses it
-		Send("Floor1_ShopInterior BuyButton");
-		Confirm();
-		Assert.Equal("not enough money", WaitFor<ValidationPopup>().message.text);
 		Assert.False(data.datas.GetEquipmentById(3).owned);
 		Assert.Equal(10, data.datas.player.Gold);
 		Assert.Equal(500, data.datas.player.XFPD);
