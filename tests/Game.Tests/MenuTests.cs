@@ -262,6 +262,7 @@ public class MenuTests : ServerTest
 		Program.Deliver("SettingsMenu ShowLanguageSelectionMenu");
 		UnityHost.RunFrame();
 		Program.Deliver("Russian OnClick");
+		Assert.Equal("Russian", PlayerPrefs.GetString("Language")); // Resources/Russian.txt taken
 		UIFont title = GameObject.Find("Fonts/Title").GetComponent<UIFont>();
 		Assert.Equal("CyrillicTitle", title.replacement.name);
 		Assert.NotNull(GameObject.Find("Russian/Button"));
