@@ -197,7 +197,7 @@ public static class Program
 	}
 
 	// The active objects under the named one (or all roots), each with its label's text, its sprite (and how full a gauge is) and
-	// the clip its AudioSource plays at what volume, then the IMGUI buttons drawn in the last pass.
+	// the clip its AudioSource plays at what volume, then the IMGUI labels and buttons drawn in the last pass.
 	public static string Show(string name)
 	{
 		System.Text.StringBuilder text = new System.Text.StringBuilder();
@@ -213,6 +213,9 @@ public static class Program
 			foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
 				if (t.parent == null)
 					Describe(t, 0, text);
+		string[] labels = UnityHost.guiLabels;
+		if (labels.Length > 0)
+			text.Append("GUI labels: \"" + string.Join("\" \"", labels).Replace("\n", "\\n") + "\"\n");
 		string[] buttons = UnityHost.guiButtons;
 		if (buttons.Length > 0)
 			text.Append("GUI: [" + string.Join("] [", buttons) + "]\n");

@@ -59,6 +59,8 @@ namespace UnityEngine
 		public static void TypeGUI(string text) { GUI.s_typed = text; }
 		// the labels of the IMGUI buttons drawn in the last OnGUI pass
 		public static string[] guiButtons { get { return GUI.s_drawn.ToArray(); } }
+		// the text labels drawn in that pass
+		public static string[] guiLabels { get { return GUI.s_labels.ToArray(); } }
 
 		public static void RunFrames(int count, float deltaTime = 1f / 60f)
 		{
@@ -202,7 +204,7 @@ namespace UnityEngine
 			Resources.ClearCache();
 			Debug.logLines.Clear();
 			GUI.s_click = GUI.s_typed = null;
-			GUI.s_drawn.Clear();
+			GUI.BeginPass();
 		}
 	}
 

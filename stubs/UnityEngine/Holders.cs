@@ -1605,10 +1605,10 @@ namespace UnityEngine
 		static GUISkin s_Skin;
 
 		// The host's side (UnityHost.ClickGUI/TypeGUI): the button of the clicked label answers true once, the next text
-		// field drawn gives the typed text once; the labels of the buttons drawn in the last pass are kept.
+		// field drawn gives the typed text once; the labels of the buttons and the text labels drawn in the last pass are kept.
 		internal static string s_click, s_typed;
-		internal static List<string> s_drawn = new List<string>();
-		internal static void BeginPass() { s_drawn.Clear(); }
+		internal static List<string> s_drawn = new List<string>(), s_labels = new List<string>();
+		internal static void BeginPass() { s_drawn.Clear(); s_labels.Clear(); }
 		internal static bool Pressed(string label)
 		{
 			s_drawn.Add(label ?? "");
@@ -1624,11 +1624,11 @@ namespace UnityEngine
 			return typed;
 		}
 
-		public static void Label(Rect position, string text) { }
-		public static void Label(Rect position, string text, GUIStyle style) { }
+		public static void Label(Rect position, string text) { s_labels.Add(text); }
+		public static void Label(Rect position, string text, GUIStyle style) { s_labels.Add(text); }
 		public static void Label(Rect position, Texture image) { }
-		public static void Label(Rect position, GUIContent content) { }
-		public static void Label(Rect position, GUIContent content, GUIStyle style) { }
+		public static void Label(Rect position, GUIContent content) { s_labels.Add(content != null ? content.text : ""); }
+		public static void Label(Rect position, GUIContent content, GUIStyle style) { s_labels.Add(content != null ? content.text : ""); }
 		public static void Box(Rect position, string text) { }
 		public static void Box(Rect position, string text, GUIStyle style) { }
 		public static void Box(Rect position, GUIContent content) { }
@@ -1685,11 +1685,11 @@ namespace UnityEngine
 		public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption("ExpandWidth", expand); }
 		public static GUILayoutOption ExpandHeight(bool expand) { return new GUILayoutOption("ExpandHeight", expand); }
 
-		public static void Label(string text, params GUILayoutOption[] options) { }
-		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
+		public static void Label(string text, params GUILayoutOption[] options) { GUI.s_labels.Add(text); }
+		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.s_labels.Add(text); }
 		public static void Label(Texture image, params GUILayoutOption[] options) { }
-		public static void Label(GUIContent content, params GUILayoutOption[] options) { }
-		public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { }
+		public static void Label(GUIContent content, params GUILayoutOption[] options) { GUI.s_labels.Add(content != null ? content.text : ""); }
+		public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { GUI.s_labels.Add(content != null ? content.text : ""); }
 		public static void Box(string text, params GUILayoutOption[] options) { }
 		public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) { }
 		public static void Box(GUIContent content, params GUILayoutOption[] options) { }
