@@ -427,6 +427,8 @@ public class GameData : MonoBehaviour
 	private void ConnectGuest(object _param)
 	{
 		ClearSavedAccount();
+		// Every request carries the saved mail: the guest's is its device's, with no password, so no login at the next start
+		PlayerPrefs.SetString("email", "guest_" + deviceIdentifier);
 		isGuest = true;
 		GetDataCom().GetDatas(true);
 	}

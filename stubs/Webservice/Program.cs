@@ -231,8 +231,7 @@ static class Program
 	static Account ByMail(string _mail) { return _mail == "" ? null : accounts.FirstOrDefault(a => a.Mail == _mail); }
 	static Account ByFacebook(string _key) { return _key == "" ? null : accounts.FirstOrDefault(a => a.FacebookKey == _key); }
 
-	/// The account a request speaks for: by mail (or email), else facebookKey, else the last
-	/// account seen on its deviceKey.
+	/// The account a request speaks for: by mail (or email), else facebookKey.
 	// The player's count in a posted JSON object of counts by pseudo
 	static int Mine(string _key, Account _a)
 	{
@@ -243,8 +242,6 @@ static class Program
 	static Account Find()
 	{
 		Account a = ByMail(Get("mail") != "" ? Get("mail") : Get("email")) ?? ByFacebook(Get("facebookKey"));
-		if (a == null && Get("deviceKey") != "")
-			deviceOwner.TryGetValue(Get("deviceKey"), out a);
 		if (a == null)
 			throw new WebserviceError("unknown account");
 		RefreshAir(a);

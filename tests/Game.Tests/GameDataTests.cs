@@ -84,7 +84,24 @@ public class GameDataTests : ServerTest
 		Assert.Equal(3, data.datas.listBalls.Count);
 		Assert.Equal(5, data.datas.listGameTypes.Count);
 		Assert.Equal(500, data.datas.player.XFPD);
-		Assert.Equal("", PlayerPrefs.GetString("email"));
+		Assert.Equal("guest_" + GameData.deviceIdentifier, PlayerPrefs.GetString("email"));
+	}
+
+	[Fact]
+	public void AGuestIsChargedOnItsOwnAccountNotOnOneMadeBeforeOnTheDevice()
+	{
+		CreateAccount("gil@example.com", "Gil").BuyBalls(2); // Gil: 350 XFPD left
+		WaitFor<ValidationPopup>();
+		PlayerPrefs.DeleteAll();
+		NextStart();
+		WaitFor<ChoicePopup>().SendMessage("Guest");
+		WaitForLoad(2);
+		GameData.GetInstance().BuyBalls(2);
+		WaitFor<ValidationPopup>();
+		Assert.Equal(350, GameData.GetInstance().datas.player.XFPD);
+
+		NextStart(); // still a guest: no account logged in
+		WaitFor<ChoicePopup>();
 	}
 
 	[Fact]
