@@ -258,6 +258,7 @@ public class GUI_PrivateGames : MonoBehaviour
             GameTypeData gameTypeData = GameData.GetInstance().datas.GetGameTypeById( gameTypeID );
             Loader.LoadingTypes loadingType = GetLoadingType( gameTypeData );
             
+            PhotonNetwork.isMessageQueueRunning = false;
             Loader.GetInstance().LoadMap( data.scene, data.name, data.thumbnailName, loadingType, 0, string.Empty, false );
         }
     }

@@ -194,6 +194,7 @@ public class LobbyTests : ServerTest, IDisposable
 		using Relay.Peer other = relay.Join("Bob");
 		other.Send("CREATE", "Bob", "1", "1", "4", PhotonRelay.EncodeTable(new PhotonHashtable { { "Password", "secret" }, { "Map", "Woods" }, { "FieldId", 1 }, { "GameType", "2" } }), "Password,Map,FieldId,GameType", "Bob", "");
 		other.Expect("CREATED");
+		other.Send("RPC", "990", "InstantiateProxyCharacter", "OthersBuffered", "0", "0", PhotonRelay.Encode(new object[] { 2001, Vector3.zero }));
 		OpenMultiplayer();
 		Program.Deliver("MultiplayerIndex OnMenuShown");
 		Program.Deliver("MultiplayerIndex OnPrivateButtonPressed");
@@ -209,6 +210,7 @@ public class LobbyTests : ServerTest, IDisposable
 		Program.Deliver("PrivateGames Join");
 		WaitForScene(GameData.GetInstance().datas.GetFieldById(1).scene);
 		Assert.Equal("Bob", PhotonNetwork.room.name);
+		Assert.True(UnityHost.RunUntil(() => GameObject.Find("PhotonCharacter-Proxy(Bob)") != null, 60), "the room's stored RPC, dispatched while the menu was up, was dropped");
 	}
 
 	[Fact]
