@@ -349,6 +349,12 @@ public class PhotonPlayersManager : MonoBehaviour
 		}
 	}
 
+	// Its players' IDs are its room's: once the player leaves it (play again from the field), the next rooms' leaves are not its own
+	private void OnLeftRoom()
+	{
+		UnityEngine.Object.Destroy(base.gameObject);
+	}
+
 	private void OnDisconnectedFromPhoton()
 	{
 		DB_Debug.AddLog("Disc");

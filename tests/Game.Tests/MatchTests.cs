@@ -113,12 +113,22 @@ public class MatchTests : ServerTest, System.IDisposable
 		UnityHost.RunFrames(90); // the counters' second
 		int xfpd = GameData.GetInstance().datas.player.XFPD + int.Parse(Text("InGameGUI/EndGameRewards/XfpEarned"));
 
-		// Play again: the competition's matchmaking from the field, its countdown once however often the screen shows
+		// Play again: the competition's matchmaking from the field, its countdown once however often the screen shows;
+		// Bob, gone first, is in the waiting room with the ID he had in the match, and leaves it (the ended match's
+		// players manager took that for his leave again: KeyNotFoundException at IG_InGameAndOut.RemoveLabel)
+		bob.Send("LEAVE");
+		Assert.True(UnityHost.RunUntil(() => PhotonNetwork.room.playerCount == 1, 600));
 		Program.Deliver("InGameGUI PlayAgain");
-		Assert.True(UnityHost.RunUntil(() => Shown("InGameGUI/MatchmakingReplay"), 600));
-		GUI_Manager.GetInstance().matchmakingReplay.Show();
+		Assert.True(UnityHost.RunUntil(() => Shown("InGameGUI/MatchmakingReplay") && PhotonNetwork.insideLobby, 600));
+		GUI_Manager.GetInstance().matchmakingReplay.Show(); // from the lobby, on to the waiting room
 		Assert.Single(SAB_MatchmakingManager.Instance.OnTimerUpdated.GetInvocationList());
 		Assert.NotNull(SAB_MatchMakingValidation.Instance); // kept with the matchmaker, which goes on to it from the field
+		Assert.True(UnityHost.RunUntil(() => PhotonNetwork.room != null && PhotonNetwork.room.name == "WaitingRoom-0", 600));
+		bob.Send("JOIN", "WaitingRoom-0", "Bob", "");
+		Assert.Equal(bobID, int.Parse(bob.Expect("JOINED")[1]));
+		Assert.True(UnityHost.RunUntil(() => PhotonNetwork.room.playerCount == 2, 600));
+		bob.Send("LEAVE");
+		Assert.True(UnityHost.RunUntil(() => PhotonNetwork.room.playerCount == 1, 600));
 
 		// The rewards shown, credited by the server from the hits and decisive actions sent: the next start loads them
 		NextStart();
