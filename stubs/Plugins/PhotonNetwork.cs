@@ -872,9 +872,7 @@ public static class PhotonCloud
 			}
 			catch (TargetInvocationException e)
 			{
-				if (UnityHost.rethrowExceptions) // as the engine's own callbacks: thrown on where the tests ask for it
-					ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-				Debug.LogException(e.InnerException);
+				UnityHost.Report(e); // as the engine's own callbacks: logged, or thrown on where the tests ask for it
 			}
 		}
 	}

@@ -38,6 +38,8 @@ namespace UnityEngine
 		public static bool quitRequested { get { return s_quitRequested; } internal set { s_quitRequested = value; } }
 		// when true, an exception thrown by a script callback is rethrown to the host instead of being logged
 		public static bool rethrowExceptions;
+		// the same rule for a plug-in's own callbacks (Photon's)
+		public static void Report(Exception e) { Callbacks.Report(e); }
 		// called when a level loads (after the old objects are gone, before OnLevelWasLoaded): the host may build the level's objects
 		public static Action<string, int> levelLoader;
 

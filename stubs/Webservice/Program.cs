@@ -231,7 +231,6 @@ static class Program
 	static Account ByMail(string _mail) { return _mail == "" ? null : accounts.FirstOrDefault(a => a.Mail == _mail); }
 	static Account ByFacebook(string _key) { return _key == "" ? null : accounts.FirstOrDefault(a => a.FacebookKey == _key); }
 
-	/// The account a request speaks for: by mail (or email), else facebookKey.
 	// The player's count in a posted JSON object of counts by pseudo
 	static int Mine(string _key, Account _a)
 	{
@@ -239,6 +238,7 @@ static class Program
 		return count == null ? 0 : (int)count;
 	}
 
+	/// The account a request speaks for: by mail (or email), else facebookKey.
 	static Account Find()
 	{
 		Account a = ByMail(Get("mail") != "" ? Get("mail") : Get("email")) ?? ByFacebook(Get("facebookKey"));
