@@ -3,6 +3,7 @@ using UnityEngine;
 public class AG_Biquad : MonoBehaviour {
 	public float b0 = 0.1f, b1, b2, a1 = -0.9f, a2;
 	private float x1, y1, x2, y2;
+	private float[] cx1, cy1, cx2, cy2;
 	public float sample_rate = 44100f;
 
 	public void Calculate_Coefficient_LowPass( float gain, float freq, float qfactor  ) {
@@ -31,7 +32,20 @@ public class AG_Biquad : MonoBehaviour {
 
 	public void OnAudioFilterRead (float[] data, int channels) {
 
+		if (cx1 == null || cx1.Length != channels) {
+			cx1 = new float[channels];
+			cy1 = new float[channels];
+			cx2 = new float[channels];
+			cy2 = new float[channels];
+		}
+
 		for (int i = 0; i < data.Length; ++i) {
+
+			int c = i % channels;
+			x1 = cx1[c];
+			x2 = cx2[c];
+			y1 = cy1[c];
+			y2 = cy2[c];
 
 			float input = data[i];
 			
@@ -44,6 +58,10 @@ public class AG_Biquad : MonoBehaviour {
 			x1 = input;
 			y2 = y1;
 			y1 = output;
+			cx1[c] = x1;
+			cx2[c] = x2;
+			cy1[c] = y1;
+			cy2[c] = y2;
 			
 			
 			data[i] = output;
