@@ -136,6 +136,9 @@ public class AG_Source : MonoBehaviour {
 	public virtual void OnEnable(){
 		logEvent (LogLevel.Verbose,"Ag_source enabled with event "+default_event);
 		if (PlayOnEnable) {
+			if (sound_manager == null) {
+				sound_manager = AG_AudioEngineSingleton.GetInstance();
+			}
 			play_source_event();
 		}
 	}
@@ -227,14 +230,14 @@ public class AG_Source : MonoBehaviour {
 	/// Raises the disable event.
 	/// </summary>
 	public virtual void OnDisable(){
-		if(this.sound_manager!=null && PlayOnDisable){
-			play_source_event();
-		}
 		if (continue_when_destroyed == false) {
 			logEvent (LogLevel.VeryVerbose, "Stop Source on disable "+this.name);
 			if(this.sound_manager!=null){
 				this.sound_manager.StopSource(this);	
 			}
+		}
+		if(this.sound_manager!=null && PlayOnDisable){
+			play_source_event();
 		}
 	}
 	/// <summary>
