@@ -77,7 +77,7 @@ public class AG_Source_Footsteps : AG_Source {
 	
 	public void PlayCrawlFootstep(){
 		if(animator.GetLayerWeight(2)>0.5f){
-			play_audio_event (genericFootstepEvent);
+			play_audio_event (crawlingFootstepEvent);
 		}
 	}
 	
