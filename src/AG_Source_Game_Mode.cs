@@ -14,6 +14,11 @@ public class AG_Source_Game_Mode : AG_Source {
 	// Use this for initialization
 	public override void OnEnable () {
 		base.OnEnable ();
+		this.competition.OnRoundCountdownChange -= onRoundCountDown;
+		this.competition.OnRoundCountdownEnd -= onRoundCountDownEnd;
+		this.competition.OnEndRound -= onRoundEnd;
+		this.competition.OnWinGame -= onWinGame;
+		this.competition.OnLoseGame -= onLooseGame;
 		this.competition.OnRoundCountdownChange += onRoundCountDown;
 		this.competition.OnRoundCountdownEnd += onRoundCountDownEnd;
 		this.competition.OnEndRound += onRoundEnd;
