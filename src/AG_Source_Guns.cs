@@ -40,10 +40,15 @@ public class AG_Source_Guns : AG_Source {
 	public override void OnEnable(){
 		base.OnEnable ();
 		FPS_Shooter shooter = GetComponent<FPS_Shooter>() as FPS_Shooter;	
+		shooter.OnLocalShoot -= 	onShoot			;
 		shooter.OnLocalShoot += 	onShoot			;
+		shooter.OnNoAmmoShoot -= onNoAmmoShoot	;
 		shooter.OnNoAmmoShoot += onNoAmmoShoot	;
+		shooter.OnNetShootFirst -= 	onFirstShoot	;
 		shooter.OnNetShootFirst += 	onFirstShoot	;
+		shooter.OnNetShootThird -= 	onThirdShoot	;
 		shooter.OnNetShootThird += 	onThirdShoot	;
+		GetComponent<BallsManager> ().OnStartReload -= onReload;
 		GetComponent<BallsManager> ().OnStartReload += onReload;
 	}
 	public override void OnDestroy(){
