@@ -56,6 +56,7 @@ public class AGp_Bus
 		if( gainType ==  GainType.BaseBusGain ) base_target_gain = gainValue;
 		if( gainType ==  GainType.FXGain ) fx_target_gain = gainValue;
 		if( gainType ==  GainType.GlobalUserGain ) user_target_gain = gainValue;
+		if( gainType ==  GainType.CutGain ) cut_target_gain = gainValue;
 		
 		targetGain = base_target_gain*fx_target_gain*user_target_gain*cut_target_gain;
 		gain = base_gain*fx_gain*user_gain*cut_gain;
