@@ -135,14 +135,16 @@ public class AGp_PlayingSourcePool
 	public void setAllPitches(float pitchValue)
 	{
 		foreach (AGp_PlayingSource _ag in playing_sources_list) {
-			_ag.audiosource.pitch = pitchValue;
+			if (_ag.audiosource != null)
+				_ag.audiosource.pitch = pitchValue;
 		}
 	}
 	
 	public void setGlobalPitch(float pitchValue)
 	{
 		foreach (AGp_PlayingSource _ag in playing_sources_list) {
-			_ag.audiosource.pitch = pitchValue;
+			if (_ag.audiosource != null)
+				_ag.audiosource.pitch = pitchValue;
 		}
 	}
 	
