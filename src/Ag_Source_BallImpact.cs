@@ -40,6 +40,9 @@ public class Ag_Source_BallImpact : AG_Source {
 
         // The events are static, so these handlers fire for every ball impact, not only for a ball
         // tied to this object.
+        BallImpact.HitBody -= onBodyHit;
+        BallImpact.HitHead -= onHeadHit;
+        BallImpact.HitGround -= onGroundHit;
         BallImpact.HitBody += onBodyHit;
         BallImpact.HitHead += onHeadHit;
         BallImpact.HitGround += onGroundHit;
