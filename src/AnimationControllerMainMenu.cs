@@ -181,6 +181,16 @@ public class AnimationControllerMainMenu : MonoBehaviour
         _href_PROXY.Add("oncomplete", "_oncomplete");
         _href_PROXY.Add("oncompletetarget", _proxy);
         _href_PROXY.Add("onupdatetarget", _proxy);
+        if (_href != null)
+        {
+            foreach (DictionaryEntry _entry in _href)
+            {
+                if (!_href_PROXY.ContainsKey(_entry.Key))
+                {
+                    _href_PROXY.Add(_entry.Key, _entry.Value);
+                }
+            }
+        }
 
         iTween.ValueTo(_proxy, _href_PROXY);
 
