@@ -86,9 +86,9 @@ public class AnimationControllerShopIndex : MonoBehaviour {
 				uae.Add("easetype",iTween.EaseType.easeInCirc);
 				ProxyTweenPLAY2(uad,0,0,uac.gameObject,-10000f);
 				// With an offset of 0.2, the first call leaves -10000.2, so this distance is
-				// |-10000.2 - 10000| = 20000.2 and the tween runs from -20000.2 to
-				// MasterObjectRefY - 20000.2.
-				ProxyTweenPLAY2(uae,0,MasterObjectRefY,uac.gameObject,10000f);
+				// |-10000.2 + 10000| = 0.2 and the tween runs from -0.2 to
+				// MasterObjectRefY - 0.2.
+				ProxyTweenPLAY2(uae,0,MasterObjectRefY,uac.gameObject,-10000f);
 			}
 		}	
 	}
