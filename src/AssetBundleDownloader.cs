@@ -136,6 +136,7 @@ public class AssetBundleDownloader : MonoBehaviour
 			// them lose that content.
 			bundles[_keyBundle].Unload(true);
 		}
+		bundles.Clear();
 	}
 	#endregion
 	
@@ -155,6 +156,13 @@ public class AssetBundleDownloader : MonoBehaviour
 
 		downloading = true;
 		downloadingBundleName = _identifiant;
+		
+		// The same bundle can't be loaded twice: the one loaded before is released first.
+		if(bundles.ContainsKey(_identifiant))
+		{
+			bundles[_identifiant].Unload(false);
+			bundles.Remove(_identifiant);
+		}
 		
 		// Unity caches by URL and version. The same version reuses the cached copy, and a higher
 		// version downloads again.
