@@ -33,7 +33,7 @@ public class BallMotor : MonoBehaviour
 			gravitySpeed += Time.deltaTime * gravityAcceleration;
 			// With startSpeed 40 and a drop of 20 per second, forward speed reaches zero after 2
 			// seconds.
-			currentSpeed -= Time.deltaTime * speedReductionFactor;
+			currentSpeed = Mathf.Max(0f, currentSpeed - Time.deltaTime * speedReductionFactor);
 			_transform.position += (_transform.forward * currentSpeed + (Vector3.down * gravitySpeed)) * Time.deltaTime;
 		}
 	}
