@@ -167,7 +167,7 @@ public class DB_Debug : MonoBehaviour
             }
         }
 
-        if (showFPS)
+        if (showFPS && mode != DebugMode.NoDebug)
         {
             GUI.color = Color.red;
             GUI.Label(new Rect(Screen.width * fpsPosition.x, Screen.height * fpsPosition.y, 100, 20), fps.ToString("f2"));
