@@ -11,7 +11,7 @@ public class DebugList : MonoBehaviour
 	public GameObject[] LayersNodes;
 	
 	private int index = 0;
-	private bool inited = true;
+	private bool inited = false;
 	
 	//=====
 	public void prev()
