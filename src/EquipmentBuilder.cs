@@ -88,7 +88,7 @@ public class EquipmentBuilder : MonoBehaviour
 
 		ColorData colorData = GameData.GetInstance ().datas.GetColorById (_colorId);
 		string gunMaterialName = weapon.prefab + "_MAT_" + colorData.name;
-		string canonMatName = weaponElements.canon.name + "_MAT_" + colorData.name;
+		string canonMatName = weaponElements.canon.name.Replace ("(Clone)", "") + "_MAT_" + colorData.name;
 		Material gunMaterial = (Material)AssetBundleDownloader.LoadResource (gunMaterialName, typeof(Material));
 		elements.marker.renderer.material = gunMaterial;
 		
