@@ -535,10 +535,11 @@ public class EquipmentData
         ventilationUpgrade = 0;
         styleUpgrade = 0;
 
-        // Every entry is summed whatever its equiped flag, whereas GetSpecificUpgrade considers
-        // only equipped ones.
+        // Only equipped entries are summed, as GetSpecificUpgrade also considers only equipped
+        // ones.
         for (int i = 0; i < listActualUpgrades.Count; i++)
         {
+            if (!listActualUpgrades[i].equiped) continue;
             EquipmentUpgradeData u = listActualUpgrades[i].equipmentUpgrade;
             weightUpgrade += u.weight;
             accuracyStaticUpgrade += u.accuracyStatic;
