@@ -40,7 +40,7 @@ public class FPS_Motor : MonoBehaviour {
 
 	RaycastHit hit = new RaycastHit();
 	public string paramVertical = "-------- Vertical forces -------";
-	public float gravity = -9.81f;
+	public float gravity = 9.81f;
 	public float inAirControlAttenuation = 0.1f;
 	
 	public bool jumpActive = true;
@@ -131,7 +131,7 @@ public class FPS_Motor : MonoBehaviour {
 		maxSpeed = 0f;
 		for(int i = 0; i < moveParameters.Count; i++)
 		{
-			if(moveParameters[i].speedMax > maxSpeed)
+			if(moveParameters[i].speedMax - 1f > maxSpeed)
 			{
 				maxSpeed = moveParameters[i].speedMax -1f;
 			}
