@@ -36,7 +36,7 @@ public class FPS_MystManager : MonoBehaviour {
 	}
 
     public void IncreaseMyst(float _value) {        
-        SetMyst(actualMyst + _value * -(mystIncreaseModifier));
+        SetMyst(actualMyst + (_value + (_value * mystIncreaseModifier)));
     }
 
 	public void DecreaseMyst(){
