@@ -86,7 +86,7 @@ public class FPS_Shooter : MonoBehaviour {
 	public void SetBallColor(Color _color) {
 		ballColor = _color;
 		if (fxShoot != null) {
-			fxShoot.startColor = Color.yellow;
+			fxShoot.startColor = ballColor;
 		}
 	}
 
