@@ -80,6 +80,9 @@ public class GUI_Manager : MonoBehaviour
         baseMenus.Add(onlyInGame);
         baseMenus.Add(endGameScores);
         baseMenus.Add(endGameRewards);
+        baseMenus.Add(attenteConnexionDeathmatch);
+        baseMenus.Add(attenteConnexionKingOfTheHill);
+        baseMenus.Add(attenteConnexionTeamDeathmatch);
 
     }
 
