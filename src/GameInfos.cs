@@ -20,7 +20,7 @@ public class GameInfos
     {
         bundlesParentURL = _bundlesParentURL;
         version = float.Parse(_version, CultureInfo.InvariantCulture);
-        airUpdateDelayMin = int.Parse(_airUpdateDelayMin);
+        airUpdateDelayMin = float.Parse(_airUpdateDelayMin, CultureInfo.InvariantCulture);
         maintenance = bool.Parse(_maintenance);
         maintenanceMessage = _maintenanceMessage;
         maxRoomPlayers = int.Parse(_maxRoomPlayers);
