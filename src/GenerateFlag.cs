@@ -7,7 +7,7 @@ public class GenerateFlag : MonoBehaviour {
 
 	void Awake ()
     {
-        flag = Resources.Load("Flag") as GameObject;
+        flag = Instantiate(Resources.Load("Flag")) as GameObject;
         flag.transform.position = startPosition.position;
 	}  
 }
