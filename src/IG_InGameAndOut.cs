@@ -337,6 +337,7 @@ public class IG_InGameAndOut : IG_Base {
 	public void ShowMessage(string label, float duration) {
 		messageGroup.SetActive(true);
 		middleScreenMessage.text = label.ToUpper();
+		CancelInvoke("HideMessage");
 		Invoke("HideMessage", duration);
 	}
 
