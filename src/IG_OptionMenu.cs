@@ -157,7 +157,7 @@ public class IG_OptionMenu : IG_Base
         shootModeLabel.text = _GUI.onlyInGame.CurrentShootMode.ToString();
         oldShootMode = _GUI.onlyInGame.CurrentShootMode;
 
-        // The default here is true, whereas Awake reads the same key with a default of false.
+        // The default here is true, matching the default Awake uses for the same key.
         currentSoundState = bool.Parse(PlayerPrefs.GetString("SoundState", true.ToString()));
         
         SetSoundState(currentSoundState);
@@ -194,6 +194,7 @@ public class IG_OptionMenu : IG_Base
         SetStationnaryTolerance(oldStationnaryTolerance);
         _GUI.onlyInGame.SetSprintMode(oldSprintMode);
         _GUI.onlyInGame.SetShootMode(oldShootMode);
+        _GUI.myPlayer._View.attenuationFactor = oldAttenuation;
 
         // The stored gain is passed in as a slider fraction; this gives the same gain only because
         // the volume range is 0 to 1.
@@ -393,7 +394,7 @@ public class IG_OptionMenu : IG_Base
     
     /// <summary>
     /// Hides this menu and shows the in-game controls in placement mode; when the editor closes,
-    /// HideGUIEditor reverses this and Show reloads every control.
+    /// HideGUIEditor reverses this and shows the menu again, keeping the snapshot taken earlier.
     /// </summary>
     public void SetGUIPosition()
     {
@@ -407,7 +408,7 @@ public class IG_OptionMenu : IG_Base
     public void HideGUIEditor()
     {
         _GUI.HideOnlyInGameUI();
-        Show();
+        base.Show();
     }
 
 
