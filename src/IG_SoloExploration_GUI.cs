@@ -21,7 +21,7 @@ public class IG_SoloExploration_GUI : IG_Base
 		int min = (int)(_value / 60f);
 		float sec = _value - (min * 60f);
 
-		timer.text = min.ToString("00") + ":" + sec.ToString("00");
+		timer.text = min.ToString("00") + ":" + ((int)sec).ToString("00");
 	}
 	
 	public	void	SetHitTargets(int _value)

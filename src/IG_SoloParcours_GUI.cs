@@ -20,7 +20,7 @@ public class IG_SoloParcours_GUI : IG_Base
 		int min = (int)(_value / 60f);
 		float sec = _value - (min * 60f);
 		
-		remainingTime.text = min.ToString("00") + ":" + sec.ToString("00");
+		remainingTime.text = min.ToString("00") + ":" + ((int)sec).ToString("00");
 	}
 	
 	public	void	SetHitTargets(int _value)
