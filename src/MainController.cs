@@ -544,9 +544,13 @@ public class MainController : MonoBehaviour {
             	etageDownTransition();
             	etageDownComplete();
             }
-			else if(hcm.isEnabled)
+			else
 			{
+				NavigationBusy=false;
+				if(hcm.isEnabled)
+				{
                     hcm.ShowMenu();
+				}
 
 			}
 		}

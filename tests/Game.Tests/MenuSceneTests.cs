@@ -116,6 +116,16 @@ public class MenuSceneTests : ServerTest
 	}
 
 	[Fact]
+	public void ABackOnTheMainFloorLeavesTheMenuWorking()
+	{
+		EnterAsGuest();
+		Program.Deliver("MainController Etage_inferieur");
+		Program.Deliver("MainController ScreenShopFromMainMenu");
+		UnityHost.RunFrames(130);
+		Assert.True(Shown("Floor1_ShopIndex"));
+	}
+
+	[Fact]
 	public void TheControlsHelpOpensOverTheMenuAndTheBackButtonClosesIt()
 	{
 		EnterAsGuest();
