@@ -9,5 +9,6 @@ public class GenerateFlag : MonoBehaviour {
     {
         flag = Instantiate(Resources.Load("Flag")) as GameObject;
         flag.transform.position = startPosition.position;
+        flag.GetComponent<ManageFlag>().startPosition = startPosition;
 	}  
 }

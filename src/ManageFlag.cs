@@ -57,9 +57,10 @@ public class ManageFlag : MonoBehaviour {
     public void ResetPosition(string _flagColor)
     {
         // Reset position & status
-        gameObject.transform.position = new Vector3(0, 0, 0);
+        gameObject.transform.position = startPosition != null ? startPosition.position : Vector3.zero;
 
         isCarrying      = false;
+        iAmCarrying     = false;
         isOnTheFloor    = true;
         isInBase        = true;
 
@@ -157,7 +158,6 @@ public class ManageFlag : MonoBehaviour {
             iAmCarrying = false;
             PhotonV.RPC("DropFlag", PhotonTargets.All, GameData.GetInstance().datas.player.pseudo);
         }
-        gameObject.transform.position = savePosition;
     }
 
     void Update()
