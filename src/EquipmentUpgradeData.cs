@@ -82,6 +82,6 @@ public class EquipmentUpgradeData
     {
         owned = bool.Parse(_owned);
         equiped = bool.Parse(_equiped);
-        remainingDeliveryTime = float.Parse(_remainingTime);
+        remainingDeliveryTime = float.Parse(_remainingTime, CultureInfo.InvariantCulture);
     }
 }

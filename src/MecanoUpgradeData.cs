@@ -51,7 +51,7 @@ public class MecanoUpgradeData
         reloadSpeed = float.Parse(_reloadSpeed, CultureInfo.InvariantCulture);
         ventilation = float.Parse(_ventillation, CultureInfo.InvariantCulture);
         style = float.Parse(_style, CultureInfo.InvariantCulture);
-        duration = float.Parse(_duration);
+        duration = float.Parse(_duration, CultureInfo.InvariantCulture);
 
         xfpdCost = int.Parse(_xfpdCost);
         goldCost = int.Parse(_goldCost);

@@ -72,7 +72,7 @@ public class MultiplayerMatchmakingQueueMenu : MonoBehaviour
             DB_Debug.AddLogError("Average awaiting time vide! Cf. BDD");
             averageAwaitingTime = "25";
         }
-        averageAwaitingTimeLabel.text = string.Format("[999999]<icone class=\"clock\"> " + _Loc.Get("EstimatedTime"), float.Parse(averageAwaitingTime).ToString("00"));
+        averageAwaitingTimeLabel.text = string.Format("[999999]<icone class=\"clock\"> " + _Loc.Get("EstimatedTime"), float.Parse(averageAwaitingTime, System.Globalization.CultureInfo.InvariantCulture).ToString("00"));
     }
 
     void OnDisconnectedFromPhoton()

@@ -745,7 +745,7 @@ public class OnlineDataCom : DataCom
             data.listBundles.Add(temp);
         }
         data.gameInfos = new GameInfos();
-        data.gameInfos.version = float.Parse((string)obj["gameVersion"]);
+        data.gameInfos.version = float.Parse((string)obj["gameVersion"], System.Globalization.CultureInfo.InvariantCulture);
         data.gameInfos.bundlesParentURL = (string)obj["bundlesParentURL"];
         data.gameInfos.maintenance = Boolean.Parse((string)obj["maintenance"]);
         data.gameInfos.maintenanceMessage = (string)obj["maintenanceMessage"];

@@ -88,6 +88,21 @@ public class GameDataTests : ServerTest
 	}
 
 	[Fact]
+	public void ADeviceWithACommaDecimalSeparatorReadsTheServerVersionAndLoads()
+	{
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try
+		{
+			Program.CreateMenuScene();
+			WaitFor<ChoicePopup>().SendMessage("Guest");
+			WaitForLoad(1);
+			Assert.Equal(1.14f, GameData.GetInstance().datas.gameInfos.version);
+		}
+		finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+	}
+
+	[Fact]
 	public void AGuestIsChargedOnItsOwnAccountNotOnOneMadeBeforeOnTheDevice()
 	{
 		CreateAccount("gil@example.com", "Gil").BuyBalls(2); // Gil: 350 XFPD left
