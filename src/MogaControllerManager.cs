@@ -38,6 +38,7 @@ public class MogaControllerManager : MonoBehaviour {
 		
         AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");		
    		AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+        unityPlayer.Dispose();
    		
         AndroidJavaObject MogaControllerInstance = Moga_Controller.getInstance(currentActivity);				
    		mogaController = new Moga_Controller(currentActivity, MogaControllerInstance);
