@@ -10,7 +10,7 @@ public class NGUI_OnPress : MonoBehaviour
 
 	public void OnPress(bool pressed)
 	{
-		if(OnPressCallback != null)
+		if(pressed && OnPressCallback != null)
 		{
 			OnPressCallback();
 		}
