@@ -43,7 +43,7 @@ public class PBD_DeathmatchManager : MonoBehaviour
     {
         PhotonNetwork.logLevel = PhotonLogLevel.ErrorsOnly;
         PhotonNetwork.networkingPeer.DebugOut = ExitGames.Client.Photon.DebugLevel.OFF;
-        if ( m_instance != null )
+        if ( m_instance != null && m_instance != this )
         {
             DestroyImmediate( gameObject );
             return;

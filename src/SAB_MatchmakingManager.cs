@@ -78,7 +78,7 @@ public class SAB_MatchmakingManager : MonoBehaviour
 	
 	private void Awake()
 	{
-		if (m_instance != null)
+		if (m_instance != null && m_instance != this)
 		{
 			DestroyImmediate(gameObject);
 			return;
