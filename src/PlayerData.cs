@@ -112,6 +112,10 @@ public class PlayerData
         set
         {
             currentBall = value;
+            if (currentBall == null)
+            {
+                return;
+            }
             DB_Debug.AddLog("Currentball Modified: " + currentBall.rank);
             if (OnCurrentBallModified != null)
             {
