@@ -67,7 +67,7 @@ public class MyProfileMini : MonoBehaviour
 		int num4 = 1;
 		if (xP >= 100)
 		{
-			while (xP > num2)
+			while (xP >= num2)
 			{
 				if (num4 % 5 == 0)
 				{

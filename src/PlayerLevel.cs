@@ -33,6 +33,8 @@ public class PlayerLevel : MonoBehaviour
         _prefab.GetComponent<PopUpRewardSetAttributes>().index = nbPopUp;
         _prefab.GetComponent<PopUpRewardSetAttributes>().parent = gameObject;
         _prefab.SetActive(false);
+        if (nbPopUp >= popUps.Length)
+            System.Array.Resize(ref popUps, nbPopUp + 1);
         popUps.SetValue(_prefab, nbPopUp);
 
         nbPopUp++;
@@ -78,7 +80,7 @@ public class PlayerLevel : MonoBehaviour
         // detecte s'il y a un palier en fonction de l'exp du joueur
         if (_XP >= 100)
         {
-            while (_XP > xp)
+            while (_XP >= xp)
             {
                 if (indexError % 5 == 0)
                     indexPalier++;
@@ -102,6 +104,7 @@ public class PlayerLevel : MonoBehaviour
             if (oldLevel != newLevel)
             {
                 GameData.GetInstance().datas.player.level = newLevel;
+                nbPopUp = 0;
                 foreach (Transform _child in gameObject.transform)
                 {
                     _child.gameObject.SetActive(false);

@@ -105,6 +105,25 @@ public class MenuTests : ServerTest
 	}
 
 	[Fact]
+	public void ALevelReachedToTheXpAndASecondLevelUpShowTheirPanels()
+	{
+		GameData data = CreateAccount("ivy@example.com", "Ivy");
+		GameObject rewards = new GameObject("Rewards");
+		PlayerLevel level = rewards.AddComponent<PlayerLevel>();
+
+		level.updateXp(100); // level 2 begins at 100
+		Assert.Equal(2, data.datas.player.level);
+		rewards.GetComponentInChildren<PopUpRewardSetAttributes>().HidePanel();
+		UnityHost.RunFrame();
+
+		level.updateXp(3850); // level 20 begins at 3850: the level up and six unlocks
+		Assert.Equal(20, data.datas.player.level);
+		PopUpRewardSetAttributes[] panels = rewards.GetComponentsInChildren<PopUpRewardSetAttributes>(true);
+		Assert.Equal(7, panels.Length);
+		Assert.True(panels[0].gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void TheMiniProfileShowsTheLevelAndXpBarAndTheCommunityProfileTheSame()
 	{
 		GameData data = CreateAccount("hal@example.com", "Hal");
@@ -122,6 +141,11 @@ public class MenuTests : ServerTest
 		Program.Deliver("Community OnBackPressed");
 		Assert.NotNull(GameObject.Find("Floor0"));
 		Assert.Null(GameObject.Find("Community/Panel"));
+
+		data.datas.player.XP = 300;
+		Program.Deliver("MainController ScreenSettingsFromMainMenu");
+		Program.Deliver("MainController Etage_inferieur");
+		Assert.Equal("LEVEL [ffa102]4", Label("MiniProfile/Level"));
 	}
 
 	[Fact]
