@@ -296,6 +296,7 @@ public class PopupBuilder : MonoBehaviour {
 	public void DestroyWaitingMessage() {
 		if (currentWaitingMessage != null) {
 			currentWaitingMessage.DestroyPopup();
+			currentWaitingMessage = null;
 		}
 	}
 }
