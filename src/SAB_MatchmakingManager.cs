@@ -152,6 +152,7 @@ public class SAB_MatchmakingManager : MonoBehaviour
 	public void InitializeMatchmaking()
 	{
 		DB_Debug.AddLog(this.GetType().Name + " - " + state + " - InitializeMatchmaking");
+		retryAttempts = 0;
 		
 		if (PhotonNetwork.connectionState == ConnectionState.Disconnected)
 		{
@@ -201,7 +202,6 @@ public class SAB_MatchmakingManager : MonoBehaviour
 	{
 		DB_Debug.AddLog(this.GetType().Name + " - " + state + " - Looking for WaitingRoom: " + waitingRoomPrefix + waitingRoomID);
 		DB_Debug.AddLog(this.GetType().Name + " - " + state + " - JoinWaitingRoom - Priority: " + PhotonNetwork.player.customProperties["Priority"]);
-		retryAttempts = 0;
 		state = States.JoiningWaitingRoom;
 		RoomInfo waitingRoomToJoin = GetWaitingRoom(waitingRoomID);
 		if (waitingRoomToJoin != null)
@@ -490,7 +490,6 @@ public class SAB_MatchmakingManager : MonoBehaviour
 	private void JoinGameRoom()
 	{
 		DB_Debug.AddLog(this.GetType().Name + " - " + state + " - JoinGameRoom");
-		retryAttempts = 0;
 
 		RoomInfo gameRoomToJoin = PhotonNetwork.GetRoomList().Where(room => room.name == gameRoomName).FirstOrDefault();
 		if (gameRoomToJoin != null)
@@ -598,10 +597,12 @@ public class SAB_MatchmakingManager : MonoBehaviour
 		case States.JoiningWaitingRoom:
 			PopupBuilder.GetInstance().DestroyWaitingMessage();
 			state = States.InWaitingRoom;
+			retryAttempts = 0;
 			Invoke("StartTimer" , 1f);
 			break;
 		case States.Grouping:
 			state = States.Grouped;
+			retryAttempts = 0;
 			PhotonNetwork.isMessageQueueRunning = false;
 			SAB_MatchMakingValidation.Instance.InitValidation();
 			break;

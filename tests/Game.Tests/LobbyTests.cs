@@ -120,6 +120,18 @@ public class LobbyTests : ServerTest, IDisposable
 	}
 
 	[Fact]
+	public void AWaitingRoomThatCannotBeMadeEndsTheCompetitionQueueAfterItsRetries()
+	{
+		using Relay.Peer other = relay.Join("Bob");
+		other.Send("CREATE", "WaitingRoom-0", "0", "1", "255", PhotonRelay.EncodeTable(new PhotonHashtable()), "", "Bob", "");
+		other.Expect("CREATED");
+		OpenMultiplayer();
+		Program.Deliver("Competition OnClick");
+		Assert.Equal(Localization.instance.Get("CouldNotConnect"), WaitFor<ValidationPopup>().message.text);
+		Assert.True(UnityHost.RunUntil(() => PhotonNetwork.connectionState == ConnectionState.Disconnected, 60));
+	}
+
+	[Fact]
 	public void QuickPlayJoinsTheOpenRoomOfAnotherPlayer()
 	{
 		using Relay.Peer other = relay.Join("Bob");
