@@ -292,7 +292,7 @@ public class SaveDataContainer
         }
         else
         {
-            equipedItem = GetEquipedItems().Where(e => e.type == _type).First();
+            equipedItem = GetEquipedItems().Where(e => e.type == _type).FirstOrDefault();
         }
 
         return equipedItem;
@@ -436,7 +436,7 @@ public class SaveDataContainer
     public List<FieldData> GetFieldsWithGameModeId(int _gameModeId)
     {
         GameTypeData currentGameType = GetGameTypeById(_gameModeId);
-        return listFields.Where(f => f.gameTypes.Contains(currentGameType)).ToList();
+        return listFields.Where(f => f.gameTypes != null && f.gameTypes.Contains(currentGameType)).ToList();
     }
 
 
