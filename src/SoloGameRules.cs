@@ -29,6 +29,9 @@ public class SoloGameRules : MonoBehaviour {
 			hittenTargets += targetManagers[i].GetHitTargetsNumber();
 		}
 
+		if (totalTargets == 0)
+			return 100.0f;
+
 		pourcent = (float)hittenTargets / (float)totalTargets * 100.0f;
 
 		return pourcent;
