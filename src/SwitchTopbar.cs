@@ -103,7 +103,7 @@ public class SwitchTopbar : MonoBehaviour
 				args.Add("onupdate", "AirBarUpdate");
 				
 				//starts counting the timer when the slider has fully moved.
-				args.Add("onupdatecomplete", "AirBarComplete");
+				args.Add("oncomplete", "AirBarComplete");
 				args.Add("oncompletetarget", this.gameObject);
 				
 				iTween.ValueTo(this.gameObject, args);
