@@ -327,7 +327,7 @@ public class Tuto1 : MonoBehaviour {
             Vector2 s = _startAnchor.pixelOffset;
             Vector2 e = _endAnchor.pixelOffset;
             float angle = Mathf.Atan2(e.y - s.y, e.x - s.x) * 180 / 3.1415926535897931F + 180;
-            float dist = Mathf.Abs( e.y - s.y ) + Mathf.Abs( e.x - s.x );
+            float dist = Vector2.Distance(s, e);
             _Gui_Tuto.UI_LeftTargetIndicatorEnd.transform.localEulerAngles = new Vector3(0,0,angle);
             _Gui_Tuto.UI_LeftTargetIndicatorTrail.transform.localEulerAngles = new Vector3(0,0,angle);
             _trailStretch.relativeSize.x = dist / Screen.width;
@@ -374,6 +374,7 @@ public class Tuto1 : MonoBehaviour {
         data.Init("1", "Balls", "Balls_GI_2Stars", "1", "255/0/0", "0", "0", "0", "0", "0", "0", "0");
 
         GameData.GetInstance().datas.listBalls.Add(data);
+        _tutoBallData = data;
         _Equipment.EquipBalls(data);
     }
 
@@ -786,9 +787,11 @@ public class Tuto1 : MonoBehaviour {
         _loadingNextMap = true;
         GA.API.Design.NewEvent("Tuto:BackToMenu");
 
+        GameData.GetInstance().datas.listBalls.Remove(_tutoBallData);
         Loader.GetInstance().LoadMap("MainMenu", "Menu", string.Empty, Loader.LoadingTypes.Menu, 0, "Menu", true);
     }
 
 	bool _loadingNextMap = false;
+	private BallData _tutoBallData;
 	#endregion
 }

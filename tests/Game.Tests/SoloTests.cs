@@ -286,4 +286,15 @@ public class SoloTests : ServerTest
 		Assert.Equal(1, PlayerPrefs.GetInt("TutoDone"));
 		Assert.True(UnityHost.RunUntil(() => Application.loadedLevelName == "MainMenu", 600));
 	}
+
+	[Fact]
+	public void TheTutorialPlayedAgainAndSkippedLeavesTheBallsAsTheyWere()
+	{
+		PlayerPrefs.SetInt("TutoDone", 1);
+		StartTutorial();
+		Program.Deliver("Tuto WantToSkip");
+		WaitFor<YesNoPopup>().SendMessage("Validate");
+		Assert.True(UnityHost.RunUntil(() => Application.loadedLevelName == "MainMenu", 600));
+		Assert.Single(GameData.GetInstance().datas.listBalls, b => b.id == 1);
+	}
 }
