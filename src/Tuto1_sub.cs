@@ -11,6 +11,7 @@ public class Tuto1_sub : MonoBehaviour
     public UILabel AwardCount;
     public UILabel RewardCount;
     float tricks = 0;
+    float ticks = 0;
     float targets = 0;
     float checkpoints = 0;
     float rabbits = 0;
@@ -63,11 +64,13 @@ public class Tuto1_sub : MonoBehaviour
             framerateBlocker++;
             if (framerateBlocker >= framerate)
             {
-                if (tricks < 6)
+                if (ticks < 6)
                 {
-                    tricks++;
+                    ticks++;
                     animstep++;
                 }
+                if (tricks < tricksMax)
+                    tricks++;
                 if (targets < targetsMax)
                     targets++;
                 if (checkpoints < checkpointsMax)
