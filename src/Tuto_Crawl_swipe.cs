@@ -34,7 +34,7 @@ public class Tuto_Crawl_swipe : MonoBehaviour
         endY = (0.65f) * Screen.height;
 
         // Rect reads its last two arguments as width and height.
-        touchArea = new Rect(startX, startY, endX, endY);
+        touchArea = new Rect(startX, startY, endX - startX, endY - startY);
     }
 
     void OnEnable()
