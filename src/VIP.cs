@@ -83,7 +83,7 @@ public class VIP : MonoBehaviour
     #region	Update
     void Update()
     {
-        if (moving && navMesh.remainingDistance < 0.5)
+        if (moving && !navMesh.pathPending && navMesh.remainingDistance < 0.5)
         {
             GoToNextNode();
         }
