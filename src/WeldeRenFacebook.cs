@@ -386,7 +386,9 @@ public class WeldeRenFacebook : MonoBehaviour {
                 #region Asking For Write Permissions too
                 if(!HaveWritePermissions())
                 {
+                    Reauthorization_Operation = string.Empty;
                     AskForWritePermission();
+                    return;
                 }
                 else
                 {
@@ -500,8 +502,10 @@ public class WeldeRenFacebook : MonoBehaviour {
             
             DB_Debug.AddLog("3.1");
             Dictionary<string, System.Object> friendnode = (UserProfile["friends"] as Dictionary<string, System.Object>);
+            Friends = friendnode["data"] as List<object>;
             
             DB_Debug.AddLog("4");
+            GraphRequest_Operation = string.Empty;
             // OnDataReadyEvent fires before the READY status, and UserProfile is already filled
             // for both.
             _OnDataReady();
@@ -516,6 +520,7 @@ public class WeldeRenFacebook : MonoBehaviour {
     void graphRequestFailedEvent(string error)
     {
         DB_Debug.AddLog("graphRequestFailedEvent: " + error);
+        GraphRequest_Operation = string.Empty;
         // Same split as reauthorizationFailedEvent: DISCONNECTED for a host lookup failure,
         // GRAPHFAILED for anything else.
         if(error.Contains("Unable to resolve host"))
@@ -674,7 +679,7 @@ public class WeldeRenFacebook : MonoBehaviour {
     IEnumerator c_LirePermissionsEditor()
     {
         DB_Debug.AddLog(" c_LirePermissionsEditor()");
-        // Cleared again only when a data key comes back, so every failure exit leaves it set.
+        // Cleared again when a data key comes back and on every failure exit.
         GraphRequest_Operation = "LirePermissionsEditor";
 
         string REQUETE = @"me/permissions?";
@@ -696,6 +701,7 @@ public class WeldeRenFacebook : MonoBehaviour {
         if (!www.isDone || !string.IsNullOrEmpty(www.error))
         {
             DB_Debug.AddLog("Retour WWW Invalide !");
+            GraphRequest_Operation = string.Empty;
             _OnStatus("EditorWWWFAIL",411542);
             yield break;
         }
@@ -709,6 +715,7 @@ public class WeldeRenFacebook : MonoBehaviour {
         if(Response.ContainsKey("error"))
         {
             DB_Debug.AddLog(" Echec mauvais token de debug !");
+            GraphRequest_Operation = string.Empty;
             _OnStatus("EditorBADTOKEN",46542);
             yield break;
         }
@@ -724,6 +731,7 @@ public class WeldeRenFacebook : MonoBehaviour {
         else
         {
             DB_Debug.AddLog(" Identification OK, mais pas de data valide recue !");
+            GraphRequest_Operation = string.Empty;
             _OnStatus("EditorBADDATA",465542);
         }
     }
@@ -736,7 +744,8 @@ public class WeldeRenFacebook : MonoBehaviour {
         {
             object EMAIL = Permissions["email"];
             object FRIENDS = Permissions["user_friends"];
-            object PUBLISH = Permissions["publish_actions"];
+            object PUBLISH;
+            Permissions.TryGetValue("publish_actions", out PUBLISH);
             DownloadUserProfileEditor();
         }
         else
@@ -781,6 +790,7 @@ public class WeldeRenFacebook : MonoBehaviour {
 
 
             DB_Debug.AddLogError(string.Format("Fail !\n{0}", www.error));
+            GraphRequest_Operation = string.Empty;
             _OnStatus("EditorWWWFAIL",411542);
             yield break;
         }
@@ -792,7 +802,7 @@ public class WeldeRenFacebook : MonoBehaviour {
 
 
         Dictionary<string, System.Object> friendnode = (UserProfile["friends"] as Dictionary<string, System.Object>);
-        List<object> Friends = friendnode["data"] as List<object>; 
+        Friends = friendnode["data"] as List<object>; 
         // Cleared before the events are raised, so a subscriber can start another request from its
         // handler.
         GraphRequest_Operation = string.Empty;
