@@ -39,7 +39,7 @@ public class AG_Source_Guns : AG_Source {
 
 	public override void OnEnable(){
 		base.OnEnable ();
-		FPS_Shooter shooter = GetComponent<FPS_Shooter>() as FPS_Shooter;	
+		FPS_Shooter shooter = GetComponent<FPS_Shooter>();	
 		shooter.OnLocalShoot -= 	onShoot			;
 		shooter.OnLocalShoot += 	onShoot			;
 		shooter.OnNoAmmoShoot -= onNoAmmoShoot	;
@@ -53,7 +53,7 @@ public class AG_Source_Guns : AG_Source {
 	}
 	public override void OnDestroy(){
 		base.OnDestroy();
-		FPS_Shooter shooter = GetComponent<FPS_Shooter>() as FPS_Shooter;	
+		FPS_Shooter shooter = GetComponent<FPS_Shooter>();	
 		shooter.OnLocalShoot -= onShoot			;
 		shooter.OnNoAmmoShoot -= onNoAmmoShoot	;
 		shooter.OnNetShootFirst -= onFirstShoot	;
