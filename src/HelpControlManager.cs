@@ -20,7 +20,7 @@ public class HelpControlManager : MonoBehaviour
 		while (temp <= tipsNumber) {
             GameObject InsObj = Resources.Load("Tips_" + temp) as GameObject;
 
-			GameObject clone = (GameObject)NGUITools.AddChild(HelpControlSlider.gameObject, InsObj);
+			GameObject clone = NGUITools.AddChild(HelpControlSlider.gameObject, InsObj);
 
 			clone.transform.FindChild ("Suivant").GetComponent<UIButtonMessage> ().target = this.gameObject;
 			clone.transform.FindChild ("Suivant").GetComponent<UIButtonMessage> ().functionName = "NextTips";
