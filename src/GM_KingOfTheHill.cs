@@ -29,7 +29,7 @@ public class GM_KingOfTheHill : GM_Deathmatch
     protected override void ResetPlayerProperties()
     {
         base.ResetPlayerProperties();
-        PhotonPropertiesManager.SetPlayerProperty("cs", (int)0);
+        PhotonPropertiesManager.SetPlayerProperty("cs", 0);
     }
 
     protected override void OnPhotonPlayerPropertiesChanged(object[] parameters)

@@ -21,8 +21,8 @@ public class GM_TeamDeathmatch : GM_Deathmatch
     {
         if(PhotonNetwork.isMasterClient)
         {
-            PhotonPropertiesManager.SetRoomProperty("blue", (int)0);
-            PhotonPropertiesManager.SetRoomProperty("red", (int)0);
+            PhotonPropertiesManager.SetRoomProperty("blue", 0);
+            PhotonPropertiesManager.SetRoomProperty("red", 0);
         }
 
         base.ResetPlayerProperties();
