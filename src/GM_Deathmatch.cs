@@ -80,7 +80,7 @@ public class GM_Deathmatch : GM_Base
 		base.Awake ();
 
 		m_photonView = GetComponent<PhotonView>();
-		m_photonView.viewID = 990;
+		m_photonView.viewID = PhotonViewManager.ManualIDs.gameMode;
 
 		DisableUnrequiredObjects();
 	}
