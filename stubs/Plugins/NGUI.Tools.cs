@@ -16,7 +16,7 @@ public static class NGUITools
 	// A copy of prefab under parent, at its origin with scale one, on its layer.
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{
-		GameObject go = (GameObject)Object.Instantiate(prefab);
+		GameObject go = Object.Instantiate(prefab);
 		Attach(parent, go);
 		return go;
 	}
