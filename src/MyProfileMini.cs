@@ -61,73 +61,71 @@ public class MyProfileMini : MonoBehaviour
 	{
 		int xP = GameData.GetInstance().datas.player.XP;
 		int level = GameData.GetInstance().datas.player.level;
-		int num = 1;
-		int num2 = 0;
-		int num3 = 0;
-		int num4 = 1;
+		int newLevel = 1;
+		int xpForNextLevel = 0;
+		int palierIndex = 0;
+		int levelStep = 1;
 		if (xP >= 100)
 		{
-			while (xP >= num2)
+			while (xP >= xpForNextLevel)
 			{
-				if (num4 % 5 == 0)
+				if (levelStep % 5 == 0)
 				{
-					num3++;
+					palierIndex++;
 				}
-				if (num3 >= arrayPalier.Length)
+				if (palierIndex >= arrayPalier.Length)
 				{
-					num2 += arrayPalier[5];
+					xpForNextLevel += arrayPalier[5];
 				}
 				else
 				{
-					num2 += arrayPalier[num3];
+					xpForNextLevel += arrayPalier[palierIndex];
 				}
-				num++;
-				num4++;
+				newLevel++;
+				levelStep++;
 			}
-			num--;
+			newLevel--;
 		}
-		GameData.GetInstance().datas.player.level = num;
-		LevelLabel.text = "LEVEL [ffa102]" + num;
-		int num5 = 0;
-		if (num >= 1 && num <= 4)
+		GameData.GetInstance().datas.player.level = newLevel;
+		LevelLabel.text = "LEVEL [ffa102]" + newLevel;
+		int palierXp = 0;
+		if (newLevel >= 1 && newLevel <= 4)
 		{
-			num5 = palier1;
+			palierXp = palier1;
 		}
-		else if (num >= 5 && num <= 9)
+		else if (newLevel >= 5 && newLevel <= 9)
 		{
-			num5 = palier2;
+			palierXp = palier2;
 		}
-		else if (num >= 10 && num <= 14)
+		else if (newLevel >= 10 && newLevel <= 14)
 		{
-			num5 = palier3;
+			palierXp = palier3;
 		}
-		else if (num >= 15 && num <= 19)
+		else if (newLevel >= 15 && newLevel <= 19)
 		{
-			num5 = palier4;
+			palierXp = palier4;
 		}
-		else if (num >= 20 && num <= 24)
+		else if (newLevel >= 20 && newLevel <= 24)
 		{
-			num5 = palier5;
+			palierXp = palier5;
 		}
 		else
 		{
-			num5 = palier6;
+			palierXp = palier6;
 		}
 		if (xP > 0)
 		{
-			int num6 = 0;
-			if (num2 > 0)
+			int xpInLevel = 0;
+			if (xpForNextLevel > 0)
 			{
-				num6 = num2 - xP;
-				num6 = num5 - num6;
+				xpInLevel = xpForNextLevel - xP;
+				xpInLevel = palierXp - xpInLevel;
 			}
 			else
 			{
-				num6 = xP;
+				xpInLevel = xP;
 			}
-			float num7 = 0f;
-			num7 = (float)num6 * 1f / (float)num5 * 1f;
-			LevelStats.fillAmount = num7;
+			LevelStats.fillAmount = (float)xpInLevel / palierXp;
 		}
 		else
 		{
