@@ -21,23 +21,23 @@ public class PlayerBase : MonoBehaviour
 	private void InitRemotePlayer()
 	{
 		RemotePlayer remotePlayer = base.gameObject.AddComponent<RemotePlayer>();
-		XFP_Player component = GetComponent<XFP_Player>();
-		remotePlayer.leftHandIK = component.leftHandIK;
-		FPS_View component2 = GetComponent<FPS_View>();
-		remotePlayer._HeadBones = component2._HeadBones;
-		remotePlayer.offsetPositionTete = component2.offsetPositionTete;
-		GameObject gameObject = component2._viewParent.gameObject;
-		remotePlayer._viewParent = gameObject.transform;
-		Camera mainCamera = component2._MainCamera;
+		XFP_Player xfpPlayer = GetComponent<XFP_Player>();
+		remotePlayer.leftHandIK = xfpPlayer.leftHandIK;
+		FPS_View fpsView = GetComponent<FPS_View>();
+		remotePlayer._HeadBones = fpsView._HeadBones;
+		remotePlayer.offsetPositionTete = fpsView.offsetPositionTete;
+		GameObject viewParent = fpsView._viewParent.gameObject;
+		remotePlayer._viewParent = viewParent.transform;
+		Camera mainCamera = fpsView._MainCamera;
 		UnityEngine.Object.Destroy(mainCamera.GetComponent<AudioListener>());
 		UnityEngine.Object.Destroy(mainCamera.GetComponent<GUILayer>());
 		UnityEngine.Object.Destroy(mainCamera.GetComponent("FlareLayer"));
 		UnityEngine.Object.Destroy(mainCamera.GetComponent<Camera>());
-		UnityEngine.Object.Destroy(component2._FPSCamera.GetComponent("FlareLayer"));
-		UnityEngine.Object.Destroy(component2._FPSCamera.GetComponent<Camera>());
-		UnityEngine.Object.Destroy(component2);
+		UnityEngine.Object.Destroy(fpsView._FPSCamera.GetComponent("FlareLayer"));
+		UnityEngine.Object.Destroy(fpsView._FPSCamera.GetComponent<Camera>());
+		UnityEngine.Object.Destroy(fpsView);
 		UnityEngine.Object.Destroy(GetComponent<FPS_Motor>());
-		UnityEngine.Object.Destroy(component);
+		UnityEngine.Object.Destroy(xfpPlayer);
 		UnityEngine.Object.Destroy(GetComponent<Rigidbody>());
 		UnityEngine.Object.Destroy(GetComponent<CapsuleCollider>());
 		UnityEngine.Object.Destroy(GetComponent<FPS_Crosshair>());
