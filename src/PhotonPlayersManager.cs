@@ -47,13 +47,13 @@ public class PhotonPlayersManager : MonoBehaviour
 	{
 		if ((UnityEngine.Object)Instance == (UnityEngine.Object)null)
 		{
-			GameObject gameObject = GameObject.Find("PhotonPlayersManager");
-			if ((UnityEngine.Object)gameObject == (UnityEngine.Object)null)
+			GameObject managerObject = GameObject.Find("PhotonPlayersManager");
+			if ((UnityEngine.Object)managerObject == (UnityEngine.Object)null)
 			{
-				gameObject = (UnityEngine.Object.Instantiate(Resources.Load("PhotonPlayersManager")) as GameObject);
-				gameObject.name = "PhotonPlayersManager";
+				managerObject = (UnityEngine.Object.Instantiate(Resources.Load("PhotonPlayersManager")) as GameObject);
+				managerObject.name = "PhotonPlayersManager";
 			}
-			Instance = gameObject.GetComponent<PhotonPlayersManager>();
+			Instance = managerObject.GetComponent<PhotonPlayersManager>();
 		}
 		return Instance;
 	}
@@ -84,9 +84,9 @@ public class PhotonPlayersManager : MonoBehaviour
 	[RPC]
 	private void StartWaitingCountdown(PhotonMessageInfo _info)
 	{
-		double num = PhotonNetwork.time - _info.timestamp;
-		waitingCountdown = waitingCountdownLenght + waitingCountdownInterval - (float)num;
-		DB_Debug.AddLog("Start waiting countdown with delay of : " + num + " => " + waitingCountdown);
+		double delay = PhotonNetwork.time - _info.timestamp;
+		waitingCountdown = waitingCountdownLenght + waitingCountdownInterval - (float)delay;
+		DB_Debug.AddLog("Start waiting countdown with delay of : " + delay + " => " + waitingCountdown);
 		InvokeRepeating("UpdateWaitingCountdown", 0f, waitingCountdownInterval);
 	}
 
@@ -126,12 +126,12 @@ public class PhotonPlayersManager : MonoBehaviour
 	{
 		DB_Debug.AddLog("Generate my own player");
 		Vector3 position = GameObject.Find("InitialSpawn").transform.position;
-		GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("MainCharacterFPS"), position, Quaternion.identity) as GameObject;
-		PhotonView component = gameObject.GetComponent<PhotonView>();
-		component.viewID = PhotonNetwork.AllocateViewID();
-		component.ownerId = PhotonNetwork.player.ID;
-		gameObject.name = "MyPlayer";
-		m_PhotonView.RPC("GenerateOtherPlayer", PhotonTargets.OthersBuffered, component.viewID);
+		GameObject player = UnityEngine.Object.Instantiate(Resources.Load("MainCharacterFPS"), position, Quaternion.identity) as GameObject;
+		PhotonView view = player.GetComponent<PhotonView>();
+		view.viewID = PhotonNetwork.AllocateViewID();
+		view.ownerId = PhotonNetwork.player.ID;
+		player.name = "MyPlayer";
+		m_PhotonView.RPC("GenerateOtherPlayer", PhotonTargets.OthersBuffered, view.viewID);
 	}
 
 	[RPC]
@@ -139,10 +139,10 @@ public class PhotonPlayersManager : MonoBehaviour
 	{
 		DB_Debug.AddLog("Generate " + _info.sender.ID + " player");
 		Vector3 position = GameObject.Find("InitialSpawn").transform.position;
-		GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("MainCharacterBot"), position, Quaternion.identity) as GameObject;
-		PhotonView component = gameObject.GetComponent<PhotonView>();
-		component.viewID = _viewID;
-		component.ownerId = _info.sender.ID;
+		GameObject player = UnityEngine.Object.Instantiate(Resources.Load("MainCharacterBot"), position, Quaternion.identity) as GameObject;
+		PhotonView view = player.GetComponent<PhotonView>();
+		view.viewID = _viewID;
+		view.ownerId = _info.sender.ID;
 	}
 
 	private void StartRegisterPlayer()
@@ -293,9 +293,9 @@ public class PhotonPlayersManager : MonoBehaviour
 	[RPC]
 	private void InitStartCountdown(PhotonMessageInfo _info)
 	{
-		double num = PhotonNetwork.time - _info.timestamp;
-		gameStartCountdown = gameStartCountdownLenght + gameStartCountdownInterval - (float)num;
-		DB_Debug.AddLog("Start countdown with delay of : " + num + " => " + gameStartCountdown);
+		double delay = PhotonNetwork.time - _info.timestamp;
+		gameStartCountdown = gameStartCountdownLenght + gameStartCountdownInterval - (float)delay;
+		DB_Debug.AddLog("Start countdown with delay of : " + delay + " => " + gameStartCountdown);
 		InvokeRepeating("GameStartCountdown", 0f, gameStartCountdownInterval);
 	}
 
