@@ -45,10 +45,10 @@ public class PhotonPlayersManager : MonoBehaviour
 
 	public static PhotonPlayersManager GetInstance()
 	{
-		if ((UnityEngine.Object)Instance == (UnityEngine.Object)null)
+		if (Instance == null)
 		{
 			GameObject managerObject = GameObject.Find("PhotonPlayersManager");
-			if ((UnityEngine.Object)managerObject == (UnityEngine.Object)null)
+			if (managerObject == null)
 			{
 				managerObject = (UnityEngine.Object.Instantiate(Resources.Load("PhotonPlayersManager")) as GameObject);
 				managerObject.name = "PhotonPlayersManager";
@@ -337,8 +337,7 @@ public class PhotonPlayersManager : MonoBehaviour
 			GUIConsole.Instance.AddInfos(player.name + " " + Localization.instance.Get("HasBeenDisconnected") + ".");
 			SetPlayerConnectionState(player.ID, false);
 		}
-		bool flag = _GameMode.PlayerLeaveGame(player.ID);
-		if (flag)
+		if (_GameMode.PlayerLeaveGame(player.ID))
 		{
 			_GUI.HideAttenteConnexionUI();
 			CancelInvoke();
