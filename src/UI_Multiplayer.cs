@@ -78,9 +78,9 @@ public class UI_Multiplayer : MonoBehaviour
 	{
 		int level = gameData.datas.player.level;
 		UIGameMode[] array = gameModes;
-		foreach (UIGameMode uIGameMode in array)
+		foreach (UIGameMode mode in array)
 		{
-			uIGameMode.SetState(level >= gameData.datas.GetGameTypeById((int)uIGameMode.gameMode).requiredLevel);
+			mode.SetState(level >= gameData.datas.GetGameTypeById((int)mode.gameMode).requiredLevel);
 		}
 	}
 
@@ -106,29 +106,29 @@ public class UI_Multiplayer : MonoBehaviour
 		}
 		selectedGameMode = gameMode.gameMode;
 		string environment = "Android";
-		string empty = string.Empty;
-		string gAMode = selectedGameMode.ToString();
-		if (gAMode.Equals("None"))
+		string lives = string.Empty;
+		string gaMode = selectedGameMode.ToString();
+		if (gaMode.Equals("None"))
 		{
-			gAMode = "QuickPlay";
+			gaMode = "QuickPlay";
 		}
 		else if (selectedGameMode == UIGameMode.GameMode.DeathmatchReal)
 		{
-			empty = "1";
+			lives = "1";
 		}
 		else
 		{
-			empty = gameData.datas.GetGameTypeById((int)gameMode.gameMode).playerLives.ToString();
+			lives = gameData.datas.GetGameTypeById((int)gameMode.gameMode).playerLives.ToString();
 		}
 		if (selectedGameMode == UIGameMode.GameMode.None)
 		{
 			PopupBuilder.GetInstance().ShowWaitingMessage(Localization.instance.Get("Connecting"));
-			GA.API.Design.NewEvent("Menu:Multiplayer:" + gAMode + empty + ":" + environment);
+			GA.API.Design.NewEvent("Menu:Multiplayer:" + gaMode + lives + ":" + environment);
 			PlayConditionChecker.SendCouldJoinGameVerification(InitializeConnection);
 		}
 		else
 		{
-			GA.API.Design.NewEvent("Menu:Multiplayer:" + gAMode + empty + ":" + environment);
+			GA.API.Design.NewEvent("Menu:Multiplayer:" + gaMode + lives + ":" + environment);
 			PlayConditionChecker.SendCouldJoinGameVerification(OnVerificationSucceeded);
 		}
 	}
