@@ -77,8 +77,7 @@ public class UI_Multiplayer : MonoBehaviour
 	private void RefreshGameModeState()
 	{
 		int level = gameData.datas.player.level;
-		UIGameMode[] array = gameModes;
-		foreach (UIGameMode mode in array)
+		foreach (UIGameMode mode in gameModes)
 		{
 			mode.SetState(level >= gameData.datas.GetGameTypeById((int)mode.gameMode).requiredLevel);
 		}
@@ -170,8 +169,7 @@ public class UI_Multiplayer : MonoBehaviour
 
 	private void CreateRandomRoom()
 	{
-		int num = UnityEngine.Random.Range(1, 5);
-		switch (num)
+		switch (UnityEngine.Random.Range(1, 5))
 		{
 		case 1:
 			PBD_DeathmatchManager.Instance.Initialize(4);
