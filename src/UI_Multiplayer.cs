@@ -159,9 +159,9 @@ public class UI_Multiplayer : MonoBehaviour
 	{
 		return PhotonNetwork.GetRoomList().Where(delegate(RoomInfo room)
 		{
-			if (!((string)room.customProperties["GameType"] == 2.ToString()) && !((string)room.customProperties["GameType"] == 4.ToString()) && !((string)room.customProperties["GameType"] == 3.ToString()))
+			if (!((string)room.customProperties["GameType"] == ((int)UIGameMode.GameMode.Deathmatch).ToString()) && !((string)room.customProperties["GameType"] == ((int)UIGameMode.GameMode.KingOfTheHill).ToString()) && !((string)room.customProperties["GameType"] == ((int)UIGameMode.GameMode.TeamDeathmatch).ToString()))
 			{
-				return (string)room.customProperties["GameType"] == 6.ToString();
+				return (string)room.customProperties["GameType"] == ((int)UIGameMode.GameMode.DeathmatchReal).ToString();
 			}
 			return true;
 		}).FirstOrDefault();
@@ -172,16 +172,16 @@ public class UI_Multiplayer : MonoBehaviour
 		switch (UnityEngine.Random.Range(1, 5))
 		{
 		case 1:
-			PBD_DeathmatchManager.Instance.Initialize(4);
+			PBD_DeathmatchManager.Instance.Initialize((int)UIGameMode.GameMode.KingOfTheHill);
 			break;
 		case 2:
-			PBD_DeathmatchManager.Instance.Initialize(2);
+			PBD_DeathmatchManager.Instance.Initialize((int)UIGameMode.GameMode.Deathmatch);
 			break;
 		case 3:
-			PBD_DeathmatchManager.Instance.Initialize(3);
+			PBD_DeathmatchManager.Instance.Initialize((int)UIGameMode.GameMode.TeamDeathmatch);
 			break;
 		case 4:
-			PBD_DeathmatchManager.Instance.Initialize(6);
+			PBD_DeathmatchManager.Instance.Initialize((int)UIGameMode.GameMode.DeathmatchReal);
 			break;
 		}
 	}
