@@ -488,8 +488,8 @@ public class OnlineDataCom : DataCom
         }
 
         data.listBrands = new List<BrandData>();
-        List<System.Object> list = obj["brand"] as List<System.Object>;
-        foreach (Dictionary<string, System.Object> brand in list)
+        List<System.Object> brandList = obj["brand"] as List<System.Object>;
+        foreach (Dictionary<string, System.Object> brand in brandList)
         {
             BrandData temp = new BrandData();
             temp.Init((string)brand["id"], (string)brand["name"], (string)brand["texture"], (string)brand["order"]);
@@ -497,8 +497,8 @@ public class OnlineDataCom : DataCom
         }
 
         data.listBalls = new List<BallData>();
-        List<System.Object> list2 = obj["ball"] as List<System.Object>;
-        foreach (Dictionary<string, System.Object> ball in list2)
+        List<System.Object> ballList = obj["ball"] as List<System.Object>;
+        foreach (Dictionary<string, System.Object> ball in ballList)
         {
             BallData temp = new BallData();
             temp.Init((string)ball["id"], (string)ball["name"], (string)ball["prefab"], (string)ball["idBrand"], (string)ball["color"], (string)ball["level"], (string)ball["rank"], (string)ball["accuracyBonus"], (string)ball["rangeBonus"], (string)ball["quickBuyCost"], (string)ball["xfpdCost"], (string)ball["goldCost"]);
@@ -506,8 +506,8 @@ public class OnlineDataCom : DataCom
         }
 
         data.listTanks = new List<TankData>();
-        List<System.Object> list3 = obj["tank"] as List<System.Object>;
-        foreach (Dictionary<string, System.Object> tank in list3)
+        List<System.Object> tankList = obj["tank"] as List<System.Object>;
+        foreach (Dictionary<string, System.Object> tank in tankList)
         {
             TankData temp = new TankData();
             temp.Init((string)tank["id"], (string)tank["tankLevel"], (string)tank["unlimited"], (string)tank["maxAir"], (string)tank["xfpdCost"], (string)tank["goldCost"]);
@@ -515,8 +515,8 @@ public class OnlineDataCom : DataCom
         }
 
         data.listShops = new List<ShopData>();
-        List<System.Object> list10 = obj["shop"] as List<System.Object>;
-        foreach (Dictionary<string, System.Object> shop in list10)
+        List<System.Object> shopList = obj["shop"] as List<System.Object>;
+        foreach (Dictionary<string, System.Object> shop in shopList)
         {
             ShopData temp = new ShopData();
             temp.Init((string)shop["id"], (string)shop["name"], (string)shop["prefab"], (string)shop["unlimited"], (string)shop["remainingTime"]);
@@ -524,8 +524,8 @@ public class OnlineDataCom : DataCom
         }
 
         data.listDiscounts = new List<DiscountData>();
-        List<System.Object> list11 = obj["discount"] as List<System.Object>;
-        foreach (Dictionary<string, System.Object> discount in list11)
+        List<System.Object> discountList = obj["discount"] as List<System.Object>;
+        foreach (Dictionary<string, System.Object> discount in discountList)
         {
             DiscountData temp = new DiscountData();
             temp.Init((string)discount["id"], (string)discount["name"], (string)discount["prefab"], (string)discount["priceReduction"], (string)discount["remainingTime"]);
@@ -533,8 +533,8 @@ public class OnlineDataCom : DataCom
         }
 
         data.listEquipmentUpgrades = new List<EquipmentUpgradeData>();
-        List<System.Object> list4 = obj["equipmentUpgrade"] as List<System.Object>;
-        foreach (Dictionary<string, System.Object> equipmentUpgrade in list4)
+        List<System.Object> equipmentUpgradeList = obj["equipmentUpgrade"] as List<System.Object>;
+        foreach (Dictionary<string, System.Object> equipmentUpgrade in equipmentUpgradeList)
         {
             EquipmentUpgradeData temp = new EquipmentUpgradeData();
             temp.Init((string)equipmentUpgrade["id"], (string)equipmentUpgrade["name"], (string)equipmentUpgrade["prefab"], (string)equipmentUpgrade["type"], (string)equipmentUpgrade["weight"], (string)equipmentUpgrade["accuracyStatic"], (string)equipmentUpgrade["accuracyMove"], (string)equipmentUpgrade["range"], (string)equipmentUpgrade["fireRate"], (string)equipmentUpgrade["capacity"], (string)equipmentUpgrade["totalCapacity"], (string)equipmentUpgrade["reloadSpeed"], (string)equipmentUpgrade["reloadShoot"], (string)equipmentUpgrade["ventilation"], (string)equipmentUpgrade["style"], (string)equipmentUpgrade["xfpdCost"], (string)equipmentUpgrade["goldCost"], (string)equipmentUpgrade["deliveryDelay"]);
@@ -543,24 +543,24 @@ public class OnlineDataCom : DataCom
 
 
         data.listMecanoUpgrades = new List<MecanoUpgradeData>();
-        List<System.Object> list5 = obj["mecanoUpgrade"] as List<System.Object>;
-        foreach (Dictionary<string, System.Object> mecanoUpgrade in list5)
+        List<System.Object> mecanoUpgradeList = obj["mecanoUpgrade"] as List<System.Object>;
+        foreach (Dictionary<string, System.Object> mecanoUpgrade in mecanoUpgradeList)
         {
             MecanoUpgradeData temp = new MecanoUpgradeData();
             temp.Init((string)mecanoUpgrade["id"], (string)mecanoUpgrade["name"], (string)mecanoUpgrade["weight"], (string)mecanoUpgrade["accuracyStatic"], (string)mecanoUpgrade["accuracyMove"], (string)mecanoUpgrade["range"], (string)mecanoUpgrade["fireRate"], (string)mecanoUpgrade["capacity"], (string)mecanoUpgrade["totalCapacity"], (string)mecanoUpgrade["reloadSpeed"], (string)mecanoUpgrade["ventilation"], (string)mecanoUpgrade["style"], (string)mecanoUpgrade["duration"], (string)mecanoUpgrade["xfpdCost"], (string)mecanoUpgrade["goldCost"]);
             data.listMecanoUpgrades.Add(temp);
         }
         data.listColors = new List<ColorData>();
-        List<System.Object> list13 = obj["color"] as List<System.Object>;
-        foreach (Dictionary<string, System.Object> color in list13)
+        List<System.Object> colorList = obj["color"] as List<System.Object>;
+        foreach (Dictionary<string, System.Object> color in colorList)
         {
             ColorData temp = new ColorData();
             temp.Init((string)color["id"], (string)color["Name"], (string)color["MajorRgb"], (string)color["MinorRgb"]);
             data.listColors.Add(temp);
         }
         data.listAchievements = new List<AchievementData>();
-        List<System.Object> list6 = obj["achievement"] as List<System.Object>;
-        foreach (Dictionary<string, System.Object> achievement in list6)
+        List<System.Object> achievementList = obj["achievement"] as List<System.Object>;
+        foreach (Dictionary<string, System.Object> achievement in achievementList)
         {
             AchievementData temp = new AchievementData();
             temp.Init((string)achievement["id"], (string)achievement["name"], (string)achievement["statName"], (string)achievement["amount"], (string)achievement["xfpdReward"], (string)achievement["goldReward"], (string)achievement["xpReward"], (string)achievement["ballIdReward"], (string)achievement["ballRewardQuantity"]);
@@ -568,8 +568,8 @@ public class OnlineDataCom : DataCom
         }
 
         data.listGameTypes = new List<GameTypeData>();
-        List<System.Object> list7 = obj["gameType"] as List<System.Object>;
-        foreach (Dictionary<string, System.Object> gameType in list7)
+        List<System.Object> gameTypeList = obj["gameType"] as List<System.Object>;
+        foreach (Dictionary<string, System.Object> gameType in gameTypeList)
         {
             GameTypeData temp = new GameTypeData();
             temp.Init((string)gameType["id"], (string)gameType["name"], (string)gameType["prefabName"], (string)gameType["useMaxGameDuration"], (string)gameType["maxGameDuration"], (string)gameType["useMaxRoundDuration"], (string)gameType["maxRoundDuration"], (string)gameType["roundScoreToWin"], (string)gameType["gameScoreToWin"], (string)gameType["xfpdBase"], (string)gameType["goldBase"], (string)gameType["xpBase"], (string)gameType["xfpdVictory"], (string)gameType["goldVictory"], (string)gameType["xpVictory"], (string)gameType["xfpdHit"], (string)gameType["goldHit"], (string)gameType["xpHit"], (string)gameType["xfpdObjective"], (string)gameType["goldObjective"], (string)gameType["xpObjective"], (string)gameType["pingLimit"], (string)gameType["requiredLevel"], (string)gameType["playerLives"]);
@@ -577,8 +577,8 @@ public class OnlineDataCom : DataCom
         }
 
         data.listFields = new List<FieldData>();
-        List<object> list8 = obj["field"] as List<System.Object>;
-        foreach (Dictionary<string, System.Object> field in list8)
+        List<object> fieldList = obj["field"] as List<System.Object>;
+        foreach (Dictionary<string, System.Object> field in fieldList)
         {
             FieldData temp = new FieldData();
             temp.Init((string)field["id"], (string)field["name"], (string)field["scene"], (string)field["thumbnailName"], (List<object>)field["gameTypes"]);
@@ -587,13 +587,13 @@ public class OnlineDataCom : DataCom
 
 
         data.gameInfos = new GameInfos();
-        List<System.Object> list9 = obj["infosData"] as List<System.Object>;
-        Dictionary<string, System.Object> obj2 = list9[0] as Dictionary<string, System.Object>;
-        data.gameInfos.Init((string)obj2["bundlesParentURL"], (string)obj2["gameVersion"], (string)obj2["airUpdateDelayMin"], (string)obj2["maintenance"], (string)obj2["maintenanceMessage"], (string)obj2["maxRoomPlayers"], (string)obj2["maxPlayersPerGame"], (string)obj2["minPlayersPerGame"], (string)obj2["allowedTimeToJoin"], (string)obj2["timeBetweenMatchmaking"]);
+        List<System.Object> infosDataList = obj["infosData"] as List<System.Object>;
+        Dictionary<string, System.Object> infosData = infosDataList[0] as Dictionary<string, System.Object>;
+        data.gameInfos.Init((string)infosData["bundlesParentURL"], (string)infosData["gameVersion"], (string)infosData["airUpdateDelayMin"], (string)infosData["maintenance"], (string)infosData["maintenanceMessage"], (string)infosData["maxRoomPlayers"], (string)infosData["maxPlayersPerGame"], (string)infosData["minPlayersPerGame"], (string)infosData["allowedTimeToJoin"], (string)infosData["timeBetweenMatchmaking"]);
 
         data.listRanks = new List<RankData>();
-        List<object> list12 = obj["rank"] as List<System.Object>;
-        foreach (Dictionary<string, System.Object> rank in list12)
+        List<object> rankList = obj["rank"] as List<System.Object>;
+        foreach (Dictionary<string, System.Object> rank in rankList)
         {
             RankData temp = new RankData();
             temp.Init((string)rank["id"], (string)rank["name"], (string)rank["nbrLevel"], (string)rank["xpLevel"]);
@@ -601,8 +601,8 @@ public class OnlineDataCom : DataCom
         }
 
         data.listDailyBonus = new List<DailyBonusData>();
-        List<object> list14 = obj["dailyBonus"] as List<System.Object>;
-        foreach (Dictionary<string, System.Object> dailyBonus in list14)
+        List<object> dailyBonusList = obj["dailyBonus"] as List<System.Object>;
+        foreach (Dictionary<string, System.Object> dailyBonus in dailyBonusList)
         {
             DailyBonusData temp = new DailyBonusData();
             temp.Init((string)dailyBonus["id"], (string)dailyBonus["dayNumber"], (string)dailyBonus["xfpdReward"], (string)dailyBonus["goldReward"]);
@@ -610,8 +610,8 @@ public class OnlineDataCom : DataCom
         }
 
         data.listEquipments = new List<EquipmentData>();
-        List<object> list15 = obj["equipment"] as List<System.Object>;
-        foreach (Dictionary<string, System.Object> equipment in list15)
+        List<object> equipmentList = obj["equipment"] as List<System.Object>;
+        foreach (Dictionary<string, System.Object> equipment in equipmentList)
         {
             EquipmentData temp = new EquipmentData();
             temp.Init((string)equipment["id"], (string)equipment["name"], (string)equipment["prefab"], (string)equipment["brandId"], (string)equipment["type"], (string)equipment["tier"], (string)equipment["shopId"], (string)equipment["discountId"], (List<object>)equipment["usableUpgrades"], (List<object>)equipment["usableMecanoUpgrades"], (List<object>)equipment["usableEquipmentColor"], (string)equipment["weight"], (string)equipment["accuracyStatic"], (string)equipment["accuracyMove"], (string)equipment["range"], (string)equipment["fireRate"], (string)equipment["capacity"], (string)equipment["totalCapacity"], (string)equipment["reloadSpeed"], (string)equipment["reloadShoot"], (string)equipment["ventilation"], (string)equipment["style"], (string)equipment["xfpdCost"], (string)equipment["goldCost"], (string)equipment["deliveryDelay"], (string)equipment["baseColorId"], (string)equipment["onlyInSolo"]);
@@ -619,8 +619,8 @@ public class OnlineDataCom : DataCom
         }
 
         data.listEquipmentPacks = new List<EquipmentPackData>();
-        List<object> list16 = obj["equipmentPack"] as List<System.Object>;
-        foreach (Dictionary<string, object> equipmentPacks in list16)
+        List<object> equipmentPackList = obj["equipmentPack"] as List<System.Object>;
+        foreach (Dictionary<string, object> equipmentPacks in equipmentPackList)
         {
             EquipmentPackData temp = new EquipmentPackData();
             temp.Init((string)equipmentPacks["id"], (string)equipmentPacks["name"], (string)equipmentPacks["prefab"], (string)equipmentPacks["xfpdCost"], (string)equipmentPacks["goldCost"], (string)equipmentPacks["remainingTime"], (string)equipmentPacks["unlimited"], (string)equipmentPacks["deliveryDelay"], (List<object>)equipmentPacks["equipments"]);
@@ -630,8 +630,8 @@ public class OnlineDataCom : DataCom
         data.listSoloLands = new List<SoloLandsData>();
         if (obj.ContainsKey("soloLands"))
         {
-            List<object> list17 = obj["soloLands"] as List<System.Object>;
-            foreach (Dictionary<string, object> soloLands in list17)
+            List<object> soloLandsList = obj["soloLands"] as List<System.Object>;
+            foreach (Dictionary<string, object> soloLands in soloLandsList)
             {
                 SoloLandsData temp = new SoloLandsData();
                 temp.Init((string)soloLands["id"], (string)soloLands["name"], (string)soloLands["starsRequired"], (string)soloLands["starsToFinishWorld"], (Dictionary<string, System.Object>)soloLands["Levels"], (List<System.Object>)soloLands["rewardItems"]);
@@ -640,27 +640,27 @@ public class OnlineDataCom : DataCom
         }
 
         data.player = new PlayerData();
-        List<System.Object> list18 = obj["account"] as List<System.Object>;
-        Dictionary<string, System.Object> obj3 = list18[0] as Dictionary<string, System.Object>;
+        List<System.Object> accountList = obj["account"] as List<System.Object>;
+        Dictionary<string, System.Object> account = accountList[0] as Dictionary<string, System.Object>;
         List<object> friends = new List<object>();
-        if (obj3.ContainsKey("friends"))
+        if (account.ContainsKey("friends"))
         {
-            friends = obj3["friends"] as List<object>;
+            friends = account["friends"] as List<object>;
         }
 
-        string boostXP = obj3.ContainsKey("boostXP") ? (string)obj3["boostXP"] : "1"; ;
+        string boostXP = account.ContainsKey("boostXP") ? (string)account["boostXP"] : "1"; ;
 
         List<int> arrayPromos = new List<int>();
-        if (obj3.ContainsKey("promo"))
+        if (account.ContainsKey("promo"))
         {
-            arrayPromos = ((List<System.Object>)obj3["promo"]).Select(s => int.Parse(s.ToString())).ToList();
+            arrayPromos = ((List<System.Object>)account["promo"]).Select(s => int.Parse(s.ToString())).ToList();
         }
 
-        data.player.Init((string)obj3["id"], (string)obj3["pseudo"], (string)obj3["mail"], (string)obj3["xfpd"], (string)obj3["gold"], (string)obj3["currentRankId"], (string)obj3["level"], (string)obj3["xp"], ( obj3["consecutiveDay"]).ToString(), (string)obj3["newBonus"], (string)obj3["currentTankId"], (string)obj3["currentBallId"], (string)obj3["airActual"], (string)obj3["delayBeforeAirUpdate"], (string)obj3["elo"], (string)obj3["k"], (string)obj3["playTime"], (string)obj3["victoryNbr"], (string)obj3["defeatNbr"], (string)obj3["hitNbr"], (string)obj3["outNbr"], (string)obj3["totalXFPDEarned"], (string)obj3["totalGoldEarned"], (string)obj3["totalXPEarned"], (string)obj3["inscriptionDate"], (string)obj3["lastConnectionDate"], (string)obj3["registrationID"], friends, boostXP, arrayPromos);
+        data.player.Init((string)account["id"], (string)account["pseudo"], (string)account["mail"], (string)account["xfpd"], (string)account["gold"], (string)account["currentRankId"], (string)account["level"], (string)account["xp"], ( account["consecutiveDay"]).ToString(), (string)account["newBonus"], (string)account["currentTankId"], (string)account["currentBallId"], (string)account["airActual"], (string)account["delayBeforeAirUpdate"], (string)account["elo"], (string)account["k"], (string)account["playTime"], (string)account["victoryNbr"], (string)account["defeatNbr"], (string)account["hitNbr"], (string)account["outNbr"], (string)account["totalXFPDEarned"], (string)account["totalGoldEarned"], (string)account["totalXPEarned"], (string)account["inscriptionDate"], (string)account["lastConnectionDate"], (string)account["registrationID"], friends, boostXP, arrayPromos);
 
 
-        List<System.Object> list19 = obj3["playerAchievements"] as List<System.Object>;
-        foreach (Dictionary<string, System.Object> playerAchievement in list19)
+        List<System.Object> playerAchievementList = account["playerAchievements"] as List<System.Object>;
+        foreach (Dictionary<string, System.Object> playerAchievement in playerAchievementList)
         {
             AchievementData achievement = GameData.GetInstance().datas.GetAchievmentById(int.Parse((string)playerAchievement["id"]));
             if (achievement != null)
@@ -673,8 +673,8 @@ public class OnlineDataCom : DataCom
             }
         }
 
-        List<System.Object> list20 = obj3["playerEquipment"] as List<System.Object>;
-        foreach (Dictionary<string, System.Object> playerEquipment in list20)
+        List<System.Object> playerEquipmentList = account["playerEquipment"] as List<System.Object>;
+        foreach (Dictionary<string, System.Object> playerEquipment in playerEquipmentList)
         {
             EquipmentData equipment = GameData.GetInstance().datas.GetEquipmentById(int.Parse((string)playerEquipment["id"]));
             if (equipment != null)
@@ -687,9 +687,9 @@ public class OnlineDataCom : DataCom
             }
         }
 
-        if (obj3.ContainsKey("soloMaps"))
+        if (account.ContainsKey("soloMaps"))
         {
-            var soloMaps = obj3["soloMaps"] as Dictionary<string, System.Object>;
+            var soloMaps = account["soloMaps"] as Dictionary<string, System.Object>;
             foreach (var key in soloMaps.Keys)
             {
                 SoloLandsData soloLand = GameData.GetInstance().datas.GetSoloLandByID(int.Parse(key));
@@ -707,8 +707,8 @@ public class OnlineDataCom : DataCom
 
         if (obj.ContainsKey("promos")) {
             data.listPromos = new List<PromoData>();
-            List<System.Object> list21 = obj["promos"] as List<System.Object>;
-            foreach (Dictionary<string, System.Object> _promo in list21) {
+            List<System.Object> promoList = obj["promos"] as List<System.Object>;
+            foreach (Dictionary<string, System.Object> _promo in promoList) {
                 Debug.Log("ici");
                 PromoData temp = new PromoData();
                 temp.Init((string)_promo["id"], (string)_promo["name"], (string)_promo["equipmentID"], (string)_promo["xfpd"], (string)_promo["enabled"], (string)_promo["sku"]);
