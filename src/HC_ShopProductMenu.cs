@@ -1406,9 +1406,9 @@ public class HC_ShopProductMenu : MonoBehaviour {
 
 			UnityEngine.Object weaponModel = (UnityEngine.Object) AssetBundleDownloader.LoadResource(selectedBall.prefab, typeof(GameObject));
 			
-			GameObject obj2 = Instantiate((UnityEngine.Object)weaponModel, ballPosition.position, ballPosition.rotation) as GameObject;
-			obj2.transform.parent = ballPosition;
-			SetTransformAndChildrenLayer(obj2, "Ball");
+			GameObject ballModel = Instantiate((UnityEngine.Object)weaponModel, ballPosition.position, ballPosition.rotation) as GameObject;
+			ballModel.transform.parent = ballPosition;
+			SetTransformAndChildrenLayer(ballModel, "Ball");
 		}
 	}
 
