@@ -821,7 +821,7 @@ public class HC_ShopProductMenu : MonoBehaviour {
 			// Send analytics
 			GA.API.Design.NewEvent("Menu:Shop:Item:" + UnityTools.CleanString(selectedEquipment.name) + ":" + UnityTools.CleanString(selectedColor.color.name));
 
-			DestinationPrice = (float)selectedEquipment.xfpdCost + (float)selectedColor.xfpdCost;
+			DestinationPrice = selectedEquipment.xfpdCost + selectedColor.xfpdCost;
 
 			Hashtable oHashPop = new Hashtable();
 			oHashPop.Add("from", OldPrice);
@@ -1343,7 +1343,7 @@ public class HC_ShopProductMenu : MonoBehaviour {
 			if(equipment.type == EquipmentData.EquipmentType.Goggle || equipment.type == EquipmentData.EquipmentType.Harness) {
 				weaponModel = Resources.Load(equipment.prefab);
 			}else{
-				weaponModel = (UnityEngine.Object) AssetBundleDownloader.LoadResource(equipment.prefab, typeof(GameObject));
+				weaponModel = AssetBundleDownloader.LoadResource(equipment.prefab, typeof(GameObject));
 			}
 
 			// A prefab that fails to load leaves the previous model destroyed and the area empty,
@@ -1404,9 +1404,9 @@ public class HC_ShopProductMenu : MonoBehaviour {
 
 		if(selectedBall != null) {
 
-			UnityEngine.Object weaponModel = (UnityEngine.Object) AssetBundleDownloader.LoadResource(selectedBall.prefab, typeof(GameObject));
+			UnityEngine.Object weaponModel = AssetBundleDownloader.LoadResource(selectedBall.prefab, typeof(GameObject));
 			
-			GameObject ballModel = Instantiate((UnityEngine.Object)weaponModel, ballPosition.position, ballPosition.rotation) as GameObject;
+			GameObject ballModel = Instantiate(weaponModel, ballPosition.position, ballPosition.rotation) as GameObject;
 			ballModel.transform.parent = ballPosition;
 			SetTransformAndChildrenLayer(ballModel, "Ball");
 		}
