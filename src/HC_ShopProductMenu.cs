@@ -1404,9 +1404,9 @@ public class HC_ShopProductMenu : MonoBehaviour {
 
 		if(selectedBall != null) {
 
-			UnityEngine.Object weaponModel = AssetBundleDownloader.LoadResource(selectedBall.prefab, typeof(GameObject));
+			UnityEngine.Object ballPrefab = AssetBundleDownloader.LoadResource(selectedBall.prefab, typeof(GameObject));
 			
-			GameObject ballModel = Instantiate(weaponModel, ballPosition.position, ballPosition.rotation) as GameObject;
+			GameObject ballModel = Instantiate(ballPrefab, ballPosition.position, ballPosition.rotation) as GameObject;
 			ballModel.transform.parent = ballPosition;
 			SetTransformAndChildrenLayer(ballModel, "Ball");
 		}
