@@ -39,7 +39,7 @@ public class OnlineDataCom : DataCom
             DB_Debug.AddLogError(_function + " connection error : " + getWWW.error);
             DispatchWebserviceError(_function, getWWW.error);
         }
-        else if (getWWW.text.Contains("error"))
+        else if (getWWW.text.Contains("error") && IsErrorAnswer(getWWW.text))
         {
             DB_Debug.AddLogError(_function + " error : " + getWWW.text);
             DispatchWebserviceError(_function, getWWW.text);
@@ -97,6 +97,13 @@ public class OnlineDataCom : DataCom
             case WebserviceFunctions.ChangeLevelReward: ChangeLevelRewardParser(_answer); break;
             default: break;
         }
+    }
+    // An answer holding the word is an error unless it is JSON other than an object with an "error"
+    // key, so news or names that use the word leave a success a success.
+    private static bool IsErrorAnswer(string _answer)
+    {
+        object deserialized = Json.Deserialize(_answer);
+        return deserialized == null || (deserialized is IDictionary && ((IDictionary)deserialized).Contains("error"));
     }
     private void DispatchWebserviceError(WebserviceFunctions _function, string _error)
     {

@@ -8,8 +8,7 @@
  * gameVersion=1.15), or of its "newAccount" entry (xp=4000: level 20). The bundles listed there
  * are served at GET /bundles/<name>, on this port.
  * Purchases through the store are only acknowledged, never credited.
- * Every success body is free of the word the client takes for an error; failures answer
- * {"error":"..."}. One line per request is printed on the console.
+ * Failures answer {"error":"..."}. One line per request is printed on the console.
  */
 using System;
 using System.Collections.Generic;
@@ -108,7 +107,7 @@ static class Program
 			{
 				answer = ctx.Request.Url.AbsolutePath.StartsWith("/bundles/") ? Bundle(ctx.Request.Url.AbsolutePath.Substring(9), ctx.Response) : Handle(fn);
 				fn = ctx.Request.Url.AbsolutePath.StartsWith("/bundles/") ? "GET " + ctx.Request.Url.AbsolutePath : fn;
-				outcome = answer.Contains("error") ? "WARNING: success body holds the error word" : "ok";
+				outcome = "ok";
 			}
 			catch (WebserviceError e)
 			{

@@ -153,6 +153,12 @@ public class GameDataTests : ServerTest
 	}
 
 	[Fact]
+	public void ANameThatHoldsTheWordErrorIsNoErrorAnswer()
+	{
+		Assert.Equal("Terrorbird", CreateAccount("ted@example.com", "Terrorbird").datas.player.pseudo);
+	}
+
+	[Fact]
 	public void AMailAlreadyUsedIsRefusedAndTheAccountPopupStaysOpen()
 	{
 		CreateAccount("fay@example.com", "Fay");
