@@ -284,7 +284,7 @@ public class PhotonPlayersManager : MonoBehaviour
 	private void StartGame()
 	{
 		CancelInvoke("UpdateWaitingCountdown");
-		if (PhotonNetwork.isMasterClient)
+		if (PhotonNetwork.isMasterClient && !IsInvoking("GameStartCountdown"))
 		{
 			m_PhotonView.RPC("InitStartCountdown", PhotonTargets.All);
 		}

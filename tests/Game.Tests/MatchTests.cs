@@ -61,6 +61,21 @@ public class MatchTests : ServerTest, System.IDisposable
 	}
 
 	[Fact]
+	public void APlayerWhoFillsTheRoomAfterTheWaitingTimeLeavesTheStartCountdownAsItRuns()
+	{
+		LoadField(1, Loader.LoadingTypes.Competition);
+		BobRpc(147, "GenerateOtherPlayer", "OthersBuffered", 2001);
+		UILabel title = GUI_Manager.GetInstance().attenteConnexion.title;
+		Assert.True(UnityHost.RunUntil(() => title.text.StartsWith("The game starts in"), 400, 0.1f), "the waiting time never ran out");
+		ExpectRpc("InitStartCountdown");
+		BobRpc(147, "RegisterPlayer", "MasterClient", 1, 1000);
+		ExpectRpc("SetPlayerParams");
+		Assert.True(UnityHost.RunUntil(() => ((Competition)GameMode.Instance).GetRound() == 1, 400, 0.1f));
+		while (bob.Has("RPC"))
+			Assert.NotEqual("InitStartCountdown", bob.Expect("RPC")[3]);
+	}
+
+	[Fact]
 	public void ACompetitionRoundOutOfTimeWithTheTeamsEvenIsADraw()
 	{
 		Competition competition = StartCompetition();
