@@ -307,13 +307,13 @@ public class AG_AudioEventPool : MonoBehaviour {
 			current_event.loop = false;
 		}
 		
-		// The slot index follows the token position, not the count. Tokens "a", "", "b" fill slots
-		// 0 and 2 and give a count of 2, which leaves slot 1 null for getEventFromClipName.
+		// The slot index follows the count, so empty cells are skipped: tokens "a", "", "b" fill
+		// slots 0 and 1 and give a count of 2.
 		for(int i=(int)parse_position.line_min_size; i<tokens.Length;i++)
 		{
 			if(tokens[i]!=null && tokens[i]!=string.Empty)
 			{
-				current_event.audio_clips_names[i-(int)parse_position.line_min_size] = tokens[i];
+				current_event.audio_clips_names[current_event.audio_clips_count] = tokens[i];
 				current_event.audio_clips_count ++;
 				logEventParser(LogLevel.VeryVerbose, "add audio clip: " + tokens[i]);
 			}

@@ -66,7 +66,7 @@ public class AudioTests : EngineTest
 		GameObject go = new GameObject("Events");
 		AG_AudioEventPool pool = go.AddComponent<AG_AudioEventPool>();
 		pool.mixer = go.AddComponent<AG_Mixer>();
-		pool.event_list_string = "first\tGood\tAll\tmenu_bus\t2D\t1\t0\t1\tFALSE\t0\t0\tclip_a\tclip_b\n"
+		pool.event_list_string = "first\tGood\tAll\tmenu_bus\t2D\t1\t0\t1\tFALSE\t0\t0\tclip_a\t\tclip_b\n"
 			+ "short\tGood\tAll\tmenu_bus\n"
 			+ "nobus\tGood\tAll\tno_such_bus\t2D\t1\t0\t1\tFALSE\t0\t0\tclip\n"
 			+ "# a comment\n"
@@ -76,6 +76,7 @@ public class AudioTests : EngineTest
 
 		Assert.Equal(new[] { "first", "last" }, pool.getAllAudioEvents().Keys.OrderBy(k => k));
 		Assert.Equal(2, pool.GetEvent("first").audio_clips_count);
+		Assert.Same(pool.GetEvent("first"), pool.getEventFromClipName("clip_b")); // past the empty cell
 		Assert.True(pool.GetEvent("last").loop);
 		Assert.Equal("clip_c", pool.GetEvent("last").audio_clips_names[0]);
 	}
