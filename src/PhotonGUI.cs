@@ -40,8 +40,8 @@ public class PhotonGUI : MonoBehaviour
     private RoomInfo[] roomList = new RoomInfo[0];
     //Scroll Position for rooms
     private Vector2 scrollPos;
-    //asking us to join the room if needed
-    private bool joiningRoom;
+    //the room we asked to join, if any
+    private string joiningRoom;
     private string secret;
     //Every 5 seconds ping the region !
     private string EULatency;
@@ -153,7 +153,9 @@ public class PhotonGUI : MonoBehaviour
         GUILayout.Label("Room Name:");
         nameFilter = GUILayout.TextField(nameFilter, GUILayout.Width(150));
         GUILayout.Label("Max Players:");
-        filterPlayers = byte.Parse(GUILayout.TextField(filterPlayers.ToString(), GUILayout.Width(150)));
+        byte players;
+        if (byte.TryParse(GUILayout.TextField(filterPlayers.ToString(), GUILayout.Width(150)), out players))
+            filterPlayers = players;
         GUILayout.Label("Map Name:");
         mapFilter = GUILayout.TextField(mapFilter, GUILayout.Width(150));
         
@@ -193,13 +195,14 @@ public class PhotonGUI : MonoBehaviour
 
         GUILayout.Label("Password:");
         password = GUILayout.TextField(password, GUILayout.Width(150));
-        if (GUI.Button(new Rect(m_screenSize.x / 2 - 100, m_screenSize.y * 0.75f - 50, 100, 50), "GO"))
+        int players;
+        if (GUI.Button(new Rect(m_screenSize.x / 2 - 100, m_screenSize.y * 0.75f - 50, 100, 50), "GO") && int.TryParse(maxPlayers, out players))
         {
             System.Collections.Hashtable properties = new System.Collections.Hashtable();
             properties["Password"] = password;
             properties["Map"] = this.mapstochose[selectedMap];
             properties["FieldType"] = "0";
-            m_PhotonManager.CreateRoom(roomName, true, true, int.Parse(maxPlayers), properties, new string[] { "Password", "Map" });
+            m_PhotonManager.CreateRoom(roomName, true, true, players, properties, new string[] { "Password", "Map" });
         }
     }
 
@@ -248,7 +251,7 @@ public class PhotonGUI : MonoBehaviour
 
                 GUILayout.BeginHorizontal(uselessOptions);
                 GUILayout.Space(10);
-                if (joiningRoom)
+                if (joiningRoom == room.name)
                 {
                     if ((room.customProperties["Password"] as string) != string.Empty)
                     {
@@ -260,7 +263,7 @@ public class PhotonGUI : MonoBehaviour
                         m_PhotonManager.JoinRoomByName(room.name);
                 }
                 else
-                    if (GUILayout.Button("JOIN", GUILayout.Width(100)) || joiningRoom) joiningRoom = true;
+                    if (GUILayout.Button("JOIN", GUILayout.Width(100))) joiningRoom = room.name;
                 GUILayout.Label("    " + strPlayerCount, GUILayout.Width(110));
                 GUILayout.Label(room.name, uselessOptions);
                 GUILayout.Label(Convert.ToString(room.customProperties["Map"]), uselessOptions);

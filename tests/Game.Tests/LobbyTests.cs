@@ -176,6 +176,9 @@ public class LobbyTests : ServerTest, IDisposable
 		using Relay.Peer other = relay.Join("Bob");
 		other.Send("CREATE", "Arena", "1", "1", "8", PhotonRelay.EncodeTable(new PhotonHashtable { { "Map", "Photon_Urban_Carparc" }, { "Password", "" } }), "Map,Password", "Bob", "");
 		other.Expect("CREATED");
+		using Relay.Peer third = relay.Join("Cid"); // a second open room, listed after Bob's, is not joined with it
+		third.Send("CREATE", "Woods", "1", "1", "8", PhotonRelay.EncodeTable(new PhotonHashtable { { "Map", "Photon_Chantilly_2013" }, { "Password", "" } }), "Map,Password", "Cid", "");
+		third.Expect("CREATED");
 		Program.CreateMenuScene();
 		Program.Deliver("LoadMap PhotonLobby");
 		WaitForScene("PhotonLobby");
