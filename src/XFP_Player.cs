@@ -202,7 +202,7 @@ public class XFP_Player : MonoBehaviour
         }else
         {
             _equipment = _Equipement.GetEquipedWeapon();
-            _color = _equipment.GetCurrentColor();
+            _color = _equipment != null ? _equipment.GetCurrentColor() : null;
         }
         
         if (_equipment != null)
