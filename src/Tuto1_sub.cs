@@ -77,11 +77,10 @@ public class Tuto1_sub : MonoBehaviour
                     checkpoints++;
                 if (rabbits < rabbitsMax)
                     rabbits++;
-                else if (animstep == 3)
+                if (animstep == 3)
                 {
-                    // Reached only on the third tick, and only if rabbits is already full: with
-                    // rabbitsMax 2, tick 3 lifts animstep to 4 and cuts ticks to every 2 frames,
-                    // and tick 6 reaches 7.
+                    // Reached on the third tick, however many rabbits there are: it lifts animstep
+                    // to 4 and cuts ticks to every 2 frames, and tick 6 reaches 7.
                     animstep++;
                     framerate = 2;
                 }
