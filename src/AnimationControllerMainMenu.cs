@@ -86,16 +86,16 @@ public class AnimationControllerMainMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// Tweens over the same range as outToUp, 0 to -1, but over 2 seconds.
+    /// Tweens the offset from 1, the side opposite outToUp, back to 0 over 2 seconds.
     /// </summary>
     public void inFromDown()
     {
         Debug.LogError("inFromDown");
         Hashtable _href = new Hashtable();
-        _href.Add("from", 0f);
+        _href.Add("from", 1f);
         _href.Add("time", 2.0f);
 
-        _href.Add("to", -1f);
+        _href.Add("to", 0f);
         _href.Add("onupdate", "AnchorYUpdate");
         _href.Add("oncomplete", "AnchorYComplete");
         _href.Add("oncompletetarget", gameObject);
