@@ -638,7 +638,7 @@ public class WeldeRenFacebook : MonoBehaviour {
         
         // Check si session valide
         if(FacebookAndroid.isSessionValid())
-            FacebookAndroid.reauthorizeWithReadPermissions(perms);
+            AskForReadPermission();
         else
             FacebookAndroid.loginWithReadPermissions(perms);
     }
